@@ -1,0 +1,46 @@
+using UnityEngine;
+
+public class BonusMedal : IMedalBase {	
+	public int  Lv;
+	public int  Num;
+	
+	// Use this for initialization
+	void Start () {
+        SaveType.val = 0;
+        // Lv starts at 1, so the index runs from 0 upward.
+        SaveTypeIndex.val = Lv - 1;
+        // Random sub-index from 0 to 9999.
+        SaveTypeSubIndex.val = (int)( Random.value * 10000.0f );
+    }
+	
+	// Update is called once per frame
+	void Update () {
+		ForceLost();
+        ShowerMoveExe();
+        PrizeMoveExe();
+	}
+
+    void FixedUpdate(){
+        PrizeMoveFixedExe();
+		MaelStromExe();
+    }
+
+    public void ReqShower(){
+        MedalMng.ReqBonusMedal( Lv );
+    }
+
+    public override void Pocket(){
+        ReqShower();
+        Status.AddExp( new CryptInt( 1 ) );
+        // The coin credit uses the current multiplier, which is 1 when the bonus is off or no
+        // manager exists.
+        MedalMng.CoinCount( GimmickMng.GetCoinTwice() );
+        SoundManager.PlaySE("MEDAL_BONUS",false);
+        Destroy( gameObject );
+    }
+    public override void SidePocket(){
+        SoundManager.PlaySE("COIN_LOSE",false);
+        Destroy( gameObject );
+    }
+	public override void OtherCollision( Collision cinfo ){}
+}
