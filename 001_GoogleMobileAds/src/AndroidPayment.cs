@@ -18,7 +18,7 @@ public class AndroidPayment : PaymentInterface
 	
 	//商品価格用
 	private SPaymentData[] mItemData = null;
-	private SPaymentData mNowItem = null;
+	private SPaymentData mNowItem;
 	
 	private bool mIsBuyRestore = false;  //購入時に、ペンディングの処理
 
@@ -801,7 +801,7 @@ public class AndroidPayment : PaymentInterface
 	private void startcheckReceipt(string url)
 	{
 		WWWForm post = new WWWForm();
-		post.AddField ("PlatformID", (int)(EPlatformIDType.ANDROID));
+		post.AddField ("PlatformID", (int)(PaymentInterface.PlatformID.ANDROID));
 		post.AddField("TID", TransactionID);
 		DebugLog("TID : " + TransactionID);
 		string receiptjson = this.mGooglePurchase.originalJson;

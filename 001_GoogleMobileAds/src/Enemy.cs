@@ -153,18 +153,18 @@ public class Enemy : MonoBehaviour
                 monsterStep.ChangeState(12,effdata);
             }
             else {
-                monsterStep.ChangeState((int)StepState.DMGTURN,effdata);
+                monsterStep.ChangeState((int)EMonsterStepState.Dmg,effdata);
             }
         }
         else
         {
-            if(monsterData.BaseType == (int)MonsterBase.BaseType.SKYDRAGON 
-                || monsterData.BaseType == (int)MonsterBase.BaseType.BIRD
+            if(monsterData.BaseType == (int)eMonsterBaseType.WV 
+                || monsterData.BaseType == (int)eMonsterBaseType.BD
             ) {
-                monsterStep.ChangeState((int)StepState.BDEAD,effdata);
+                monsterStep.ChangeState((int)EMonsterStepState.Dead2,effdata);
             }
             else {
-                monsterStep.ChangeState((int)StepState.DEAD,effdata);
+                monsterStep.ChangeState((int)EMonsterStepState.Dead1,effdata);
             }
             state = 5;
 
@@ -235,14 +235,14 @@ public class Enemy : MonoBehaviour
         if (state >= 5)
             return;
 
-        if(monsterData.BaseType == (int)MonsterBase.BaseType.SKYDRAGON 
-            || monsterData.BaseType == (int)MonsterBase.BaseType.BIRD
+        if(monsterData.BaseType == (int)eMonsterBaseType.WV 
+            || monsterData.BaseType == (int)eMonsterBaseType.BD
         ) {
-            monsterStep.ChangeState((int)StepState.BDEAD);
+            monsterStep.ChangeState((int)EMonsterStepState.Dead2);
         }
         else
         {
-            monsterStep.ChangeState((int)StepState.DEAD);
+            monsterStep.ChangeState((int)EMonsterStepState.Dead1);
         }
 
         BattleCamera.SetTypeCamera(monsterData.BaseType);

@@ -279,3 +279,22 @@ public enum eMonsterType
 	BIGBOSS_100013 = 100013,
 	BIGBOSS_100014 = 100014,
 }
+
+/// <summary>
+/// The axis HeadRotExec turns the head bones on.
+/// </summary>
+public enum eHeadRotType
+{
+	RotX = 0,
+	RotMinusY = 1,
+	RotMinusZ = 2,
+}
+
+/// <summary>
+/// Motion numbers of AnimCharacter.ChangeMotion; attacks are 4 with the skill's motion as sub
+/// number, as StepAction plays them.
+/// </summary>
+public enum AnimationType
+{
+	Attack = 4,
+}

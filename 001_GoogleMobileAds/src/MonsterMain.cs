@@ -144,7 +144,7 @@ public class MonsterMain : MonoBehaviour
 	}
 
 	////Attackのアニメーションを切り替える、こっちの方が使い勝手良いだろ
-	public void ChangeMotion(int state , int sub_state)
+	public void ChangeMotion(int state , int sub_state = 0)
 	{
 		monster.ChangeMotion(state ,sub_state);
 	}

@@ -19,7 +19,7 @@ public class PaymentDebugBtn : MonoBehaviour
 	public void BtnOn()
 	{
 		m_Post = new WWWForm();
-		m_Post.AddField ("PlatformID", (int)PaymentInterface.EPlatformIDType.ANDROID);
+		m_Post.AddField ("PlatformID", (int)PaymentInterface.PlatformID.ANDROID);
 		m_Post.AddField ("UserID", 123456789);
 		m_Post.AddField ("ProductID", m_PaymentData.productid);
 		m_Post.AddField ("Num", 1);

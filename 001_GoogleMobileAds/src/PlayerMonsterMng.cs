@@ -329,7 +329,7 @@ public class PlayerMonsterMng : MonoBehaviour
                     {
                         //弱攻撃
                         monsterstate = 12;
-                        monsterStep.ChangeState((int)StepState.WEATKTURN);
+                        monsterStep.ChangeState((int)EMonsterStepState.WeakAtk);
                     }
                     else
                     {

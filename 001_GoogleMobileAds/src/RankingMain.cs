@@ -803,7 +803,7 @@ public class RankingMain : MonoBehaviour
         }
 
         // 退会できた
-        if (RankingManager.error == RankingManager.Error.NONE)
+        if (RankingManager.error == eNetworkError.Success)
         {
             LocalFileMng.Save();
             m_RankingButton.gameObject.SetActive(false);

@@ -5,7 +5,7 @@ using System;
 /// <summary>
 /// Holds a monster id paired with its coin amount.
 /// </summary>
-[SerializeField]
+[System.Serializable]
 public class ShopMonster
 {
     public int monsterID;

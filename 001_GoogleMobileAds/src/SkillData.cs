@@ -1,26 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// Each value is a bit position in SSkillData.Flag, so reordering the members changes how stored
-/// flags are read.
-/// </summary>
-public enum eSkillFlag {
-	High,
-	Low,
-	Middle,
-	Air,
-	Revers,
-	Jumping,
-	Through,
-	Shortest,
-	Buff,
-	EChange,
-	Debuff,
-	Condition,
-	CondiExpand,
-	CondAll,
-}
-
 public struct SSkillData {
 	public int		ID;
 	public int		SkillID;

@@ -111,3 +111,21 @@ public enum eSkillHoldType
 	Spl = 1,
 	All = 2,
 }
+
+public enum eSkillSlotID
+{
+	SkillSlotID1 = 0,
+	SkillSlotID2 = 1,
+	SkillSlotID3 = 2,
+	SkillNum = 3,
+}
+
+/// <summary>
+/// The sides of a battle; End is their count.
+/// </summary>
+public enum eActiveType
+{
+	Player = 0,
+	Enemy = 1,
+	End = 2,
+}

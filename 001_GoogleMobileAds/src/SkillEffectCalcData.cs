@@ -56,11 +56,11 @@ public class SkillEffectCalcData
         // Other targets leave Passive at its default of 0.
         switch (this.Target)
         {
-            case (int)eSkillTarget.SelfHealOrHoldBuff:
-            case (int)eSkillTarget.Indiscriminate:
+            case (int)eSkillEffectTarget.Self:
+            case (int)eSkillEffectTarget.All:
                 this.Passive = this.Active;
                 break;
-            case (int)eSkillTarget.Enemy:
+            case (int)eSkillEffectTarget.Enemy:
                 // The enemy is the next side, wrapping. With two sides, 1 maps to 0.
                 this.Passive = (this.Active + 1) % (int)eActiveType.End;
                 break;
@@ -94,7 +94,7 @@ public class SkillEffectCalcData
     {
         switch (this.Target)
         {
-            case (int)eSkillTarget.Indiscriminate:
+            case (int)eSkillEffectTarget.All:
                 // Only indiscriminate skills rotate to the next side. Callers use the return value
                 // to know a retarget happened.
                 this.Passive = (this.Passive + 1) % (int)eActiveType.End;
@@ -104,23 +104,23 @@ public class SkillEffectCalcData
         }
     }
 
-    public float AttackDmg { get { return this.Opt[(int)eSkillOpt.Opt0] / 100.0f; } }
+    public float AttackDmg { get { return this.Opt[(int)eSkillEffectOpt.AttackDmg] / 100.0f; } }
 
-    public float AttackRate { get { return this.Opt[(int)eSkillOpt.Opt1] / 10000.0f; } }
+    public float AttackRate { get { return this.Opt[(int)eSkillEffectOpt.AttackDmgRate] / 10000.0f; } }
 
     public bool CheckExecSplEffect()
     {
         switch (this.Type)
         {
-            case (int)eSkillType.DamageOverTime:
+            case (int)eSkillEffect.DmgOfTime:
                 // Opt holds a chance in ten-thousandths. 2500 is a 25% chance.
-                return Random.value * 10000.0f % 10000.0f < this.Opt[(int)eSkillOpt.Opt4];
+                return Random.value * 10000.0f % 10000.0f < this.Opt[(int)eSkillEffectOpt.DotAndRegenerateProbability];
 
-            case (int)eSkillType.ResistAndRemoval:
-                return Random.value * 10000.0f % 10000.0f < this.Opt[(int)eSkillOpt.Opt0];
+            case (int)eSkillEffect.RecoverState:
+                return Random.value * 10000.0f % 10000.0f < this.Opt[(int)eSkillEffectOpt.ExecProbability];
 
             default:
-                return Random.value * 10000.0f % 10000.0f < this.Opt[(int)eSkillOpt.Opt0];
+                return Random.value * 10000.0f % 10000.0f < this.Opt[(int)eSkillEffectOpt.ExecProbability];
         }
     }
 
@@ -128,7 +128,7 @@ public class SkillEffectCalcData
     {
         get
         {
-            return this.Opt[(int)eSkillOpt.Opt0];
+            return this.Opt[(int)eSkillEffectOpt.HPDirect];
         }
     }
 
@@ -136,7 +136,7 @@ public class SkillEffectCalcData
     {
         get
         {
-            return this.Opt[(int)eSkillOpt.Opt1] / 10000.0f;
+            return this.Opt[(int)eSkillEffectOpt.HPRate] / 10000.0f;
         }
     }
 
@@ -149,26 +149,26 @@ public class SkillEffectCalcData
     public int GetCounterDmg(int BaseHP)
     {
         // Opt4 is divided by 10000 and truncated, so it adds 0 for any value below 10000.
-        return this.GetChangeHP(BaseHP) + (int)(this.Opt[(int)eSkillOpt.Opt4] / 10000.0f * 1.0f);
+        return this.GetChangeHP(BaseHP) + (int)(this.Opt[(int)eSkillEffectOpt.DmgAtkRate] / 10000.0f * 1.0f);
     }
 
     public eSkillHoldType HoldType
     {
         get
         {
-            return (eSkillHoldType)this.Opt[(int)eSkillOpt.Opt1];
+            return (eSkillHoldType)this.Opt[(int)eSkillEffectOpt.HoldType];
         }
     }
 
     public bool CheckDotAndRegenerateLoop(int Count)
     {
-        return Count < this.Opt[(int)eSkillOpt.Opt3];
+        return Count < this.Opt[(int)eSkillEffectOpt.DotAndRegenerateNums];
     }
 
     public bool ComboAttackLoopCheck(int Count)
     {
         // The +2 means the loop stops two counts before Opt2.
-        return Count + 2 < this.Opt[(int)eSkillOpt.Opt2];
+        return Count + 2 < this.Opt[(int)eSkillEffectOpt.ComboNum];
     }
 
     public bool CheckLoop(int Count, bool isForceComboCheck)
@@ -180,10 +180,10 @@ public class SkillEffectCalcData
 
         switch (this.Type)
         {
-            case (int)eSkillType.DamageOverTime:
-            case (int)eSkillType.ReGenerate:
+            case (int)eSkillEffect.DmgOfTime:
+            case (int)eSkillEffect.Regenerate:
                 return this.CheckDotAndRegenerateLoop(Count);
-            case (int)eSkillType.ContinuumAttack:
+            case (int)eSkillEffect.ContinuumAttack:
                 return this.ComboAttackLoopCheck(Count);
             default:
                 return false;
@@ -192,7 +192,7 @@ public class SkillEffectCalcData
 
     public float GetChangeState(float Base)
     {
-        return this.Opt[(int)eSkillOpt.Opt0] + Base * this.Opt[(int)eSkillOpt.Opt1] / 10000.0f;
+        return this.Opt[(int)eSkillEffectOpt.StateDirect] + Base * this.Opt[(int)eSkillEffectOpt.StateRate] / 10000.0f;
     }
 
     public bool CheckFlag(eSkillFlag flg)
