@@ -98,6 +98,38 @@ namespace UnityEngine
 			}));
 		}
 
+		/// <summary>The root objects of the loaded scenes, in the order they were made.</summary>
+		public static List<GameObject> Roots()
+		{
+			List<GameObject> list = new List<GameObject>();
+			foreach (GameObject go in SceneObjects()) if (go.transform.m_Parent == null) list.Add(go);
+			return list;
+		}
+
+		/// <summary>"Root/Child/..." of an object.</summary>
+		public static string PathOf(GameObject go)
+		{
+			string p = go.name;
+			for (Transform t = go.transform.m_Parent; t != null; t = t.m_Parent) p = t.name + "/" + p;
+			return p;
+		}
+
+		/// <summary>The object at a path from a root; an active one first.</summary>
+		public static GameObject FindPath(string path)
+		{
+			GameObject inactive = null;
+			string[] parts = path.Split(new[] { '/' }, 2);
+			foreach (GameObject root in Roots())
+			{
+				if (root.name != parts[0]) continue;
+				Transform t = parts.Length == 1 ? root.transform : root.transform.Find(parts[1]);
+				if (t == null) continue;
+				if (t.gameObject.activeInHierarchy) return t.gameObject;
+				if (inactive == null) inactive = t.gameObject;
+			}
+			return inactive;
+		}
+
 		/// <summary>Destroys every object and forgets the scenes (tests start from here).</summary>
 		public static void Reset()
 		{
@@ -139,7 +171,7 @@ namespace UnityEngine
 			{
 				if (mb.m_Started || !Runs(mb)) continue;
 				mb.m_Started = true;
-				object r = Call(mb, "Start", null);
+				object r = Send(mb, "Start", null);
 				if (r is IEnumerator) mb.StartCoroutine((IEnumerator)r);
 			}
 			Phase(live, "FixedUpdate");

@@ -1,0 +1,132 @@
+// The start's commands (DESIGN.md "The start"): each is what the engine or the player would have
+// done. Input commands run one frame so that what they cause can be read.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.SceneManagement;
+
+namespace Host
+{
+	public class Commands
+	{
+		readonly TextWriter m_Out;
+		public Commands(TextWriter output) { m_Out = output; }
+
+		/// <summary>Runs one command line; false on quit.</summary>
+		public bool Run(string line)
+		{
+			string[] w = line.Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
+			switch (w[0])
+			{
+				case "frames": Engine.Frames(int.Parse(w[1])); break;
+				case "wait": Engine.Seconds(float.Parse(w[1], CultureInfo.InvariantCulture)); break;
+				case "tap": Tap(Arg(w, line)); break;
+				case "type": Type(w[1], w.Length > 2 ? w[2] : ""); break;
+				case "back": Engine.PressBack(); Engine.Step(); break;
+				case "touch":
+					Engine.Touch(new Vector2(float.Parse(w[1], CultureInfo.InvariantCulture), float.Parse(w[2], CultureInfo.InvariantCulture)));
+					Engine.Step();
+					break;
+				case "hit": Hit(w[1], w[2]); break;
+				case "screen": Screen(); break;
+				case "find": FindObjects(Arg(w, line)); break;
+				case "scene": SceneManager.LoadScene(w[1]); Engine.Step(); break;
+				case "quit": return false;
+				default: m_Out.WriteLine("unknown command: " + w[0]); break;
+			}
+			return !Engine.QuitRequested;
+		}
+
+		static string Arg(string[] w, string line) { return line.Substring(w[0].Length).Trim(); }
+
+		GameObject At(string path)
+		{
+			GameObject go = Engine.FindPath(path);
+			if (go == null) m_Out.WriteLine("no object at " + path);
+			return go;
+		}
+
+		void Tap(string path)
+		{
+			GameObject go = At(path);
+			if (go == null) return;
+			Button b = go.GetComponent<Button>();
+			Toggle t = go.GetComponent<Toggle>();
+			bool done = b != null ? b.Press() : t != null && t.Press();
+			if (!done) m_Out.WriteLine(b == null && t == null ? "nothing to tap at " + path : "not interactable: " + path);
+			Engine.Step();
+		}
+
+		void Type(string path, string text)
+		{
+			GameObject go = At(path);
+			InputField f = go == null ? null : go.GetComponent<InputField>();
+			if (f == null) { if (go != null) m_Out.WriteLine("no input field at " + path); return; }
+			f.Type(text);
+			Engine.Step();
+		}
+
+		void Hit(string path, string tag)
+		{
+			GameObject go = At(path);
+			if (go == null) return;
+			GameObject other = GameObject.FindGameObjectWithTag(tag);
+			if (other == null)
+			{
+				other = new GameObject(tag);
+				other.tag = tag;
+				other.AddComponent<BoxCollider>();
+				UnityEngine.Object.Destroy(other, 1f);
+			}
+			Collider c = other.GetComponent<Collider>();
+			Engine.DeliverCollision(go, other, c != null && c.isTrigger);
+			Engine.Step();
+		}
+
+		/// <summary>What the screen shows: each active Text, Image and Button under a canvas.</summary>
+		public void Screen()
+		{
+			foreach (GameObject root in Engine.Roots()) Print(root, false);
+		}
+
+		void Print(GameObject go, bool underCanvas)
+		{
+			if (!go.activeInHierarchy) return;
+			underCanvas |= go.GetComponent<Canvas>() != null;
+			if (underCanvas)
+			{
+				string path = Engine.PathOf(go);
+				Text text = go.GetComponent<Text>();
+				if (text != null && text.enabled && text.text.Length > 0) m_Out.WriteLine(path + ": \"" + text.text.Replace("\n", "\\n") + "\"");
+				Image img = go.GetComponent<Image>();
+				if (img != null && img.enabled && img.sprite != null)
+					m_Out.WriteLine(path + ": [image " + img.sprite.name + (img.type == Image.Type.Filled ? " " + img.fillAmount.ToString("0.00", CultureInfo.InvariantCulture) : "") + "]");
+				Selectable s = go.GetComponent<Selectable>();
+				if (s != null && s.enabled)
+				{
+					string kind = s is Button ? "button" : s is Toggle ? "toggle " + (((Toggle)s).isOn ? "on" : "off") : s is InputField ? "field \"" + ((InputField)s).text + "\"" : s.GetType().Name;
+					m_Out.WriteLine(path + ": [" + kind + (s.IsInteractable() ? "" : ", disabled") + "]");
+				}
+			}
+			foreach (Transform child in go.transform) Print(child.gameObject, underCanvas);
+		}
+
+		void FindObjects(string name)
+		{
+			int n = 0;
+			foreach (GameObject root in Engine.Roots()) n += FindIn(root, name);
+			if (n == 0) m_Out.WriteLine("none");
+		}
+		int FindIn(GameObject go, string name)
+		{
+			if (!go.activeInHierarchy) return 0;
+			int n = 0;
+			if (go.name.Contains(name)) { m_Out.WriteLine(Engine.PathOf(go)); n++; }
+			foreach (Transform child in go.transform) n += FindIn(child.gameObject, name);
+			return n;
+		}
+	}
+}
