@@ -282,7 +282,7 @@ namespace UnityEngine
 	{
 		public AudioClip clip;
 		public float volume = 1f, pitch = 1f, time;
-		public bool loop, mute, playOnAwake = true;
+		public bool loop, mute, playOnAwake = true, ignoreListenerVolume;
 		float m_End = -1f;
 		public bool isPlaying { get { return m_End >= 0f && (loop || Time.time < m_End); } }
 		public void Play() { m_End = Time.time + (clip == null ? 0f : clip.length); }
@@ -314,21 +314,31 @@ namespace UnityEngine
 		public bool loop { get { return false; } }
 	}
 
-	/// <summary>States by name; a state's normalizedTime reaches 1 after StateLength seconds.</summary>
+	/// <summary>States by name; a state's normalizedTime reaches 1 after StateLength seconds of
+	/// its time, which runs with the game time times speed, or by Update(dt) when a script drives it.</summary>
 	public class Animator : Behaviour
 	{
 		public const float StateLength = 0.5f;
 		public RuntimeAnimatorController runtimeAnimatorController;
 		public Avatar avatar;
-		public float speed = 1f;
 		public bool applyRootMotion;
 		public AnimatorCullingMode cullingMode;
 		public AnimatorUpdateMode updateMode;
+		float m_Speed = 1f;
 		string m_State = "Idle";
-		float m_Start;
+		float m_StateTime;
+		[NonSerialized] float m_Synced = Time.time;
 		readonly Dictionary<string, object> m_Params = new Dictionary<string, object>();
 
 		public static int StringToHash(string name) { int h = 17; foreach (char c in name) h = h * 31 + c; return h; }
+
+		void Sync()
+		{
+			float now = updateMode == AnimatorUpdateMode.UnscaledTime ? Time.unscaledTime : Time.time;
+			if (enabled) m_StateTime += (now - m_Synced) * m_Speed;
+			m_Synced = now;
+		}
+		public float speed { get { return m_Speed; } set { Sync(); m_Speed = value; } }
 
 		/// <summary>The state now playing (for the start and tests).</summary>
 		public string CurrentState { get { return m_State; } }
@@ -336,9 +346,10 @@ namespace UnityEngine
 		public void Play(string state, int layer) { Play(state, layer, 0f); }
 		public void Play(string state, int layer, float normalizedTime)
 		{
+			Sync();
 			int dot = state.LastIndexOf('.');
 			m_State = dot < 0 ? state : state.Substring(dot + 1);
-			m_Start = Time.time - normalizedTime * StateLength;
+			m_StateTime = normalizedTime * StateLength;
 		}
 		public void CrossFade(string state, float t) { Play(state); }
 		public void SetTrigger(string name) { m_Params[name] = true; Play(name); }
@@ -350,13 +361,12 @@ namespace UnityEngine
 		public int GetInteger(string name) { object v; return m_Params.TryGetValue(name, out v) ? (int)v : 0; }
 		public void SetFloat(string name, float v) { m_Params[name] = v; }
 		public float GetFloat(string name) { object v; return m_Params.TryGetValue(name, out v) ? (float)v : 0f; }
-		public void Rebind() { m_State = "Idle"; m_Start = Time.time; }
-		public void Update(float dt) { }
+		public void Rebind() { Sync(); m_State = "Idle"; m_StateTime = 0f; }
+		public void Update(float deltaTime) { Sync(); m_StateTime += deltaTime * m_Speed; }
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer)
 		{
-			float len = StateLength / (speed <= 0f ? 1f : speed);
-			float t = speed == 0f ? 0f : (Time.time - m_Start) / len;
-			return new AnimatorStateInfo { m_Hash = StringToHash(m_State), m_Time = t };
+			Sync();
+			return new AnimatorStateInfo { m_Hash = StringToHash(m_State), m_Time = m_StateTime / StateLength };
 		}
 		public AnimatorStateInfo GetNextAnimatorStateInfo(int layer) { return default(AnimatorStateInfo); }
 		public bool IsInTransition(int layer) { return false; }
