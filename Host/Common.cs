@@ -33,6 +33,15 @@ namespace Host
 				.Set("EffecacyIconList", Make.Sprites("effecacy", 12))
 				.Set("commonMessageWindow", msgWindow);
 			Make.Canvas("UIMessageWindow").Add<UIMessageWindow>().msgwinprefab = msgWindow;
+
+			GameObject loading = Make.Canvas("LoadingUI");
+			loading.Add<LoadingUIMgr>(l =>
+			{
+				l.indicator = loading.At("indicator").Add<CanvasGroup>();
+				loading.At("indicator/Text").Text("...");
+				l.loading = loading.At("loading");
+				l.gauge = loading.At("loading/gauge").Gauge();
+			});
 		}
 
 		/// <summary>The common message window: a small (00) and a big (01) layout, buttons ok / yes / no.</summary>

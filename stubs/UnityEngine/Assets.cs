@@ -138,15 +138,23 @@ namespace UnityEngine
 		}
 	}
 
+	/// <summary>A placeholder bundle file says which kind of asset it holds on its first line
+	/// ("AssetBundle placeholder: GameObject"); a model's file may list the child objects (bones) its
+	/// blank model has, one "child: [path]" a line.</summary>
 	public class AssetBundle : Object
 	{
 		readonly string m_Type;
+		readonly List<string> m_Children = new List<string>();
 		internal AssetBundle(byte[] bytes, string name)
 		{
-			// A placeholder bundle file says which kind of asset it holds ("AudioClip", "GameObject", ...).
-			string text = Encoding.UTF8.GetString(bytes);
-			int colon = text.IndexOf(':');
-			m_Type = (colon >= 0 ? text.Substring(colon + 1) : text).Trim();
+			string[] lines = Encoding.UTF8.GetString(bytes).Split('\n');
+			int colon = lines[0].IndexOf(':');
+			m_Type = (colon >= 0 ? lines[0].Substring(colon + 1) : lines[0]).Trim();
+			foreach (string l in lines)
+			{
+				int a = l.IndexOf('['), b = l.LastIndexOf(']');
+				if (l.StartsWith("child:") && a >= 0 && b > a) m_Children.Add(l.Substring(a + 1, b - a - 1));
+			}
 			this.name = name;
 		}
 		Type HeldType()
@@ -154,9 +162,27 @@ namespace UnityEngine
 			Type t = typeof(Object).Assembly.GetType("UnityEngine." + m_Type);
 			return t ?? typeof(GameObject);
 		}
-		public Object LoadAsset(string name) { return Blank.Make(HeldType(), name); }
-		public Object LoadAsset(string name, Type type) { return Blank.Make(type, name); }
-		public T LoadAsset<T>(string name) where T : Object { return (T)Blank.Make(typeof(T), name); }
+		Object Make(Type type, string assetName)
+		{
+			Object o = Blank.Make(type, assetName);
+			GameObject go = o as GameObject;
+			if (go != null)
+				using (Engine.CreatingAssets())
+					foreach (string path in m_Children)
+					{
+						Transform t = go.transform;
+						foreach (string part in path.Split('/'))
+						{
+							Transform next = t.Find(part);
+							if (next == null) { next = new GameObject(part).transform; next.SetParent(t, false); }
+							t = next;
+						}
+					}
+			return o;
+		}
+		public Object LoadAsset(string name) { return Make(HeldType(), name); }
+		public Object LoadAsset(string name, Type type) { return Make(type, name); }
+		public T LoadAsset<T>(string name) where T : Object { return (T)Make(typeof(T), name); }
 		public Object mainAsset { get { return LoadAsset(name); } }
 		public string[] GetAllAssetNames() { return new[] { name }; }
 		public void Unload(bool unloadAllLoadedObjects) { }
@@ -185,12 +211,20 @@ namespace UnityEngine
 		AssetBundle m_Bundle;
 
 		public WWW(string url) : this(url, (WWWForm)null) { }
-		public WWW(string url, WWWForm form)
+		public WWW(string url, WWWForm form) : this(url, form == null ? null : new FormUrlEncodedContent(form.m_Fields)) { }
+		public WWW(string url, byte[] postData, Dictionary<string, string> headers) : this(url, Raw(postData, headers)) { }
+		static HttpContent Raw(byte[] postData, Dictionary<string, string> headers)
+		{
+			ByteArrayContent c = new ByteArrayContent(postData ?? new byte[0]);
+			if (headers != null)
+				foreach (KeyValuePair<string, string> h in headers) c.Headers.TryAddWithoutValidation(h.Key, h.Value);
+			return c;
+		}
+		WWW(string url, HttpContent content)
 		{
 			m_Url = url;
 			if (url.StartsWith("file://") || !url.Contains("://")) { ReadFile(url.StartsWith("file://") ? url.Substring(7) : url); return; }
 			if (url.StartsWith("jar:")) { m_Error = "unsupported url"; m_Done = true; return; }
-			HttpContent content = form == null ? null : new FormUrlEncodedContent(form.m_Fields);
 			m_Task = (content == null ? s_Client.GetAsync(url) : s_Client.PostAsync(url, content)).ContinueWith(t =>
 			{
 				try

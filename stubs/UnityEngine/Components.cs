@@ -77,11 +77,35 @@ namespace UnityEngine
 
 	public struct Matrix4x4
 	{
-		Vector3 m_Pos; Quaternion m_Rot; Vector3 m_Scale;
-		public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s) { return new Matrix4x4 { m_Pos = pos, m_Rot = q, m_Scale = s }; }
-		public Vector3 MultiplyPoint(Vector3 p) { return m_Pos + m_Rot * Vector3.Scale(m_Scale, p); }
-		public Vector3 MultiplyPoint3x4(Vector3 p) { return MultiplyPoint(p); }
-		public Vector3 MultiplyVector(Vector3 v) { return m_Rot * Vector3.Scale(m_Scale, v); }
+		float[] m;
+		public float this[int row, int column]
+		{
+			get { return m == null ? (row == column ? 1f : 0f) : m[row * 4 + column]; }
+			set { if (m == null) m = Identity(); m[row * 4 + column] = value; }
+		}
+		static float[] Identity() { return new float[] { 1, 0, 0, 0, 0, 1, 0, 0, 0, 0, 1, 0, 0, 0, 0, 1 }; }
+		public static Matrix4x4 identity { get { return new Matrix4x4 { m = Identity() }; } }
+		public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s)
+		{
+			Vector3[] axes = { q * Vector3.right, q * Vector3.up, q * Vector3.forward };
+			Matrix4x4 r = identity;
+			for (int c = 0; c < 3; c++)
+				for (int row = 0; row < 3; row++) r[row, c] = axes[c][row] * s[c];
+			for (int row = 0; row < 3; row++) r[row, 3] = pos[row];
+			return r;
+		}
+		public Vector3 MultiplyPoint3x4(Vector3 p)
+		{
+			Vector3 v = MultiplyVector(p);
+			return new Vector3(v.x + this[0, 3], v.y + this[1, 3], v.z + this[2, 3]);
+		}
+		public Vector3 MultiplyPoint(Vector3 p) { return MultiplyPoint3x4(p); }
+		public Vector3 MultiplyVector(Vector3 v)
+		{
+			Vector3 r = Vector3.zero;
+			for (int row = 0; row < 3; row++) r[row] = this[row, 0] * v.x + this[row, 1] * v.y + this[row, 2] * v.z;
+			return r;
+		}
 	}
 
 	public struct Ray
@@ -153,7 +177,7 @@ namespace UnityEngine
 	{
 		public Vector3 velocity, angularVelocity;
 		public float mass = 1f, drag, angularDrag = 0.05f, maxAngularVelocity = 7f;
-		public bool useGravity = true, isKinematic, detectCollisions = true;
+		public bool useGravity = true, isKinematic, detectCollisions = true, freezeRotation;
 		public RigidbodyConstraints constraints;
 		public CollisionDetectionMode collisionDetectionMode;
 		public Vector3 centerOfMass;
@@ -161,6 +185,7 @@ namespace UnityEngine
 		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
 		public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
 		public void AddForce(Vector3 f) { AddForce(f, ForceMode.Force); }
+		public void AddForce(float x, float y, float z) { AddForce(new Vector3(x, y, z), ForceMode.Force); }
 		public void AddForce(Vector3 f, ForceMode mode)
 		{
 			velocity += mode == ForceMode.Impulse || mode == ForceMode.VelocityChange ? f / (mode == ForceMode.Impulse ? mass : 1f) : f * Time.fixedDeltaTime / mass;
@@ -258,6 +283,10 @@ namespace UnityEngine
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance)
 		{
 			return Raycast(new Ray(origin, direction), out hitInfo, maxDistance);
+		}
+		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask)
+		{
+			return Raycast(new Ray(origin, direction), out hitInfo, maxDistance, layerMask);
 		}
 		public static void IgnoreLayerCollision(int a, int b, bool ignore) { }
 	}
@@ -380,6 +409,9 @@ namespace UnityEngine
 		public bool Play(string n) { return true; }
 		public bool isPlaying { get { return false; } }
 	}
+
+	/// <summary>The engine's old particle renderer (legacy effects): nothing is drawn.</summary>
+	public class ParticleRenderer : Renderer { }
 
 	public class ParticleSystem : Component
 	{

@@ -39,6 +39,8 @@ namespace UnityEngine
 			if (IsNull(obj)) return;
 			Engine.QueueDestroy(obj, t);
 		}
+		public static void DestroyObject(Object obj) { Destroy(obj, 0f); }
+		public static void DestroyObject(Object obj, float t) { Destroy(obj, t); }
 		public static void DestroyImmediate(Object obj)
 		{
 			if (IsNull(obj)) return;
