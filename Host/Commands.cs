@@ -12,6 +12,9 @@ namespace Host
 {
 	public class Commands
 	{
+		/// <summary>Frames run after each input: a tenth of a second, as a player's tap takes.</summary>
+		public const int InputFrames = 6;
+
 		readonly TextWriter m_Out;
 		public Commands(TextWriter output) { m_Out = output; }
 
@@ -25,15 +28,15 @@ namespace Host
 				case "wait": Engine.Seconds(float.Parse(w[1], CultureInfo.InvariantCulture)); break;
 				case "tap": Tap(Arg(w, line)); break;
 				case "type": Type(w[1], w.Length > 2 ? w[2] : ""); break;
-				case "back": Engine.PressBack(); Engine.Step(); break;
+				case "back": Engine.PressBack(); Engine.Frames(InputFrames); break;
 				case "touch":
 					Engine.Touch(new Vector2(float.Parse(w[1], CultureInfo.InvariantCulture), float.Parse(w[2], CultureInfo.InvariantCulture)));
-					Engine.Step();
+					Engine.Frames(InputFrames);
 					break;
 				case "hit": Hit(w[1], w[2]); break;
 				case "screen": Screen(); break;
 				case "find": FindObjects(Arg(w, line)); break;
-				case "scene": SceneManager.LoadScene(w[1]); Engine.Step(); break;
+				case "scene": SceneManager.LoadScene(w[1]); Engine.Frames(InputFrames); break;
 				case "quit": return false;
 				default: m_Out.WriteLine("unknown command: " + w[0]); break;
 			}
@@ -57,7 +60,7 @@ namespace Host
 			Toggle t = go.GetComponent<Toggle>();
 			bool done = b != null ? b.Press() : t != null && t.Press();
 			if (!done) m_Out.WriteLine(b == null && t == null ? "nothing to tap at " + path : "not interactable: " + path);
-			Engine.Step();
+			Engine.Frames(InputFrames);
 		}
 
 		void Type(string path, string text)
@@ -66,7 +69,7 @@ namespace Host
 			InputField f = go == null ? null : go.GetComponent<InputField>();
 			if (f == null) { if (go != null) m_Out.WriteLine("no input field at " + path); return; }
 			f.Type(text);
-			Engine.Step();
+			Engine.Frames(InputFrames);
 		}
 
 		void Hit(string path, string tag)
@@ -83,7 +86,7 @@ namespace Host
 			}
 			Collider c = other.GetComponent<Collider>();
 			Engine.DeliverCollision(go, other, c != null && c.isTrigger);
-			Engine.Step();
+			Engine.Frames(InputFrames);
 		}
 
 		/// <summary>What the screen shows: each active Text, Image and Button under a canvas.</summary>
@@ -102,7 +105,7 @@ namespace Host
 				Text text = go.GetComponent<Text>();
 				if (text != null && text.enabled && text.text.Length > 0) m_Out.WriteLine(path + ": \"" + text.text.Replace("\n", "\\n") + "\"");
 				Image img = go.GetComponent<Image>();
-				if (img != null && img.enabled && img.sprite != null)
+				if (img != null && img.enabled && img.sprite != null && go.GetComponent<Selectable>() == null)
 					m_Out.WriteLine(path + ": [image " + img.sprite.name + (img.type == Image.Type.Filled ? " " + img.fillAmount.ToString("0.00", CultureInfo.InvariantCulture) : "") + "]");
 				Selectable s = go.GetComponent<Selectable>();
 				if (s != null && s.enabled)

@@ -1,0 +1,94 @@
+// Test helper: a fresh game world per test, started through the start's own scene builders and
+// driven by the start's commands. The game server stand-in runs in-process for the tests that
+// need it.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net.Http;
+using System.Reflection;
+using System.Threading;
+using Host;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Game.Tests
+{
+	public sealed class World : IDisposable
+	{
+		public readonly string Data;
+		public readonly StringWriter Log = new StringWriter();
+		readonly Commands m_Commands;
+
+		public World(string scene = null, string data = null)
+		{
+			Engine.Reset();
+			ResetStatics();
+			Data = data ?? Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+			Engine.DataFolder = Data;
+			Engine.Language = SystemLanguage.English;
+			UnityEngine.Debug.Output = Log;
+			Scenes.RegisterAll();
+			m_Commands = new Commands(Log);
+			if (scene != null) Engine.LoadSceneNow(scene);
+		}
+
+		/// <summary>Runs the start's commands; returns what they printed.</summary>
+		public string Run(params string[] lines)
+		{
+			int mark = Log.GetStringBuilder().Length;
+			foreach (string l in lines) m_Commands.Run(l);
+			return Log.GetStringBuilder().ToString(mark, Log.GetStringBuilder().Length - mark);
+		}
+
+		public string Screen() { return Run("screen"); }
+
+		public void Dispose()
+		{
+			Engine.Reset();
+			UnityEngine.Debug.Output = Console.Out;
+		}
+
+		/// <summary>Static state of the game's classes back to what a new process has.</summary>
+		static void ResetStatics()
+		{
+			foreach (Type t in typeof(MedalMng).Assembly.GetTypes())
+			{
+				if (t.ContainsGenericParameters || (t.Namespace != null && t.Namespace.StartsWith("UnityEngine"))) continue;
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+					if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
+				if (t.TypeInitializer != null) t.TypeInitializer.Invoke(null, null);
+			}
+		}
+	}
+
+	/// <summary>The game server stand-in on NetworkMgr's Localhost entry, started once per test run.</summary>
+	public static class Server
+	{
+		static bool s_Started;
+		static readonly HttpClient s_Client = new HttpClient();
+
+		public static void Start()
+		{
+			if (s_Started) return;
+			s_Started = true;
+			string data = Path.Combine(Path.GetTempPath(), "game-test-server-" + Guid.NewGuid().ToString("N"));
+			new Thread(() => GameServer.Program.Main(new[] { "--port", "81", "--data", data })) { IsBackground = true }.Start();
+			for (int i = 0; i < 100; i++)
+			{
+				try { Admin(); return; }
+				catch (HttpRequestException) { Thread.Sleep(100); }
+			}
+		}
+
+		/// <summary>The server's event setting (fields of /admin/event: start, end, minutesLeft, ended, new, bonus).</summary>
+		public static string Admin(params string[] fields)
+		{
+			Dictionary<string, string> form = new Dictionary<string, string>();
+			for (int i = 0; i + 1 < fields.Length; i += 2) form[fields[i]] = fields[i + 1];
+			HttpResponseMessage r = s_Client.PostAsync("http://127.0.0.1:81/admin/event", new FormUrlEncodedContent(form)).Result;
+			return r.Content.ReadAsStringAsync().Result;
+		}
+	}
+}
