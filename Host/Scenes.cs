@@ -9,6 +9,7 @@ namespace Host
 		public static void RegisterAll()
 		{
 			Engine.RegisterScene("Title", TitleScene.Build);
+			Engine.RegisterScene("MainGame", MainGameScene.Build);
 		}
 	}
 }
