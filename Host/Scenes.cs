@@ -10,6 +10,11 @@ namespace Host
 		{
 			Engine.RegisterScene("Title", TitleScene.Build);
 			Engine.RegisterScene("MainGame", MainGameScene.Build);
+			Engine.RegisterScene("Gacha", GachaScene.Build);
+			Engine.RegisterScene("MonsterDescription", MonsterDescriptionScene.Build);
+			Engine.RegisterScene("RankingTest", RankingTestScene.Build);
+			// A debug scene that no script loads; the start's "scene PaymentDebug" reaches it.
+			Engine.RegisterScene("PaymentDebug", PaymentDebugScene.Build);
 		}
 	}
 }

@@ -1,0 +1,12 @@
+// Scene "RankingTest": (being written)
+using UnityEngine;
+
+namespace Host
+{
+	public static class RankingTestScene
+	{
+		public static void Build()
+		{
+		}
+	}
+}
