@@ -37,7 +37,8 @@ namespace Host
 				Console.WriteLine("> " + line);
 				if (!commands.Run(line)) break;
 			}
-			PlayerPrefs.Save();
+			// Leaving the start closes the app: the scripts get OnApplicationQuit, as on the device.
+			Application.Quit();
 			return 0;
 		}
 	}

@@ -23,7 +23,8 @@ namespace Host
 			main.Add<TitleSequence>().nameuiprefab = Make.Prefab("NameUI", p => p.Add<NameUI>().nameprefab = NameWindow());
 		}
 
-		static GameObject NameWindow()
+		/// <summary>The name dialog (NameUI's nameprefab), also the options' name change.</summary>
+		internal static GameObject NameWindow()
 		{
 			return Make.Prefab("NameWindow", p =>
 			{

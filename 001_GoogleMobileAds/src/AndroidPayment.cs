@@ -105,6 +105,7 @@ public class AndroidPayment : PaymentInterface
 	//購入
 	public override void ProductBuy(string product, string payload, int num, bool consume)
 	{
+		this.mIsBuyRestore = false;  //購入時の復帰状態
 		SetPayResult(PaymentResult.WAIT);
 		ResultCode = 0;
 

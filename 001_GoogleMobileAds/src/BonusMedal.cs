@@ -7,8 +7,8 @@ public class BonusMedal : IMedalBase {
 	// Use this for initialization
 	void Start () {
         SaveType.val = 0;
-        // Lv starts at 1, so the index runs from 0 upward.
-        SaveTypeIndex.val = Lv - 1;
+        // Bonus medals follow the three exp medals in MedalMng.MedalBonus, so Lv 1 is index 3.
+        SaveTypeIndex.val = Lv + 2;
         // Random sub-index from 0 to 9999.
         SaveTypeSubIndex.val = (int)( Random.value * 10000.0f );
     }

@@ -157,7 +157,7 @@ public class DownloadMgr : MonoBehaviour {
 		// 登録済みの確認
 		if( m_URLList.Exists( ( x )=>{ return x.CompareTo(url) == 0; } ) ) return ;
 
-		int ver = FileVerMgr.GetVersion(url);
+		int ver = FileVerMgr.GetVersionFromURL(url);
 		// A URL whose current version is already cached is never queued, and neither is a
 		// duplicate.
 		if( FileCacheMgr.isExist(url, ver) ) return ;

@@ -147,7 +147,8 @@ public class Enemy : MonoBehaviour
     public void Damage(CryptInt dmg, bool weak, SkillEffectCalcData effdata)
     {
         // A damage call that does not kill plays a hit reaction: state 12 for weak hits, otherwise
-        // DMGTURN. A killing call plays the death motion and grants experience once.
+        // DMGTURN. A killing call plays the death motion and grants experience once; later hits on
+        // a dead boss (state 5 or higher, as in DeadAction) do nothing more.
         if (Damage(dmg) == false) {
             if (weak) {
                 monsterStep.ChangeState(12,effdata);
@@ -156,7 +157,7 @@ public class Enemy : MonoBehaviour
                 monsterStep.ChangeState((int)EMonsterStepState.Dmg,effdata);
             }
         }
-        else
+        else if (state < 5)
         {
             if(monsterData.BaseType == (int)eMonsterBaseType.WV 
                 || monsterData.BaseType == (int)eMonsterBaseType.BD
@@ -181,8 +182,7 @@ public class Enemy : MonoBehaviour
         //ランキングモード修正（ボーナスゲージ削除になったので通常倍率のみ）
         float bonusRate = RankingManager.bonusRate;
 
-        // The bar target is reduced by the float rate. Actual HP below uses the rate truncated to
-        // int, so a rate of 1.5 moves the bar by 1.5× but HP by 1×.
+        // The bar target and the HP below are both reduced by dmg times the rate.
         hp_next -= dmg.val * bonusRate;
         if (hp_next <= 0) {
             hp_next = 0;
@@ -196,7 +196,7 @@ public class Enemy : MonoBehaviour
         }
 
         //HPを減らす
-        enemyHP.val -= dmg.val * (int)bonusRate;
+        enemyHP.val -= (int)(dmg.val * bonusRate);
         bool deadflag = false;
 
         //ランキング時は二桁まで削る

@@ -9,7 +9,7 @@ public class ExpMedal : IMedalBase {
 	// Use this for initialization
 	void Start () {
         SaveType.val = 1;
-        // Same scheme as BonusMedal, but with save type 1.
+        // Exp medals are the first three of MedalMng.MedalBonus, so Lv 1 is index 0.
         SaveTypeIndex.val = Lv - 1;
         SaveTypeSubIndex.val = (int)( Random.value * 10000.0f );
     }

@@ -202,8 +202,8 @@ public class FileLoadMgr : MonoBehaviour {
 			m_LoadObj.Add( addObj );
 			m_LoadCount.Add( 1 );
 		} else {
-			// The count for a reused slot is left at 0, so one Unload without force releases it.
 			m_LoadObj[id] = addObj;
+			m_LoadCount[id] = 1;
 		}
 		// The list never shrinks, so m_LoadObjNum stays the upper bound for ids.
 		m_LoadObjNum = m_LoadObj.Count;
@@ -247,6 +247,7 @@ public class FileLoadMgr : MonoBehaviour {
 			m_LoadCount.Add( 1 );
 		} else {
 			m_LoadObj[id] = addObj;
+			m_LoadCount[id] = 1;
 		}
 		m_LoadObjNum = m_LoadObj.Count;
 		m_LoadCheck = true;

@@ -157,7 +157,6 @@ public class GachaMain : MonoBehaviour
 		// Order per frame: Check may request a change, then Exit of the old state, Init of the new
 		// one, and Exec of whichever state is now current. A change requested inside Exec or a
 		// button callback waits for the next frame's Check.
-		m_ChangeStateRequest = false;
 		ExecState(SubState.Check);
 		if( m_ChangeStateRequest )
 		{
@@ -365,11 +364,13 @@ public class GachaMain : MonoBehaviour
 				}
 			);
 			// m_GachaRequest is cleared first, because ExecGacha returns early while it is set.
+			// もう一回：メニューに戻り、コインガチャと同じく払って引く（コインが足りなければ戻るだけ）
 			m_ResultView.gachaRetryBtn.GetComponent<Button>().onClick.AddListener(() => 
 				{ 
 					Debug.Log("Gacha");
 					m_GachaRequest = false;
-					ExecGacha(1);
+					ChangeState( State.Menu );
+					m_GachaMain.RetryGacha();
 				}
 			);
 
@@ -427,7 +428,8 @@ public class GachaMain : MonoBehaviour
 	{
 		m_Monster.DestroyMonster();
 		Destroy(m_ResultView.gameObject);
-		m_GachaMain.UIView(true);
+		// もう一回で次を引いている時はメニューを出さない
+		m_GachaMain.UIView(!m_GachaRequest);
 	}
 
 	void StateGachaResult( SubState subState )

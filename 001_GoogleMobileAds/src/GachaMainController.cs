@@ -254,6 +254,14 @@ public class GachaMainController : MonoBehaviour {
 		m_View.gameObject.SetActive(false);
 
 	}
+	// 結果画面のもう一回：コインガチャボタンが押せる時だけ同じ処理
+	public void RetryGacha()
+	{
+		if( m_View.coinGachaBtn.GetComponent<Button>().interactable )
+		{
+			OnCoinGacha();
+		}
+	}
 	void OnRealMoneyGacha()
 	{
 		if( purchaseItem != 0 )

@@ -6,15 +6,6 @@ using UnityEngine;
 
 // ゲームセーブ
 public class GameSaveFile : LocalFileBase {
-	#region データセーブ順番用変数
-	private int bunsanIndex;			// 分散セーブの進行状況
-	/// <summary>
-	/// Steps run one per Write call to spread a save over frames; order is plain file, encrypted
-	/// file, then temporary copy.
-	/// </summary>
-	private System.Action[] bunsanWrite;// 分散書き込み
-	#endregion
-
 	#region コンストラクタ/デストラクタ
 	public GameSaveFile () {
 		FileName = "tds.dat";

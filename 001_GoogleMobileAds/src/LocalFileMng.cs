@@ -136,6 +136,12 @@ public class LocalFileMng : MonoBehaviour
 
 	static public void DeleteFile()
 	{
+		if (instance != null)
+		{
+			instance.baseSave.DeleteFile();
+			instance.gameSave.DeleteFile();
+			instance.monsterSave.DeleteFile();
+		}
 	}
 
 

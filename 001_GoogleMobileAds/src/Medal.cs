@@ -56,8 +56,8 @@ public class Medal : IMedalBase {
             state++;
             break;
         case 2:
-            transform.position += movvec;
             Vector3 prevpos = rigidbody.position;
+            transform.position += movvec;
             // The Rigidbody is synced to the moved transform so the ray can run from the old
             // position to the new one.
             rigidbody.position = transform.position;

@@ -778,12 +778,14 @@ public class MedalMng : MonoBehaviour {
 			TyusenRate [4] = 50;
 		}
 
-		// rnd is an integer from 0 to 999. The tier is the first whose rate is not below it,
-		// otherwise tier 0, and one monster of that rarity is then drawn at random.
+		// rnd is an integer from 0 to 999. The tier is the first whose running sum of rates is
+		// above it (each row sums to 1000), and one monster of that rarity is then drawn at random.
 		float rnd = Random.Range (0, 1000);
+		int rateTotal = 0;
 
 		for( int i=0; i<5; i++ ){
-			if (rnd <= TyusenRate [i]) {
+			rateTotal += TyusenRate [i];
+			if (rnd < rateTotal) {
 				getStatue =i;
 				break;
 			}

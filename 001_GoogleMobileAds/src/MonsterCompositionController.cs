@@ -204,8 +204,8 @@ public class MonsterCompositionController : MonoBehaviour
 	//レベルアップ画像の表示及び非表示
 	void SetLvVisible(bool visible) {
 		if (m_View != null) {
-			m_View.levelUpImage.gameObject.SetActive(!visible);
-			m_View.levelMaxImage.gameObject.SetActive(visible);
+			m_View.levelUpImage.gameObject.SetActive(visible);
+			m_View.levelMaxImage.gameObject.SetActive(!visible);
 			//こっちは現在表示してる状態を制御してる
 			m_LvFlag  = visible;
 		}

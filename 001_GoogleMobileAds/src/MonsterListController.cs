@@ -259,21 +259,21 @@ public class MonsterListController : MonoBehaviour
     // ここから怪物リストのソート
     int RaritySort(MonsterStatus.SInfo a, MonsterStatus.SInfo b)
     {
-        int result = 1;
+        int result = a.Data.Rarity == b.Data.Rarity ? 0 : 1;
 
         if(a.Data.Rarity > b.Data.Rarity)
             return -1;
         return result;
     }
     /// <summary>
-    /// Descending by level; equal levels return 1.
+    /// Descending by level.
     /// </summary>
     int LevelSort(MonsterStatus.SInfo a, MonsterStatus.SInfo b)
     {
         int result = 1;
 
         if(a.Level.val == b.Level.val)
-            return result;
+            return 0;
         if(a.Level.val > b.Level.val)
             return -1;
         return result;
@@ -283,7 +283,7 @@ public class MonsterListController : MonoBehaviour
     /// </summary>
     int AtkSort(MonsterStatus.SInfo a, MonsterStatus.SInfo b)
     {
-        int result = 1;
+        int result = a.Atk.val == b.Atk.val ? 0 : 1;
 
         if(a.Atk.val > b.Atk.val)
             return -1;
@@ -294,7 +294,7 @@ public class MonsterListController : MonoBehaviour
     /// </summary>
     int IDSort(MonsterStatus.SInfo a, MonsterStatus.SInfo b)
     {
-        int result = 1;
+        int result = a.Data.MonsterNo == b.Data.MonsterNo ? 0 : 1;
 
         if(a.Data.MonsterNo > b.Data.MonsterNo)
             return -1;

@@ -19,8 +19,8 @@ public class PaymentDebugUI : MonoBehaviour
 	string ReceiptURL = string.Empty;
 
 	/// <summary>
-	/// ProductListUpdate indexes this array by item position, so it needs at least GetItemListNum
-	/// entries.
+	/// ProductListUpdate indexes this array by item position, up to its length (the debug list set by
+	/// DebugMode has more items).
 	/// </summary>
 	SProductDat[] ProductList = new SProductDat[]{
 		new SProductDat("com.dalvador.paymenttest.item1",true),
@@ -204,7 +204,7 @@ public class PaymentDebugUI : MonoBehaviour
 		}
 		
 		//データ作成
-		for(int i=0;i<PaymentManager.GetItemListNum();i++)
+		for(int i=0;i<PaymentManager.GetItemListNum() && i<ProductList.Length;i++)
 		{
 			GameObject btn = Instantiate(btnprefab);
 			btn.transform.SetParent(ItemParent.transform);

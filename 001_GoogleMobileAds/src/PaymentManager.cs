@@ -292,8 +292,8 @@ public class PaymentManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// This debug hook and those below are empty or return fixed values: the start and result debug
-	/// codes report 1, the rest false or 0.
+	/// This debug hook and those below (but DebugLogOn) are empty or return fixed values: the start
+	/// and result debug codes report 1, the rest false or 0.
 	/// </summary>
 	public static void PostDebugMode( bool flg )
 	{
@@ -311,6 +311,9 @@ public class PaymentManager : MonoBehaviour
 	}
 	public static void DebugLogOn()
 	{
+		if( instance && instance.mPayment != null ){
+			instance.mPayment.DebugLogOn();
+		}
 	}
 //	デバッグ用ログ
 	public static void SetDebugLog( string log )

@@ -151,7 +151,8 @@ public class RankingManager : MonoBehaviour
             int minuits = Math.Max(span.Minutes, 0);
             int seconds = Math.Max(span.Seconds, 0);
 
-            m_IsEntryEventFinished = day <= 0 && hour <= 0 && minuits <= 0 && seconds <= 0;
+            // サーバーが終了を返したら(SendPoint/UpdateRanking)時計で戻さない
+            m_IsEntryEventFinished |= day <= 0 && hour <= 0 && minuits <= 0 && seconds <= 0;
         }
     }
 

@@ -96,8 +96,8 @@ public class RankingUI : MonoBehaviour {
 			remainingTimeString = string.Format(remainingTimeString, remainingHour, remainingMinute, remainingSecond);
 			m_RemainingTimeText.text = remainingTimeString;
 
-			//残り時間ないので、開催期間終了表示
-			if (remainingTime.TotalSeconds < 0) {
+			//残り時間ないので、開催期間終了表示（"event"はランキングウィンドウにだけある）
+			if (remainingTime.TotalSeconds < 0 && m_RankingWindow != null) {
 				Text eventText = Util.Find(m_RankingWindow.transform, "event").GetComponentInChildren<Text>();
 				eventText.text = TextManager.GetText(TextTag.EventFinish);
 				eventText.color = m_TextColorTable[1];  //赤色に
@@ -391,6 +391,7 @@ public class RankingUI : MonoBehaviour {
 				rewardItem.SetParent(parent, false);
 				rewardItem.name = name;
 			}
+			rewardItem.gameObject.SetActive(true);
 
 			Vector3 rewardListPos = rewardItem.localPosition;
 			// Rows stack downward one row height apart in dictionary order, which is the order in
@@ -431,7 +432,6 @@ public class RankingUI : MonoBehaviour {
 			SetRewardText(rewardCoinMastList, rewardMonsterMastList, rewardItem);
 			SetRewardRarityIcon(rewardMonsterMastList, rewardItem);
 
-			rewardItem.gameObject.SetActive(true);
 			ranking++;
 		}
 	}
@@ -458,9 +458,7 @@ public class RankingUI : MonoBehaviour {
 			//レアリティのアイコン入れ
 			int rarityType = rewardMonsters[i].rarity;
 			rarityIconPlate.GetComponentInChildren<Image>().sprite = m_RarityIconBuf[rarityType];
-			// All monster counts are written to the first Text under the prize, so with several
-			// monsters the last count written is the one shown.
-			Text monsterNum = prize.GetComponentInChildren<Text>();
+			Text monsterNum = rarityIconPlate.GetComponentInChildren<Text>();
 			monsterNum.text = "×" + rewardMonsters[i].monsterNum;
 		}
 
@@ -562,8 +560,6 @@ public class RankingUI : MonoBehaviour {
 			m_RankingWindow.name = m_PrefRankingWindow.name;
 			m_RankingRewardListWindow = Util.Find(m_RankingWindow.transform, "reward").gameObject;
 		}
-		// Kept inactive while being rebuilt and refilled, then shown once at the end.
-		m_RankingWindow.SetActive(false);
 
 		//ランキングリストを作成
 		CreateRankingList();
@@ -616,14 +612,12 @@ public class RankingUI : MonoBehaviour {
 	public void OpenEntryRankingWindow() {
 		m_EntryRankingWindow = Instantiate(m_PrefEntryRankingWindow);
 		m_EntryRankingWindow.transform.SetParent(transform, false);
-		m_EntryRankingWindow.SetActive(false);
 		m_EntryRankingWindow.name = m_PrefEntryRankingWindow.name;
 
 		//ランキング報酬リストを作成
 		Transform rankingRewardTrans = Util.Find(m_EntryRankingWindow.transform, "list");
 		CreateRankingRewardList(rankingRewardTrans);
 
-		// Activated before the remaining texts are set; the reward list is built while inactive.
 		m_EntryRankingWindow.SetActive(true);
 
 		//再度作成でデータが消えるのを防き、毎秒取得する用
@@ -686,8 +680,8 @@ public class RankingUI : MonoBehaviour {
 		// window.
 		if (m_RankingRewardListWindow != null) {
 			Transform scrollListTrans = Util.Find(m_RankingRewardListWindow.transform, "list");
-			CreateRankingRewardList(scrollListTrans);
 			m_RankingRewardListWindow.SetActive(true);
+			CreateRankingRewardList(scrollListTrans);
 		}
 	}
 

@@ -118,7 +118,8 @@ public class ServiceMng : MonoBehaviour
         string url = "User/userregist.php";
         WebAct web = WebAct.Create();
         web.SetURL(url);
-        web.AddField("userid", FirebaseID());
+        // 登録(Login.unityRegist)と同じIDで送る
+        web.AddField("userid", SystemInfo.deviceUniqueIdentifier);
         web.AddField("provider", GetLoginClass().Provider);
         web.AddField("name", name);
         web.AddField("test", 0);

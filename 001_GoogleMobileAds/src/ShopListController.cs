@@ -64,6 +64,12 @@ public class ShopListController : MonoBehaviour
 
         m_TagSelect = true;
 
+        // 再起動後の同じ日は日付更新チェックで作られないのでここで作る
+        if (ShopManager.Instance().GetSpecialShopList().Count == 0)
+        {
+            ShopManager.Instance().CreateMonster();
+        }
+
         // リスト更新
         UpdateList();
 
@@ -297,7 +303,7 @@ public class ShopListController : MonoBehaviour
             if (m_TagSelect == true)
             {
                 // 日付更新チェック
-                if (ShopManager.DayTime.Day == System.DateTime.Now.Day)
+                if (ShopManager.DayTime.Date == System.DateTime.Now.Date)
                 {
                     System.DateTime lestTime = System.DateTime.Now;
 

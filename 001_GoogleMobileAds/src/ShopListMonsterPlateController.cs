@@ -90,7 +90,7 @@ public class ShopListMonsterPlateController : MonoBehaviour
         }
 
         // 購入可能モンスターがあるかチェック
-        if (ShopManager.GetTimeStamp(m_Index + 3).Day != System.DateTime.Now.Day)
+        if (ShopManager.GetTimeStamp(m_Index + 3).Date != System.DateTime.Now.Date)
         {
             // 金額を再設定
             m_View.coinText.text = "" + m_Price;
@@ -114,8 +114,9 @@ public class ShopListMonsterPlateController : MonoBehaviour
         int number = MedalMng.GetTotalMedalNum();
         if (number < m_Price)
         {
-            // ボタンを選択不能にする
+            // ボタンを選択不能にする(コインが足りるとUpdateで選択できるようになるので購入処理は登録しておく)
             m_View.buyBtn.interactable = false;
+            Util.SetButtonClickListener(m_View.buyBtn, OnMonsterBuy);
         }
         else
         {

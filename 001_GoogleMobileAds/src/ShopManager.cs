@@ -291,7 +291,7 @@ public class ShopManager : MonoBehaviour
         List<MonsterData> monsterList = new List<MonsterData>(3);
 
         // 日付が狂っているか
-        if (DayTime.Day != DateTime.Now.Day)
+        if (DayTime.Date != DateTime.Now.Date)
         {
             // 判定用
             bool get_check = false;

@@ -175,7 +175,7 @@ public class Shower : MonoBehaviour
     void Start()
     {
         // Read once at start; getChoice replaces any pick with an index above it by the plain
-        // medal 0.
+        // medal 0 (-1: all four slots are full, every pick stays).
         slotEmpty = MonsterStatus.EmptySlot();
     }
 
@@ -310,7 +310,7 @@ public class Shower : MonoBehaviour
                 break;
             }
         }
-        if (ret > slotEmpty)
+        if (slotEmpty >= 0 && ret > slotEmpty)
         {
             ret = 0;
         }

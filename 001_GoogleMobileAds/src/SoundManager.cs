@@ -200,9 +200,8 @@ public class SoundManager : MonoBehaviour {
 		// Lerps from the current volume, not the start volume, so the fade eases out; e.g. base 1s
 		// at half time moves halfway toward 0 each frame.
 		m_SrcBGM.volume = Mathf.Lerp(m_SrcBGM.volume, 0f, 1.0f - (m_BGMFadeSec / m_BGMFadeSecBase));
-		// Only a fade that has not yet advanced this frame reaches the Stop below; the fade ends
-		// when the timer hits 0 and the next frame returns true.
-		if (m_BGMFadeSec < m_BGMFadeSecBase) {
+		// The track stops in the frame the timer hits 0; the next frame returns true.
+		if (m_BGMFadeSec > 0f) {
 			return false;
 		}
 		m_SrcBGM.Stop();

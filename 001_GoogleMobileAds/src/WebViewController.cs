@@ -52,10 +52,9 @@ public class WebViewController : UIBehaviour {
 	}
 	void Update()
 	{
-		// A back press while in GACHALIST focus hides the page and restores focus.
-		// closeButtonDelegate is not called on this path.
+		// A back press while in GACHALIST focus closes the page as the close button does.
 		if (TouchManager.BackBtn (TouchManager.Focus.GACHALIST)) {
-			this.OnDestroy();
+			this.OnCloseButtonClick();
 			return;
 		}
 

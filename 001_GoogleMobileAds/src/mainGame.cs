@@ -56,7 +56,7 @@ public class MainGame : MonoBehaviour {
                 // State 1 waits for the dialog; the callback moves to 2 to quit, or back to 0
                 // after restarting periodic saves.
                 backstate++;
-                UIMessageWindow.OpenMiniYesNo(string.Empty, "ゲームを終了しますか?", (bool ok) => {
+                UIMessageWindow.OpenMiniYesNo(string.Empty, TextManager.GetText(TextTag.ApplicationCloseText), (bool ok) => {
                     if(ok){ backstate = 2; }
                     else { LocalFileMng.GameSaveStart(); backstate = 0; }
                     UIMessageWindow.Close();

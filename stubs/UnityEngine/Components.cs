@@ -222,7 +222,7 @@ namespace UnityEngine
 		public override bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
 		{
 			hitInfo = default(RaycastHit);
-			if (!enabled) return false;
+			if (!enabled || ray.direction.sqrMagnitude == 0f) return false;
 			Transform t = transform;
 			Vector3 o = t.InverseTransformPoint(ray.origin) - center;
 			Vector3 d = t.InverseTransformPoint(ray.origin + ray.direction) - center - o;

@@ -80,7 +80,12 @@ namespace UnityEngine
 			Run(() => DoLoad(name, mode));
 		}
 
-		public static void Touch(Vector2 screenPoint) { Input.Press(screenPoint); }
+		/// <summary>A touch on the game view, on no UI element: the EventSystem drops its selection, as a press over no selectable does.</summary>
+		public static void Touch(Vector2 screenPoint)
+		{
+			Input.Press(screenPoint);
+			if (EventSystems.EventSystem.current != null) EventSystems.EventSystem.current.SetSelectedGameObject(null);
+		}
 		public static void PressBack() { Input.PressKey(KeyCode.Escape); }
 
 		/// <summary>The physics' part: object collides with (or enters the trigger of) a tagged object,
@@ -106,28 +111,49 @@ namespace UnityEngine
 			return list;
 		}
 
-		/// <summary>"Root/Child/..." of an object.</summary>
+		/// <summary>"Root/Child/..." of an object; a name that several siblings share gets its
+		/// place among them ("Plate(Clone)[2]" is the second).</summary>
 		public static string PathOf(GameObject go)
 		{
-			string p = go.name;
-			for (Transform t = go.transform.m_Parent; t != null; t = t.m_Parent) p = t.name + "/" + p;
+			string p = null;
+			for (Transform t = go.transform; t != null; t = t.m_Parent)
+			{
+				List<GameObject> same = Siblings(t.m_Parent, t.name);
+				string part = same.Count > 1 ? t.name + "[" + (same.IndexOf(t.gameObject) + 1) + "]" : t.name;
+				p = p == null ? part : part + "/" + p;
+			}
 			return p;
 		}
 
-		/// <summary>The object at a path from a root; an active one first.</summary>
+		static List<GameObject> Siblings(Transform parent, string name)
+		{
+			List<GameObject> list = new List<GameObject>();
+			if (parent == null) { foreach (GameObject r in Roots()) if (r.name == name) list.Add(r); }
+			else foreach (Transform c in parent.m_Children) if (c.name == name && !c.gameObject.m_Destroyed) list.Add(c.gameObject);
+			return list;
+		}
+
+		/// <summary>The object at a path from a root (as PathOf writes it); an active one first.</summary>
 		public static GameObject FindPath(string path)
 		{
-			GameObject inactive = null;
-			string[] parts = path.Split(new[] { '/' }, 2);
-			foreach (GameObject root in Roots())
+			List<GameObject> found = new List<GameObject> { null };
+			foreach (string raw in path.Split('/'))
 			{
-				if (root.name != parts[0]) continue;
-				Transform t = parts.Length == 1 ? root.transform : root.transform.Find(parts[1]);
-				if (t == null) continue;
-				if (t.gameObject.activeInHierarchy) return t.gameObject;
-				if (inactive == null) inactive = t.gameObject;
+				string name = raw;
+				int index = 0;
+				int b = raw.LastIndexOf('[');
+				if (b > 0 && raw.EndsWith("]") && int.TryParse(raw.Substring(b + 1, raw.Length - b - 2), out index)) name = raw.Substring(0, b);
+				List<GameObject> next = new List<GameObject>();
+				foreach (GameObject at in found)
+				{
+					List<GameObject> same = Siblings(at == null ? null : at.transform, name);
+					if (index > 0) { if (index <= same.Count) next.Add(same[index - 1]); }
+					else next.AddRange(same);
+				}
+				found = next;
 			}
-			return inactive;
+			GameObject active = found.Find(g => g.activeInHierarchy);
+			return active ?? (found.Count > 0 ? found[0] : null);
 		}
 
 		/// <summary>Destroys every object and forgets the scenes (tests start from here).</summary>
@@ -191,7 +217,13 @@ namespace UnityEngine
 
 		static List<T> Take<T>(List<T> list) { List<T> r = new List<T>(list); list.Clear(); return r; }
 
-		static bool Runs(MonoBehaviour mb) { return !mb.m_Destroyed && mb.m_Awoken && mb.m_Enabled && mb.gameObject.activeInHierarchy; }
+		// A behaviour whose object is to be destroyed at the end of the frame gets no more messages.
+		static bool Runs(MonoBehaviour mb)
+		{
+			if (mb.m_Destroyed || mb.m_DestroyQueued || !mb.m_Awoken || !mb.m_Enabled || !mb.gameObject.activeInHierarchy) return false;
+			for (Transform t = mb.transform; t != null; t = t.m_Parent) if (t.gameObject.m_DestroyQueued) return false;
+			return true;
+		}
 
 		static void Phase(List<MonoBehaviour> live, string message)
 		{

@@ -164,7 +164,11 @@ namespace UnityEngine
 			{
 				// inverse of Euler(): Y * X * Z
 				double sinx = 2.0 * (w * x - y * z);
-				double ex = Math.Abs(sinx) >= 1 ? Math.PI / 2 * Math.Sign(sinx) : Math.Asin(sinx);
+				// X at +-90 degrees (gimbal lock): Y and Z turn about the same axis; as the engine
+				// does, Z is 0 and Y holds the turn.
+				if (Math.Abs(sinx) > 0.99999)
+					return new Vector3(Wrap(Math.PI / 2 * Math.Sign(sinx)), Wrap(Math.Atan2(2.0 * (w * y - x * z), 1 - 2.0 * (y * y + z * z))), 0f);
+				double ex = Math.Asin(sinx);
 				double ey = Math.Atan2(2.0 * (w * y + x * z), 1 - 2.0 * (x * x + y * y));
 				double ez = Math.Atan2(2.0 * (w * z + x * y), 1 - 2.0 * (x * x + z * z));
 				return new Vector3(Wrap(ex), Wrap(ey), Wrap(ez));

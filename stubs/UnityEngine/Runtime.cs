@@ -272,6 +272,9 @@ namespace UnityEngine
 				if (cur is IEnumerator) { m_Stack.Push((IEnumerator)cur); continue; }
 				if (cur is WaitForSeconds) m_WaitUntil = Time.time + ((WaitForSeconds)cur).m_Seconds;
 				m_Wait = cur;
+				// Resumed in the order they yielded, as the engine does (one started inside another runs on first).
+				m_Owner.m_Coroutines.Remove(this);
+				m_Owner.m_Coroutines.Add(this);
 				return;
 			}
 		}

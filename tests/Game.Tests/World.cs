@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Net.Http;
 using System.Reflection;
+using System.Reflection.Emit;
 using System.Threading;
 using Host;
 using UnityEngine;
@@ -58,7 +59,13 @@ namespace Game.Tests
 				if (t.ContainsGenericParameters || (t.Namespace != null && t.Namespace.StartsWith("UnityEngine"))) continue;
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 					if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
-				if (t.TypeInitializer != null) t.TypeInitializer.Invoke(null, null);
+				if (t.TypeInitializer == null) continue;
+				// The static initializers run again (reflection's Invoke on a type initializer does not).
+				DynamicMethod m = new DynamicMethod("cctor", null, Type.EmptyTypes, t.Module, true);
+				ILGenerator il = m.GetILGenerator();
+				il.Emit(OpCodes.Call, t.TypeInitializer);
+				il.Emit(OpCodes.Ret);
+				((Action)m.CreateDelegate(typeof(Action)))();
 			}
 		}
 	}
@@ -73,6 +80,8 @@ namespace Game.Tests
 		{
 			if (s_Started) return;
 			s_Started = true;
+			try { Admin(); return; }
+			catch (HttpRequestException) { }
 			string data = Path.Combine(Path.GetTempPath(), "game-test-server-" + Guid.NewGuid().ToString("N"));
 			new Thread(() => GameServer.Program.Main(new[] { "--port", "81", "--data", data })) { IsBackground = true }.Start();
 			for (int i = 0; i < 100; i++)
