@@ -1,6 +1,6 @@
 // The managers that the first scene holds and that keep themselves across scene loads
-// (DontDestroyOnLoad). Each scene holds them too, so that a scene started on its own works; a
-// copy made while the first ones live destroys itself, as the scripts do.
+// (DontDestroyOnLoad). A scene started on its own (the start's "scene" command, a test) makes them
+// too; a scene loaded while they live doesn't make them again.
 using UnityEngine;
 using UnityEngine.EventSystems;
 
@@ -11,10 +11,11 @@ namespace Host
 		public static void Managers()
 		{
 			Make.Root("EventSystem").Add<EventSystem>();
+			Make.Root("TouchManager").Add<TouchManager>();
+			if (Make.Kept("NetworkMgr")) return;
 			Make.Root("NetworkMgr").Add<NetworkMgr>().serverType = NetworkMgr.eServerType.Localhost;
 			Make.Root("LocalFileMng").Add<LocalFileMng>();
 			Make.Root("TextManager").Add<TextManager>();
-			Make.Root("TouchManager").Add<TouchManager>();
 			Make.Root("Config").Add<Config>();
 
 			GameObject service = Make.Root("ServiceMng");

@@ -15,7 +15,8 @@ namespace Host
 
 		public static void Build()
 		{
-			Make.Root("Stage").Add<Stage>();
+			// The stage loop lives on the board's stage object.
+			(GameObject.Find("Stage") ?? Make.Root("Stage")).Add<Stage>();
 
 			GameObject monsterMain = MonsterMainPrefab();
 

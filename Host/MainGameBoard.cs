@@ -22,7 +22,7 @@ namespace Host
 		public static void Build()
 		{
 			Make.Root("MainGame").Add<MainGame>();
-			Make.Root("Status").Add<Status>();
+			if (!Make.Kept("Status")) Make.Root("Status").Add<Status>();
 
 			GameObject cam = Make.Root("GameCamera");
 			cam.tag = "MainCamera";

@@ -16,9 +16,12 @@ namespace Host
 			Make.Root("SoundManager").Add<SoundManager>();
 			Make.Root("SEManager").Add<SEManager>();
 
-			GameObject banner = Make.Root("MelletiaBanner");
-			banner.Add<MelletiaAd>();
-			banner.Add<MelletiaBannerView>();
+			if (!Make.Kept("MelletiaBanner"))
+			{
+				GameObject banner = Make.Root("MelletiaBanner");
+				banner.Add<MelletiaAd>();
+				banner.Add<MelletiaBannerView>();
+			}
 
 			GameObject debug = Make.Canvas("GameDebug");
 			DebugMode mode = debug.Add<DebugMode>();

@@ -14,7 +14,7 @@ namespace Host
 
 		public static void Build()
 		{
-			Make.Root("MonsterStatus").Add<MonsterStatus>(s =>
+			if (!Make.Kept("MonsterStatus")) Make.Root("MonsterStatus").Add<MonsterStatus>(s =>
 			{
 				s.prefMonsterAcquisition = AcquisitionPrefab();
 				s.prefMonsterComposition = CompositionPrefab();

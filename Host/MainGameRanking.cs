@@ -22,7 +22,7 @@ namespace Host
 		}
 
 		/// <summary>The RankingManager (a second copy destroys itself).</summary>
-		public static void Manager() { Make.Root("RankingManager").Add<RankingManager>(); }
+		public static void Manager() { if (!Make.Kept("RankingManager")) Make.Root("RankingManager").Add<RankingManager>(); }
 
 		/// <summary>RankingUI with its window, row, reward-tier and result prefabs and its icons.</summary>
 		public static GameObject RankingUIPrefab()

@@ -11,6 +11,7 @@ namespace Host
 	{
 		public static void Build()
 		{
+			if (Make.Kept("PaymentManager")) return;
 			Payment();
 			Make.Root("IapMng").Add<IapMng>();
 			Make.Root("ShopManager").Add<ShopManager>();

@@ -20,6 +20,14 @@ namespace Host
 			}
 		}
 
+		/// <summary>Whether a manager of this name is already kept across scene loads (DontDestroyOnLoad):
+		/// then the scene being loaded doesn't make it again. A scene started on its own makes it.</summary>
+		public static bool Kept(string name)
+		{
+			foreach (GameObject r in Engine.Roots()) if (r.name == name && r.scene.name == "DontDestroyOnLoad") return true;
+			return false;
+		}
+
 		/// <summary>A root object of the scene being built.</summary>
 		public static GameObject Root(string name) { return new GameObject(name); }
 

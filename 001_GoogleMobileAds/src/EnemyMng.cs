@@ -128,7 +128,7 @@ public class EnemyMng : MonoBehaviour {
     public static void Damage(CryptInt dmg, float delay) {
         if(instance != null && instance.enemy != null ){
             instance.weakDamage(dmg, delay);
-            // Ranking points are added when the attack is made, before a delayed hit lands.
+            // Ranking points are added when the hit lands, not when a delayed number appears.
             RankingManager.AddPoint(dmg.val);
         }
     }
@@ -281,7 +281,6 @@ public class EnemyMng : MonoBehaviour {
                 SDamageDelay tmp = dmgDelay[i];
                 tmp.delay -= TimeMng.DeltaTime(TimeMng.Type.BATTLE);
                 if(tmp.delay <= 0){
-                    if(enemy != null){ enemy.Damage(new CryptInt(tmp.dmg), true, null); }
                     DamageFlash();
                     SoundManager.PlaySE("ATTACK", false);
                     BattleUI.DamageReq(tmp.dmg, false, 2);
@@ -351,14 +350,14 @@ public class EnemyMng : MonoBehaviour {
 
     // 敵ダメージ
     private void weakDamage(CryptInt dmg, float delay) {
-        // A delayed hit lands (HP, flash, sound and damage number) when its delay has passed.
+        // HP drops immediately; only the flash, sound and damage number wait for the delay.
+        enemy.Damage(dmg, true, null);
         if(delay > 0){
             SDamageDelay tmp = new SDamageDelay();
             tmp.dmg = dmg.val;
             tmp.delay = delay;
             dmgDelay.Add(tmp);
         } else {
-            enemy.Damage(dmg, true, null);
             DamageFlash();
             SoundManager.PlaySE("ATTACK", false);
             BattleUI.DamageReq(dmg.val, false, 2);

@@ -99,7 +99,13 @@ public class GameUI : MonoBehaviour {
 	// スロットのモンスターのサムネイル（入れ替えたモンスターのゲージも出す）
 	public static void SetMonsterThumnail( int slot, int monsterID ){
 		if( instance != null ){
-			instance.thumbnails[slot].Init( monsterID );
+			if( MonsterTbl.Instance.GetData( monsterID ) == null ){
+				// 空いたスロットは空のサムネイルに作り直す
+				Destroy( instance.thumbnails[slot].gameObject );
+				instance.thumbnails[slot] = instance.makeThumbnail( slot );
+			}else{
+				instance.thumbnails[slot].Init( monsterID );
+			}
 			instance.setWeakGauge();
 		}
 	}
@@ -112,6 +118,15 @@ public class GameUI : MonoBehaviour {
 		if( instance != null ){ instance.backGame(); }
 	}
 
+	// スロットのサムネイル生成
+	MonsterThumbnailController makeThumbnail( int slot ){
+		MonsterThumbnailController thumb = Util.InstantiateChild( thumbnailRoots[slot], prefThumbnail ).GetComponent<MonsterThumbnailController>();
+		thumb.SetFrameColor( slot );
+		// サムネイルを押すとそのスロットの編成（モンスター一覧）を開く
+		thumb.SetSelectDelegate( OnMonsterList, slot );
+		return thumb;
+	}
+
 	//----------------------------------------------------
 	// 生成時処理
 	//----------------------------------------------------
@@ -120,10 +135,7 @@ public class GameUI : MonoBehaviour {
 
 		thumbnails = new MonsterThumbnailController[thumbnailRoots.Length];
 		for( int i = 0; i < thumbnailRoots.Length; i++ ){
-			thumbnails[i] = Util.InstantiateChild( thumbnailRoots[i], prefThumbnail ).GetComponent<MonsterThumbnailController>();
-			thumbnails[i].SetFrameColor( i );
-			// サムネイルを押すとそのスロットの編成（モンスター一覧）を開く
-			thumbnails[i].SetSelectDelegate( OnMonsterList, i );
+			thumbnails[i] = makeThumbnail( i );
 			weakGauges[i].fillAmount = 0.0f;
 		}
 

@@ -215,9 +215,6 @@ public class MelletiaBannerView : MonoBehaviour
 	//! 破棄処理
     void OnDestroy()
     {
-        // 重複で破棄された方はバナーを作っていない
-        if( this != s_Instance )  return;
-
         // AdMob用の非表示化
         m_BannerView.Hide();
         

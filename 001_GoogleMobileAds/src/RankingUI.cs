@@ -391,7 +391,6 @@ public class RankingUI : MonoBehaviour {
 				rewardItem.SetParent(parent, false);
 				rewardItem.name = name;
 			}
-			rewardItem.gameObject.SetActive(true);
 
 			Vector3 rewardListPos = rewardItem.localPosition;
 			// Rows stack downward one row height apart in dictionary order, which is the order in
@@ -432,6 +431,7 @@ public class RankingUI : MonoBehaviour {
 			SetRewardText(rewardCoinMastList, rewardMonsterMastList, rewardItem);
 			SetRewardRarityIcon(rewardMonsterMastList, rewardItem);
 
+			rewardItem.gameObject.SetActive(true);
 			ranking++;
 		}
 	}
@@ -560,6 +560,8 @@ public class RankingUI : MonoBehaviour {
 			m_RankingWindow.name = m_PrefRankingWindow.name;
 			m_RankingRewardListWindow = Util.Find(m_RankingWindow.transform, "reward").gameObject;
 		}
+		// Kept inactive while being rebuilt and refilled, then shown once at the end.
+		m_RankingWindow.SetActive(false);
 
 		//ランキングリストを作成
 		CreateRankingList();
@@ -612,12 +614,14 @@ public class RankingUI : MonoBehaviour {
 	public void OpenEntryRankingWindow() {
 		m_EntryRankingWindow = Instantiate(m_PrefEntryRankingWindow);
 		m_EntryRankingWindow.transform.SetParent(transform, false);
+		m_EntryRankingWindow.SetActive(false);
 		m_EntryRankingWindow.name = m_PrefEntryRankingWindow.name;
 
 		//ランキング報酬リストを作成
 		Transform rankingRewardTrans = Util.Find(m_EntryRankingWindow.transform, "list");
 		CreateRankingRewardList(rankingRewardTrans);
 
+		// Activated before the remaining texts are set; the reward list is built while inactive.
 		m_EntryRankingWindow.SetActive(true);
 
 		//再度作成でデータが消えるのを防き、毎秒取得する用
@@ -680,8 +684,8 @@ public class RankingUI : MonoBehaviour {
 		// window.
 		if (m_RankingRewardListWindow != null) {
 			Transform scrollListTrans = Util.Find(m_RankingRewardListWindow.transform, "list");
-			m_RankingRewardListWindow.SetActive(true);
 			CreateRankingRewardList(scrollListTrans);
+			m_RankingRewardListWindow.SetActive(true);
 		}
 	}
 

@@ -44,6 +44,11 @@ namespace Prime31
 			new Product("buddycoin.coin4", "15,000 Coins", "A pack of 15,000 coins.", "¥3,600"),
 			new Product("buddycoin.coin5", "30,000 Coins", "A pack of 30,000 coins.", "¥6,000"),
 			new Product("buddycoin.gacha", "Summon Ticket", "One summon of a monster.", "¥300"),
+			// The payment test screen's products (PaymentDebugUI).
+			new Product("com.dalvador.paymenttest.item1", "Test Item 1", "Payment test item 1.", "¥100"),
+			new Product("com.dalvador.paymenttest.item2", "Test Item 2", "Payment test item 2.", "¥100"),
+			new Product("com.dalvador.paymenttest.item3", "Test Item 3", "Payment test item 3.", "¥100"),
+			new Product("com.dalvador.paymenttest.item4", "Test Item 4", "Payment test item 4.", "¥100"),
 		};
 
 		static readonly object s_Lock = new object();

@@ -123,17 +123,19 @@ namespace UnityEngine
 			return all.Length > 0 ? all[0] : default(T);
 		}
 		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
+		// The object itself is searched whatever its state; below it, inactive objects (activeSelf
+		// false) and what they hold are left out unless includeInactive.
 		public T[] GetComponentsInChildren<T>(bool includeInactive)
 		{
 			List<T> list = new List<T>();
-			Collect(this, includeInactive, list);
+			Collect(this, true, includeInactive, list);
 			return list.ToArray();
 		}
-		static void Collect<T>(GameObject go, bool includeInactive, List<T> list)
+		static void Collect<T>(GameObject go, bool self, bool includeInactive, List<T> list)
 		{
-			if (go.m_Destroyed || (!includeInactive && !go.activeInHierarchy && !go.m_IsAsset)) return;
+			if (go.m_Destroyed || (!self && !includeInactive && !go.m_ActiveSelf)) return;
 			foreach (Component c in go.m_Components) if (!c.m_Destroyed && c is T) list.Add((T)(object)c);
-			foreach (Transform ch in go.m_Transform.m_Children) Collect(ch.gameObject, includeInactive, list);
+			foreach (Transform ch in go.m_Transform.m_Children) Collect(ch.gameObject, false, includeInactive, list);
 		}
 		public T GetComponentInParent<T>()
 		{
