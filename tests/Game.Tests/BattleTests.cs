@@ -1,39 +1,18 @@
 // The battle (J15-J18), run in scene MainGame through the start's scene builders: the stage loop,
 // skill attacks from monster medals, weak attacks from pockets, the player level.
 using System.Collections.Generic;
-using Firebase.Database;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.World;
 
 namespace Game.Tests
 {
 	public class BattleTests
 	{
-		const string Hud = "TopUI/Canvas/GameUI/";
-		const string Medals = "MedalMng/MedalParent/";
-
-		// World.ResetStatics' TypeInitializer.Invoke doesn't run a static constructor again on .NET 10
-		// (TimeMng's scales, the tables' instances); until World does it, they run again here.
-		static World Fresh(string scene)
-		{
-			World w = new World();
-			foreach (System.Type t in typeof(MedalMng).Assembly.GetTypes())
-			{
-				if (t.ContainsGenericParameters || t.TypeInitializer == null || (t.Namespace != null && t.Namespace.StartsWith("UnityEngine"))) continue;
-				System.Reflection.Emit.DynamicMethod m = new System.Reflection.Emit.DynamicMethod("cctor", null, System.Type.EmptyTypes, t.Module, true);
-				System.Reflection.Emit.ILGenerator il = m.GetILGenerator();
-				il.Emit(System.Reflection.Emit.OpCodes.Call, t.TypeInitializer);
-				il.Emit(System.Reflection.Emit.OpCodes.Ret);
-				((System.Action)m.CreateDelegate(typeof(System.Action)))();
-			}
-			if (scene != null) Engine.LoadSceneNow(scene);
-			return w;
-		}
-
 		/// <summary>MainGame with its first boss in place (the entrance takes about 7 s).</summary>
 		static World Game(params int[] team)
 		{
-			World w = Fresh("MainGame");
+			World w = new World("MainGame");
 			w.Run("frames 2");
 			foreach (int id in team) MonsterStatus.AddMonsterList(new CryptInt(id), new CryptInt(1), true);
 			w.Run("wait 8");
@@ -47,14 +26,6 @@ namespace Game.Tests
 		{
 			Boss.EnemyMaxHP = new CryptInt(hp);
 			Boss.EnemyHP = new CryptInt(hp);
-		}
-
-		/// <summary>What the screen shows at a path (a text's value, an image's name and fill).</summary>
-		static string Shown(World w, string path)
-		{
-			foreach (string line in w.Screen().Split('\n'))
-				if (line.StartsWith(path + ": ")) return line.Substring(path.Length + 2).Trim().Trim('"');
-			return null;
 		}
 
 		/// <summary>Monster medal No (team slot No-1) dropped into the front as MedalMng drops a
@@ -96,17 +67,17 @@ namespace Game.Tests
 		{
 			using (World w = Game())
 			{
-				Assert.Equal("Wolf", Shown(w, Hud + "uig_enemy/txt_name"));
-				Assert.Equal("200", Shown(w, Hud + "uig_enemy/txt_hp"));
+				Assert.Equal("Wolf", w.Shown(Hud + "uig_enemy/txt_name"));
+				Assert.Equal("200", w.Shown(Hud + "uig_enemy/txt_hp"));
 				Vector3 normal = GameCamera.GetBattleCamera().transform.position;
 
 				PocketMonsterMedal(w, 1);
 				w.Run("wait 1.1");
 				Assert.NotNull(PlayerMonsterMng.ActiveMonster);
-				Assert.Equal("Bite", Shown(w, "BattleUI/CutIn/name"));
-				Assert.Equal("Bite", Shown(w, Hud + "uig_skill/Text"));
+				Assert.Equal("Bite", w.Shown("BattleUI/CutIn/name"));
+				Assert.Equal("Bite", w.Shown(Hud + "uig_skill/Text"));
 				w.Run("wait 0.8");
-				Assert.Null(Shown(w, "BattleUI/CutIn/name"));
+				Assert.Null(w.Shown("BattleUI/CutIn/name"));
 				Assert.NotEqual(normal, GameCamera.GetBattleCamera().transform.position);
 
 				List<KeyValuePair<float, int>> hits = Hits(3);
@@ -114,9 +85,9 @@ namespace Game.Tests
 				AssertSkillDamage(1, 1f, hits[0].Value);
 				Assert.Null(PlayerMonsterMng.ActiveMonster);
 				Assert.Equal(normal, GameCamera.GetBattleCamera().transform.position);
-				Assert.Equal((200 - hits[0].Value).ToString(), Shown(w, Hud + "uig_enemy/txt_hp"));
+				Assert.Equal((200 - hits[0].Value).ToString(), w.Shown(Hud + "uig_enemy/txt_hp"));
 				Assert.Equal(((200 - hits[0].Value) / 200f).ToString("0.00", System.Globalization.CultureInfo.InvariantCulture),
-					Shown(w, Hud + "uig_enemy/gauge_hp").Split(' ')[2].TrimEnd(']'));
+					w.Shown(Hud + "uig_enemy/gauge_hp").Split(' ')[2].TrimEnd(']'));
 				Assert.Empty(Engine.Errors);
 			}
 		}
@@ -134,7 +105,7 @@ namespace Game.Tests
 				AssertSkillDamage(6, 1.5f, hits[0].Value);
 
 				PocketMonsterMedal(w, 3);
-				for (int i = 0; i < 240 && GameObject.Find("BattleEffect(Clone)") == null; i++) Engine.Step();
+				Until(() => GameObject.Find("BattleEffect(Clone)") != null, 4f);
 				Assert.Equal(10000 - hits[0].Value, Boss.GetHP().val);
 				Assert.NotNull(GameObject.Find("BattleEffect(Clone)"));
 				hits = Hits(4);
@@ -165,35 +136,44 @@ namespace Game.Tests
 			using (World w = Game())
 			{
 				w.Run("hit " + Medals + "Medal(Clone) pocket");
-				Assert.Equal("[image gauge 0.33]", Shown(w, Hud + "uig_team/gauge_weak0"));
+				Assert.Equal("[image gauge 0.33]", w.Shown(Hud + "uig_team/gauge_weak0"));
 				w.Run("hit " + Medals + "Medal(Clone) pocket");
-				Assert.Equal("[image gauge 0.67]", Shown(w, Hud + "uig_team/gauge_weak0"));
+				Assert.Equal("[image gauge 0.67]", w.Shown(Hud + "uig_team/gauge_weak0"));
 				w.Run("hit " + Medals + "Medal(Clone) pocket");
-				Assert.Equal("[image gauge 0.00]", Shown(w, Hud + "uig_team/gauge_weak0"));
+				Assert.Equal("[image gauge 0.00]", w.Shown(Hud + "uig_team/gauge_weak0"));
 				Assert.NotNull(PlayerMonsterMng.ActiveMonster);
 
 				List<KeyValuePair<float, int>> hits = Hits(5);
 				Assert.Single(hits);
 				Assert.Equal((int)MonsterTbl.Instance.GetBaseStateData(1, 1).WeakAtkBase, hits[0].Value);
-				Assert.Equal((200 - hits[0].Value).ToString(), Shown(w, Hud + "uig_enemy/txt_hp"));
+				Assert.Equal((200 - hits[0].Value).ToString(), w.Shown(Hud + "uig_enemy/txt_hp"));
 				Assert.Null(PlayerMonsterMng.ActiveMonster);
 			}
 		}
 
 		[Fact]
-		public void GroupedWeakAttacksLandOneAfterAnother()
+		public void GroupedWeakAttacksShowTheirHitsOneAfterAnother()
 		{
-			// Six pockets during the boss's entrance queue two weak attacks of the wolf: one summon, two
-			// hits 0.2 s apart.
-			using (World w = Fresh("MainGame"))
+			// Six pockets during the boss's entrance queue two weak attacks of the wolf: one summon whose
+			// two hits take the boss's HP at once and show their damage numbers 0.2 s apart.
+			using (World w = new World("MainGame"))
 			{
 				w.Run("wait 1");
 				for (int i = 0; i < 6; i++) w.Run("hit " + Medals + "Medal(Clone) pocket");
 				Assert.Equal(2, PlayerMonsterMng.ReqWeakPool.Count);
-				w.Run("wait 6");
-				List<KeyValuePair<float, int>> hits = Hits(6);
-				Assert.Equal(2, hits.Count);
-				Assert.InRange(hits[1].Key - hits[0].Key, 0.18f, 0.25f);
+				Transform numbers = GameObject.Find("BattleUI/DamagePos2").transform;
+				List<float> shown = new List<float>();
+				int hp = 0, hpAfterFirstNumber = 0;
+				for (int i = 0; i < 12 * 60 && shown.Count < 2; i++)
+				{
+					int before = numbers.childCount;
+					Engine.Step();
+					if (numbers.childCount > before) { shown.Add(Time.time); if (shown.Count == 1) hpAfterFirstNumber = Boss.GetHP().val; }
+					hp = Boss.GetHP().val;
+				}
+				Assert.Equal(2, shown.Count);
+				Assert.InRange(shown[1] - shown[0], 0.18f, 0.25f);
+				Assert.Equal(hp, hpAfterFirstNumber);
 				Assert.Empty(PlayerMonsterMng.ReqWeakPool);
 			}
 		}
@@ -208,19 +188,19 @@ namespace Game.Tests
 				PocketMonsterMedal(w, 2);
 				w.Run("wait 8");
 				Assert.Equal(5, Stage.State);	// FEVER
-				Assert.NotNull(Shown(w, Hud + "uig_fever"));
+				Assert.NotNull(w.Shown(Hud + "uig_fever"));
 				Assert.Null(Boss);
 				// 50 exp for a rarity-0 boss at level 1: level 2 (30) and 20 over.
 				Assert.Equal(2, Status.Level);
 				Assert.Equal(20, Status.LevelExp);
-				Assert.Equal("2", Shown(w, Hud + "uig_top/txt_lv"));
+				Assert.Equal("2", w.Shown(Hud + "uig_top/txt_lv"));
 
-				for (int i = 0; i < 40 * 60 && Stage.State != 3; i++) Engine.Step();
+				Until(() => Stage.State == 3, 40f);
 				Assert.Equal(2, Stage.StageLV.val);
 				Assert.Equal(1, Stage.EnemyCount.val);
-				Assert.Null(Shown(w, Hud + "uig_fever"));
+				Assert.Null(w.Shown(Hud + "uig_fever"));
 				Assert.NotNull(Boss);
-				Assert.Equal(Boss.GetMaxHP().val.ToString(), Shown(w, Hud + "uig_enemy/txt_hp"));
+				Assert.Equal(Boss.GetMaxHP().val.ToString(), w.Shown(Hud + "uig_enemy/txt_hp"));
 				Assert.Equal(2, Status.Level);
 				Assert.Equal(20, Status.LevelExp);
 			}
@@ -238,83 +218,35 @@ namespace Game.Tests
 				PocketMonsterMedal(w, 1);
 				w.Run("wait 8");
 				Assert.Equal(7, Stage.State);	// SJACKPOT
-				Assert.NotNull(Shown(w, Hud + "uig_fever"));
+				Assert.NotNull(w.Shown(Hud + "uig_fever"));
 				Shower jackpot = Object.FindObjectOfType<Shower>();
 				Assert.True(jackpot.JackpotFlg);
 				Assert.InRange(jackpot.ShowerNum, 900, 1000);
 				jackpot.ShowerNum = 20;	// the rest of the 1000 medals would take two minutes
 
-				for (int i = 0; i < 30 * 60 && Stage.State != 3; i++) Engine.Step();
+				Until(() => Stage.State == 3, 30f);
 				Assert.Equal(3, Stage.State);	// BATTLE
 				Assert.Equal(1, Stage.StageLV.val);
 				Assert.Equal(2, Stage.EnemyLv.val);
 				Assert.Equal(0, Status.CryptOrbNum.val);
-				Assert.Null(Shown(w, Hud + "uig_top/orb0"));
+				Assert.Null(w.Shown(Hud + "uig_top/orb0"));
 				Assert.True(MedalMng.GetMedalNum() > coins);
 				// A rarity-0 boss (base 300) at enemy level 2: (300 + 300 * 1.4) * 1.4.
 				Assert.Equal(1008, Boss.GetMaxHP().val);
 			}
 		}
 
-		/// <summary>The first start from the title (the game server stand-in up): sign-in, registration,
-		/// the event entry, MainGame.</summary>
-		static World FirstStart(string name)
-		{
-			try { Server.Admin(); }
-			catch (System.Exception) { Server.Start(); }
-			World w = Fresh("Title");
-			w.Run("wait 2", "tap Canvas/TitleMain/title(Clone)/null/btn_start",
-				"type Canvas/TitleMain/NameWindow(Clone)/null/inputField " + name, "tap Canvas/TitleMain/NameWindow(Clone)/null/btn0", "wait 5");
-			return w;
-		}
-
-		[Fact]
-		public void AnEventBonusMonsterLowersHpAndBarByTheSameFractionalRate()
-		{
-			// The wolf earns 150% in the event: its weak hit of 20 takes 30 HP.
-			string bonus = "";
-			foreach (LitJson.JsonData b in LitJson.JsonMapper.ToObject(Server.Admin())["Bonus"])
-				bonus += b["MonsterId"] + ":" + b["Rate"] + ",";
-			try
-			{
-				Server.Admin("bonus", "1:150");
-				using (World w = FirstStart("Bonus"))
-				{
-					w.Run("wait 4");
-					Assert.Equal(1.5f, RankingManager.bonusRate);
-					for (int i = 0; i < 3; i++) w.Run("hit " + Medals + "Medal(Clone) pocket");
-					w.Run("wait 6");
-					Assert.Equal("170", Shown(w, Hud + "uig_enemy/txt_hp"));
-					Assert.Equal("[image gauge 0.85]", Shown(w, Hud + "uig_enemy/gauge_hp"));
-				}
-			}
-			finally { Server.Admin("bonus", bonus); }
-		}
-
-		[Fact]
-		public void ExpLevelsThePlayerUpOnTheHudAndInTheCloud()
-		{
-			using (World w = FirstStart("Leveler"))
-			{
-				Assert.Equal("1", Shown(w, Hud + "uig_top/txt_lv"));
-				Status.AddExp(new CryptInt(45));
-				w.Run("wait 1");
-				Assert.Equal("2", Shown(w, Hud + "uig_top/txt_lv"));
-				Assert.Equal("[image gauge 0.25]", Shown(w, Hud + "uig_top/gauge_exp"));
-				object cloud = FirebaseDatabase.DefaultInstance.GetReference("users/" + ServiceMng.FirebaseID() + "/playerlevel").GetValueAsync().Result.Value;
-				Assert.Equal(2L, cloud);
-			}
-		}
-
 		[Fact]
 		public void EachLevelPaysItsBonusOneASecond()
 		{
-			// Levels 2 to 5: gift (3 prizes), pusher wall, rapid fire, +3 coins to the free coin limit.
+			// Levels 2 to 5 (30 exp a level times the level; 15 over): gift (3 prizes), pusher wall, rapid
+			// fire, +3 coins to the free coin limit.
 			using (World w = Game())
 			{
+				Assert.Equal("1", w.Shown(Hud + "uig_top/txt_lv"));
 				int prizes = MedalMng.MedalObjCount;
 				int max = MedalMng.CryptMedalMax.val;
-				Status.AddExp(new CryptInt(30 + 60 + 90 + 120));
+				Status.AddExp(new CryptInt(30 + 60 + 90 + 120 + 15));
 				float wall = 0f, rapid = 0f;
 				for (int i = 0; i < 6 * 60; i++)
 				{
@@ -323,6 +255,8 @@ namespace Game.Tests
 					if (rapid == 0f && GimmickMng.IsRapidFire()) rapid = Time.time;
 				}
 				Assert.Equal(5, Status.Level);
+				Assert.Equal("5", w.Shown(Hud + "uig_top/txt_lv"));
+				Assert.Equal("[image gauge 0.10]", w.Shown(Hud + "uig_top/gauge_exp"));
 				Assert.Equal(prizes + 3, MedalMng.MedalObjCount);
 				Assert.InRange(rapid - wall, 0.95f, 1.05f);
 				Assert.Equal(max + 3, MedalMng.CryptMedalMax.val);

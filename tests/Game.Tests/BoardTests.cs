@@ -7,15 +7,13 @@ using System.Reflection;
 using UnityEngine;
 using UnityEngine.Advertisements;
 using Xunit;
+using static Game.Tests.World;
 
 namespace Game.Tests
 {
 	public class BoardTests
 	{
-		const string Parent = "MedalMng/MedalParent/";
-		const string Hud = "TopUI/Canvas/GameUI/";
 		const string Touch = "touch 360 900";
-		const string Msg = "UIMessageWindow/CommonMessageWindow(Clone)/MessageWindow00(Clone)/MessageWindow00_ui(Clone)/null/";
 
 		/// <summary>MainGame started on a new save, the first layout made.</summary>
 		static World Game(string data = null)
@@ -23,15 +21,6 @@ namespace Game.Tests
 			World w = new World("MainGame", data);
 			w.Run("wait 1");
 			return w;
-		}
-
-		/// <summary>The value the screen shows at a path below the HUD (or any path), null if none.</summary>
-		static string Shown(World w, string path)
-		{
-			string full = path.StartsWith("TopUI") || path.StartsWith("UIMessage") ? path : Hud + path;
-			foreach (string line in w.Screen().Split('\n'))
-				if (line.StartsWith(full + ": ")) return line.Substring(full.Length + 2).Trim().Trim('"');
-			return null;
 		}
 
 		static Transform[] Board() { return MedalMng.GetMedalParent().Cast<Transform>().ToArray(); }
@@ -52,12 +41,12 @@ namespace Game.Tests
 		{
 			using (World w = Game())
 			{
-				Assert.Equal("500", Shown(w, "uig_top/txt_coin"));
-				Assert.Equal("5", Shown(w, "uig_top/txt_stock"));
+				Assert.Equal("500", w.Shown(Hud + "uig_top/txt_coin"));
+				Assert.Equal("5", w.Shown(Hud + "uig_top/txt_stock"));
 				Transform[] before = Board();
 				w.Run(Touch);
-				Assert.Equal("499", Shown(w, "uig_top/txt_coin"));
-				Assert.Equal("4", Shown(w, "uig_top/txt_stock"));
+				Assert.Equal("499", w.Shown(Hud + "uig_top/txt_coin"));
+				Assert.Equal("4", w.Shown(Hud + "uig_top/txt_stock"));
 				Transform shot = Board().Except(before).Single();
 				Assert.Equal("Medal(Clone)", shot.name);
 				w.Run("wait 1");
@@ -87,7 +76,7 @@ namespace Game.Tests
 				MedalMng.CryptMedalBuyNum = new CryptInt(0);
 				w.Run(Touch);
 				Assert.Equal(40, Count("Medal"));
-				Assert.Equal("0", Shown(w, "uig_top/txt_stock"));
+				Assert.Equal("0", w.Shown(Hud + "uig_top/txt_stock"));
 			}
 		}
 
@@ -98,11 +87,11 @@ namespace Game.Tests
 			using (World w = Game())
 			{
 				w.Run(Touch, Touch);
-				Assert.Equal("498", Shown(w, "uig_top/txt_coin"));
+				Assert.Equal("498", w.Shown(Hud + "uig_top/txt_coin"));
 				w.Run("wait 30");
-				Assert.Equal("499", Shown(w, "uig_top/txt_coin"));
+				Assert.Equal("499", w.Shown(Hud + "uig_top/txt_coin"));
 				w.Run("wait 60");
-				Assert.Equal("500", Shown(w, "uig_top/txt_coin"));
+				Assert.Equal("500", w.Shown(Hud + "uig_top/txt_coin"));
 			}
 		}
 
@@ -132,14 +121,14 @@ namespace Game.Tests
 		{
 			using (World w = Game())
 			{
-				w.Run("hit " + Parent + "Medal(Clone) pocket", "wait 1");
-				Assert.Equal("501", Shown(w, "uig_top/txt_coin"));
-				Assert.Equal("[image gauge 0.03]", Shown(w, "uig_top/gauge_exp"));
-				Assert.Equal("[image gauge 0.33]", Shown(w, "uig_team/gauge_weak0"));
+				w.Run("hit " + Medals + "Medal(Clone) pocket", "wait 1");
+				Assert.Equal("501", w.Shown(Hud + "uig_top/txt_coin"));
+				Assert.Equal("[image gauge 0.03]", w.Shown(Hud + "uig_top/gauge_exp"));
+				Assert.Equal("[image gauge 0.33]", w.Shown(Hud + "uig_team/gauge_weak0"));
 				Assert.Equal(34, Count("Medal"));
 				GimmickMng.CoinTwiceUp(3);
-				w.Run("hit " + Parent + "Medal(Clone) pocket");
-				Assert.Equal("504", Shown(w, "uig_top/txt_coin"));
+				w.Run("hit " + Medals + "Medal(Clone) pocket");
+				Assert.Equal("504", w.Shown(Hud + "uig_top/txt_coin"));
 			}
 		}
 
@@ -148,7 +137,7 @@ namespace Game.Tests
 		{
 			using (World w = Game())
 			{
-				w.Run("hit " + Parent + "Medal(Clone) sidepocket");
+				w.Run("hit " + Medals + "Medal(Clone) sidepocket");
 				Assert.Equal(34, Count("Medal"));
 				Assert.Equal(500, MedalMng.GetTotalMedalNum());
 				Board().First(t => t.name == "Medal(Clone)").localPosition = new Vector3(60, 0, 0);
@@ -164,21 +153,21 @@ namespace Game.Tests
 		{
 			using (World w = Game())
 			{
-				string pocket = "hit " + Parent + "Medal(Clone) pocket";
+				string pocket = "hit " + Medals + "Medal(Clone) pocket";
 				w.Run(pocket, pocket, pocket, "wait 3.2", pocket);
 				Assert.Equal(0, Count("MonsterMedal1"));
 				w.Run(pocket, pocket, pocket);
 				// the table's first prize: a monster medal of the team's monster in slot 0, moving sideways
-				IMedalBase prize = GameObject.Find(Parent + "MonsterMedal1(Clone)").GetComponent<IMedalBase>();
+				IMedalBase prize = GameObject.Find(Medals + "MonsterMedal1(Clone)").GetComponent<IMedalBase>();
 				Assert.NotNull(prize.sideMove);
 				float x = prize.transform.position.x;
-				w.Run("hit " + Parent + "MonsterMedal1(Clone) medal", "hit " + Parent + "MonsterMedal1(Clone) medal");
+				w.Run("hit " + Medals + "MonsterMedal1(Clone) medal", "hit " + Medals + "MonsterMedal1(Clone) medal");
 				Assert.NotNull(prize.sideMove);
 				Assert.NotEqual(x, prize.transform.position.x);
-				w.Run("hit " + Parent + "MonsterMedal1(Clone) medal");
+				w.Run("hit " + Medals + "MonsterMedal1(Clone) medal");
 				Assert.Null(prize.sideMove);
 				int coins = MedalMng.GetTotalMedalNum();
-				w.Run("hit " + Parent + "MonsterMedal1(Clone) pocket");
+				w.Run("hit " + Medals + "MonsterMedal1(Clone) pocket");
 				Assert.Equal(coins + 1, MedalMng.GetTotalMedalNum());
 				Assert.Equal(0, Count("MonsterMedal1"));
 				// the summon request reached the battle
@@ -193,28 +182,29 @@ namespace Game.Tests
 			using (World w = Game())
 			{
 				Item(MedalMng.EReqType.EREQ_ITEM, 0);
-				w.Run("frames 1", "hit " + Parent + "PusherMedal(Clone) pocket");
+				w.Run("frames 1", "hit " + Medals + "PusherMedal(Clone) pocket");
 				Assert.True(GimmickMng.IsWall());
-				Assert.NotNull(Shown(w, "TopUI/Canvas/CoinEffect/coin_wall(Clone)"));
-				Assert.Equal("00:30", Shown(w, "uig_effecacy/wall/EffecacyMedal(Clone)/time"));
+				Assert.NotNull(w.Shown("TopUI/Canvas/CoinEffect/coin_wall(Clone)"));
+				Assert.Equal("00:30", w.Shown(Hud + "uig_effecacy/wall/EffecacyMedal(Clone)/time"));
+				Assert.Equal("[image effecacy0]", w.Shown(Hud + "uig_effecacy/wall/EffecacyMedal(Clone)/icon"));
 
 				Item(MedalMng.EReqType.EREQ_ITEM, 4);
-				w.Run("frames 1", "hit " + Parent + "ZeusMedal(Clone) pocket");
+				w.Run("frames 1", "hit " + Medals + "ZeusMedal(Clone) pocket");
 				Assert.True(GimmickMng.IsSwordEnable());
-				Assert.NotNull(Shown(w, "TopUI/Canvas/CoinEffect/coin_zeus(Clone)"));
-				Assert.NotNull(Shown(w, "uig_effecacy/zeus/EffecacyMedal(Clone)/time"));
+				Assert.NotNull(w.Shown("TopUI/Canvas/CoinEffect/coin_zeus(Clone)"));
+				Assert.NotNull(w.Shown(Hud + "uig_effecacy/zeus/EffecacyMedal(Clone)/time"));
 
 				Item(MedalMng.EReqType.EREQ_ITEM, 1);
-				w.Run("frames 1", "hit " + Parent + "RapidMedal(Clone) pocket");
-				Assert.NotNull(Shown(w, "uig_effecacy/rapidfire/EffecacyMedal(Clone)/time"));
+				w.Run("frames 1", "hit " + Medals + "RapidMedal(Clone) pocket");
+				Assert.NotNull(w.Shown(Hud + "uig_effecacy/rapidfire/EffecacyMedal(Clone)/time"));
 				int coins = MedalMng.GetTotalMedalNum(), medals = Count("Medal");
 				w.Run(Touch, Touch, Touch, Touch, Touch, Touch);
 				Assert.Equal(coins, MedalMng.GetTotalMedalNum());
 				Assert.Equal(medals + 6, Count("Medal"));
 
 				Item(MedalMng.EReqType.EREQ_ITEM, 2);
-				w.Run("frames 1", "hit " + Parent + "GiftMedal(Clone) pocket");
-				Assert.NotNull(Shown(w, "TopUI/Canvas/CoinEffect/coin_gift(Clone)"));
+				w.Run("frames 1", "hit " + Medals + "GiftMedal(Clone) pocket");
+				Assert.NotNull(w.Shown("TopUI/Canvas/CoinEffect/coin_gift(Clone)"));
 				w.Run("wait 5");
 				Assert.Equal(3, Board().Count(t => t.GetComponent<IMedalBase>().sideMove != null));
 			}
@@ -229,11 +219,11 @@ namespace Game.Tests
 				try
 				{
 					Item(MedalMng.EReqType.EREQ_ITEM, 3);
-					w.Run("frames 1", "hit " + Parent + "DevineMedal(Clone) pocket", "tap " + Msg + "btn1");
+					w.Run("frames 1", "hit " + Medals + "DevineMedal(Clone) pocket", "tap " + Msg + "btn1");
 					Shower jackpot = ShowerMng.GetShowerList.Single().GetComponent<Shower>();
 					Assert.True(jackpot.JackpotFlg);
 					Assert.InRange(jackpot.ShowerNum, 90, 100);
-					Assert.NotNull(Shown(w, Msg + "btn0"));
+					Assert.NotNull(w.Shown(Msg + "btn0"));
 					w.Run("tap " + Msg + "btn0", "wait 25");
 					Assert.Empty(ShowerMng.GetShowerList);
 				}
@@ -247,21 +237,21 @@ namespace Game.Tests
 			using (World w = Game())
 			{
 				Item(MedalMng.EReqType.EREQ_BONUS, 5);
-				w.Run("frames 1", "hit " + Parent + "BonusMedal3(Clone) pocket", "wait 5");
+				w.Run("frames 1", "hit " + Medals + "BonusMedal3(Clone) pocket", "wait 5");
 				Assert.Equal(35 + 4, Count("Medal") + Count("MonsterMedal1"));
 				Item(MedalMng.EReqType.EREQ_EXP, 1);
 				// exp medal lv 2 at level 1: 7 exp; with the bonus medal's 1, 8 of 30
-				w.Run("frames 1", "hit " + Parent + "ExpMedal2(Clone) pocket", "wait 1");
-				Assert.Equal("[image gauge 0.27]", Shown(w, "uig_top/gauge_exp"));
-				Assert.Null(Shown(w, "uig_top/orb0"));
+				w.Run("frames 1", "hit " + Medals + "ExpMedal2(Clone) pocket", "wait 1");
+				Assert.Equal("[image gauge 0.27]", w.Shown(Hud + "uig_top/gauge_exp"));
+				Assert.Null(w.Shown(Hud + "uig_top/orb0"));
 				MedalMng.OrbMake();
-				w.Run("frames 1", "hit " + Parent + "Orb(Clone) pocket");
-				Assert.Equal("[image orb]", Shown(w, "uig_top/orb0"));
-				Assert.Null(Shown(w, "uig_top/orb1"));
+				w.Run("frames 1", "hit " + Medals + "Orb(Clone) pocket");
+				Assert.Equal("[image orb]", w.Shown(Hud + "uig_top/orb0"));
+				Assert.Null(w.Shown(Hud + "uig_top/orb1"));
 				int coins = MedalMng.GetTotalMedalNum();
-				w.Run("hit " + Parent + "TowerSmall(Clone) pocket");
+				w.Run("hit " + Medals + "TowerSmall(Clone) pocket");
 				Assert.Equal(coins + 50, MedalMng.GetTotalMedalNum());
-				w.Run("hit " + Parent + "TowerLarge(Clone) pocket");
+				w.Run("hit " + Medals + "TowerLarge(Clone) pocket");
 				Assert.Equal(coins + 150, MedalMng.GetTotalMedalNum());
 			}
 		}
@@ -272,12 +262,12 @@ namespace Game.Tests
 			using (World w = Game())
 			{
 				MedalMng.MedalObjCount = 18;
-				for (int i = 0; i < 4; i++) w.Run("hit " + Parent + "Medal(Clone) pocket");
+				for (int i = 0; i < 4; i++) w.Run("hit " + Medals + "Medal(Clone) pocket");
 				Transform statue = Board().Single(t => t.name.StartsWith("Statue"));
 				int id = statue.GetComponent<Statue>().SaveTypeSubIndex.val;
 				Assert.Equal(MonsterTbl.Instance.GetData(id).BaseType + "", statue.name.Substring(6, 1));
-				for (int i = 0; i < 3; i++) w.Run("hit " + Parent + statue.name + " medal");
-				w.Run("hit " + Parent + statue.name + " pocket", "wait 1");
+				for (int i = 0; i < 3; i++) w.Run("hit " + Medals + statue.name + " medal");
+				w.Run("hit " + Medals + statue.name + " pocket", "wait 1");
 				Assert.False(statue);
 				Assert.True(MonsterStatus.IsGetMonster(new CryptInt(id)));
 				// a new monster's acquisition popup, or the level-up one of the monster 1 the team has
@@ -310,8 +300,8 @@ namespace Game.Tests
 			{
 				w.Run("frames 2");
 				Assert.Equal(35, Count("Medal"));
-				Transform small = GameObject.Find(Parent + "TowerSmall(Clone)").transform;
-				Transform large = GameObject.Find(Parent + "TowerLarge(Clone)").transform;
+				Transform small = GameObject.Find(Medals + "TowerSmall(Clone)").transform;
+				Transform large = GameObject.Find(Medals + "TowerLarge(Clone)").transform;
 				Assert.True(small.position.y < 0 && large.position.y < 0);
 				Transform pusher = GameObject.Find("Pusher").transform;
 				float z = pusher.position.z;
@@ -336,8 +326,8 @@ namespace Game.Tests
 				w.Run("wait 2.5");
 				Assert.NotNull(GameObject.Find("GimmickMng/Sweep(Clone)/Tunami(Clone)"));
 				Assert.NotEqual(cam, GameCamera.GetGameCamera().transform.position);
-				Rigidbody medal = GameObject.Find(Parent + "Medal(Clone)").GetComponent<Rigidbody>();
-				w.Run("hit " + Parent + "Medal(Clone) sweep");
+				Rigidbody medal = GameObject.Find(Medals + "Medal(Clone)").GetComponent<Rigidbody>();
+				w.Run("hit " + Medals + "Medal(Clone) sweep");
 				Assert.True(medal.velocity.y > 0 && medal.velocity.z < 0);
 				Assert.False(GimmickMng.IsSweep());
 				w.Run("wait 5");
@@ -352,9 +342,9 @@ namespace Game.Tests
 		{
 			using (World w = Game())
 			{
-				Assert.Null(Shown(w, "uig_bottom/btn_maelstrom"));
+				Assert.Null(w.Shown(Hud + "uig_bottom/btn_maelstrom"));
 				GimmickMng.MaelStromGet(); // what the shop's purchase calls
-				Assert.Equal("[button]", Shown(w, "uig_bottom/btn_maelstrom"));
+				Assert.Equal("[button]", w.Shown(Hud + "uig_bottom/btn_maelstrom"));
 				Rigidbody prize = Item(MedalMng.EReqType.EREQ_ITEM, 1).GetComponent<Rigidbody>();
 				w.Run("frames 2");
 				Assert.Equal(Vector3.zero, prize.velocity);
@@ -363,7 +353,7 @@ namespace Game.Tests
 				Assert.True(prize.velocity.magnitude > 0);
 				w.Run("wait 30");
 				Assert.False(GimmickMng.IsMaelStromUse() || GimmickMng.IsMaelStromHave());
-				Assert.Null(Shown(w, "uig_bottom/btn_maelstrom"));
+				Assert.Null(w.Shown(Hud + "uig_bottom/btn_maelstrom"));
 			}
 		}
 
@@ -424,7 +414,7 @@ namespace Game.Tests
 				w.Run("frames 1");
 				Assert.Equal(before, Summary());
 				Assert.NotNull(Board().Single(t => t.name == "ExpMedal2(Clone)").GetComponent<IMedalBase>().sideMove);
-				Assert.NotNull(Shown(w, "uig_effecacy/wall/EffecacyMedal(Clone)/time"));
+				Assert.NotNull(w.Shown(Hud + "uig_effecacy/wall/EffecacyMedal(Clone)/time"));
 			}
 		}
 

@@ -2,34 +2,27 @@
 // summon, the paid summon through the store stand-in, the summon list page and the way back.
 using System.Collections.Generic;
 using System.Linq;
-using Firebase.Database;
 using Prime31;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static Game.Tests.World;
 
 namespace Game.Tests
 {
 	public class GachaTests
 	{
-		const string Title = "Canvas/TitleMain/title(Clone)/null/btn_start";
-		const string NameWindow = "Canvas/TitleMain/NameWindow(Clone)/null/";
-		const string SummonBtn = "TopUI/Canvas/GameUI/uig_bottom/btn_gacha";
+		const string SummonBtn = Hud + "uig_bottom/btn_gacha";
 		const string Menu = "GachaCanvas/gacha_main(Clone)/gacha_view(Clone)/";
 		const string Result = "GachaCanvas/gacha_result(Clone)/";
 		const string Web = "GachaCanvas/gacha_main(Clone)/gacha_web(Clone)/";
-		const string Msg = "UIMessageWindow/CommonMessageWindow(Clone)/MessageWindow00(Clone)/MessageWindow00_ui(Clone)/null/";
 		/// <summary>The summon from the coin button to the result window, in game seconds.</summary>
 		const string Summon = "wait 5";
 
 		/// <summary>The first start from the title to the game screen, with coins given on top of the start's 500.</summary>
 		static World Game(int coins, string data = null)
 		{
-			ServerUp();
-			World w = new World("Title", data);
-			w.Run("wait 2", "tap " + Title);
-			if (data == null) w.Run("type " + NameWindow + "inputField Gacha", "tap " + NameWindow + "btn0");
-			w.Run("wait 4");
+			World w = FromTitle(data == null ? "Gacha" : null, data);
 			MedalMng.AddBuyMedal(coins);
 			return w;
 		}
@@ -45,14 +38,6 @@ namespace Game.Tests
 
 		static int Level(int id) { return MonsterStatus.IsGetMonster(new CryptInt(id)) ? Owned(id).Level.val : 0; }
 		static MonsterStatus.SInfo Owned(int id) { return MonsterStatus.GetMonsterList().FirstOrDefault(m => m.MonsterID.val == id); }
-		/// <summary>The game server stand-in: the one already running on 81, else one started in-process.</summary>
-		static void ServerUp()
-		{
-			try { Server.Admin(); }
-			catch (System.Exception) { Server.Start(); }
-		}
-
-		static bool Shown(string path) { GameObject go = Engine.FindPath(path.TrimEnd('/')); return go != null && go.activeInHierarchy; }
 		static GachaMain Gacha() { return Object.FindObjectOfType<GachaMain>(); }
 		static MonsterData Drawn() { return Gacha().GetResult()[0]; }
 
@@ -73,7 +58,7 @@ namespace Game.Tests
 				Assert.Equal(1000, MedalMng.GetTotalMedalNum());
 				MonsterData drawn = Drawn();
 				int level = Level(drawn.ID);
-				Assert.False(Shown(Menu));
+				Assert.False(w.Active(Menu));
 				string result = Summoned(w);
 				Assert.Equal(Vector3.one, GameObject.Find("GachaMain/GachaMonster(Clone)").transform.localScale);
 				Assert.Contains(Result + "name: \"" + drawn.Name + "\"", result);
@@ -86,7 +71,7 @@ namespace Game.Tests
 				Assert.Contains(Menu + "coin/Text_00: \"1000\"", w.Run("tap " + Result + "btn_back", "screen"));
 				string game = w.Run("tap " + Menu + "btn_back", "screen");
 				Assert.Contains(SummonBtn + ": [button]", game);
-				Assert.Contains("TopUI/Canvas/GameUI/uig_top/txt_coin: \"1000\"", game);
+				Assert.Contains(Hud + "uig_top/txt_coin: \"1000\"", game);
 				Assert.False(SceneManager.GetSceneByName("Gacha").isLoaded);
 				Assert.Equal(TouchManager.Focus.GAME, TouchManager.GetFocus());
 				Assert.Equal(SoundDataManager.Instance().GetSoundBGMMasterInfo("MainBGM").soundID, SoundManager.GetPlayBGMSoundID());
@@ -135,7 +120,7 @@ namespace Game.Tests
 				Summoned(w);
 				w.Run("tap " + Result + "btn_retry");
 				Assert.Equal(0, MedalMng.GetTotalMedalNum());
-				Assert.False(Shown(Menu));
+				Assert.False(w.Active(Menu));
 				MonsterData second = Drawn();
 				int level = Level(second.ID);
 				Assert.Contains(Result + "name: \"" + second.Name + "\"", Summoned(w));
@@ -160,7 +145,7 @@ namespace Game.Tests
 				Assert.Contains(Msg + "Text_00: \"The purchase was cancelled.\"", msg);
 				Assert.Empty(Gacha().GetResult());
 				w.Run("tap " + Msg + "btn0", Summon);
-				Assert.True(Shown(Menu));
+				Assert.True(w.Active(Menu));
 				Assert.Null(Engine.FindPath(Result));
 				Assert.Equal(owned, MonsterStatus.GetMonsterList().Count);
 			}
@@ -179,8 +164,7 @@ namespace Game.Tests
 					int level = Level(drawn.ID);
 					Assert.Contains(Result + "name: \"" + drawn.Name + "\"", Summoned(w));
 					Assert.Equal(level + 1, Level(drawn.ID));
-					object iap = FirebaseDatabase.DefaultInstance.GetReference("users/" + ServiceMng.FirebaseID() + "/iap").GetValueAsync().Result.Value;
-					Dictionary<string, object> record = ((Dictionary<string, object>)iap).Values.Cast<Dictionary<string, object>>().Single();
+					Dictionary<string, object> record = ((Dictionary<string, object>)Cloud("iap")).Values.Cast<Dictionary<string, object>>().Single();
 					Assert.Equal("buddycoin.gacha", record["productid"]);
 					Assert.Equal((long)drawn.ID, System.Convert.ToInt64(record["item"]));
 				}
@@ -219,7 +203,7 @@ namespace Game.Tests
 		[Fact]
 		public void BonusMonstersOfTheEnteredEventShowHighestFirst()
 		{
-			ServerUp();
+			Server.Start();
 			Server.Admin("bonus", "4:120,7:150");
 			try
 			{

@@ -3,15 +3,14 @@
 // stand-in, cache clear), ads (the banner's rotation, hidden and shown; the video ad's answers) and
 // MainGame's debug overlay (scene jumps, save and cache clear, BattleDebug's summons).
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net.Http;
 using GoogleMobileAds.Api;
 using UnityEngine;
 using UnityEngine.Advertisements;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static Game.Tests.World;
 
 namespace Game.Tests
 {
@@ -19,21 +18,10 @@ namespace Game.Tests
 	{
 		const string Debug = "GameDebug/Buttons/";
 
-		// World.ResetStatics' TypeInitializer.Invoke doesn't run a static constructor again on .NET 10
-		// (GameDebugMng's flags, MelletiaBannerViewIni's settings); until World does it, they run again here.
-		static World Fresh(string scene)
+		/// <summary>MainGame, its first music and bundles loading.</summary>
+		static World Game()
 		{
-			World w = new World();
-			foreach (Type t in typeof(MedalMng).Assembly.GetTypes())
-			{
-				if (t.ContainsGenericParameters || t.TypeInitializer == null || (t.Namespace != null && t.Namespace.StartsWith("UnityEngine"))) continue;
-				System.Reflection.Emit.DynamicMethod m = new System.Reflection.Emit.DynamicMethod("cctor", null, Type.EmptyTypes, t.Module, true);
-				System.Reflection.Emit.ILGenerator il = m.GetILGenerator();
-				il.Emit(System.Reflection.Emit.OpCodes.Call, t.TypeInitializer);
-				il.Emit(System.Reflection.Emit.OpCodes.Ret);
-				((Action)m.CreateDelegate(typeof(Action)))();
-			}
-			Engine.LoadSceneNow(scene);
+			World w = new World("MainGame");
 			w.Run("wait 0.5");
 			return w;
 		}
@@ -45,28 +33,11 @@ namespace Game.Tests
 		}
 		static string Cache(string file) { return Path.Combine(Application.temporaryCachePath, file); }
 
-		/// <summary>A bundle's version in the server's table (its /admin/asbver).</summary>
-		static void AsbVer(string name, int ver)
-		{
-			using (HttpClient http = new HttpClient())
-			{
-				Dictionary<string, string> form = new Dictionary<string, string> { { "name", name }, { "ver", ver.ToString() } };
-				http.PostAsync("http://127.0.0.1:81/admin/asbver", new FormUrlEncodedContent(form)).Wait();
-			}
-		}
-
-		/// <summary>Runs frames until the condition holds (at most the given game-seconds).</summary>
-		static bool Until(Func<bool> cond, float seconds)
-		{
-			for (int i = 0; i < seconds * 60 && !cond(); i++) Engine.Step();
-			return cond();
-		}
-
 		//------------------------------------------------------------ J32
 		[Fact]
 		public void MusicByKeyFadesTheOldTrackStopsFadedAndDucks()
 		{
-			using (World w = Fresh("MainGame"))
+			using (World w = Game())
 			{
 				// Stage.Start asks for MainBGM: loaded through FileLoadMgr into the cache, then played.
 				Assert.Equal("MainBGM_-1", Bgm().clip.name);
@@ -103,7 +74,7 @@ namespace Game.Tests
 		[Fact]
 		public void MusicTurnsToFeverWhenTheSummonedMonsterFellsTheBossAndBackAfterTheFever()
 		{
-			using (World w = Fresh("MainGame"))
+			using (World w = Game())
 			{
 				Assert.True(Until(EnemyMng.IsEnemySetting, 10f));
 				EnemyMng.GetEnemyDat().EnemyHP = new CryptInt(1);
@@ -119,7 +90,7 @@ namespace Game.Tests
 		[Fact]
 		public void EffectsByKeyPlayFromTheirBundlesTheButtonsPreloaded()
 		{
-			using (World w = Fresh("MainGame"))
+			using (World w = Game())
 			{
 				Assert.NotNull(Se("BUTTON_MAIN"));
 				Assert.NotNull(Se("BUTTON_TAB"));
@@ -146,7 +117,7 @@ namespace Game.Tests
 		[Fact]
 		public void FileLoadMgrLoadsThroughTheCacheAndFreesByReferenceCount()
 		{
-			using (World w = Fresh("MainGame"))
+			using (World w = Game())
 			{
 				string url = AssetBundleMgr.CreateURL("Motion/monster_bf.asb");
 				int id = AssetBundleMgr.LoadReq("Motion/monster_bf.asb");
@@ -184,10 +155,9 @@ namespace Game.Tests
 		[Fact]
 		public void VersionTableFromTheServerNamesTheCacheOfABatchDownload()
 		{
-			try { Server.Admin(); }
-			catch (Exception) { Server.Start(); }
-			AsbVer("COIN_GIFT", 3);
-			using (World w = Fresh("MainGame"))
+			Server.Start();
+			Server.Post("admin/asbver", "name", "COIN_GIFT", "ver", "3");	// the bundle's version in the server's table
+			using (World w = Game())
 			{
 				FileVerMgr.Initialize(1);
 				Assert.True(Until(() => FileVerMgr.GetVersion("COIN_GIFT") == 3, 0.5f));
@@ -215,7 +185,7 @@ namespace Game.Tests
 		[Fact]
 		public void BannerRotatesHidesForTheMonsterDetailAndTheShopAndShowsAfterTheShop()
 		{
-			using (World w = Fresh("MainGame"))
+			using (World w = Game())
 			{
 				MelletiaAd ad = GameObject.Find("MelletiaBanner").GetComponent<MelletiaAd>();
 				BannerView admob = BannerView.TestLastCreated;
@@ -231,7 +201,7 @@ namespace Game.Tests
 				Assert.True(ad.IsVisible);
 				Assert.False(admob.IsVisible);
 
-				const string Slot0 = "TopUI/Canvas/GameUI/uig_team/slot0/MonsterThumbnail(Clone)/view(Clone)/frame";
+				const string Slot0 = Hud + "uig_team/slot0/MonsterThumbnail(Clone)/view(Clone)/frame";
 				const string List = "TopUI/Canvas/windows/MonsterList(Clone)/MonsterListWindow(Clone)/null/";
 				w.Run("tap " + Slot0, "tap " + List + "mask/list/MonsterPlate(Clone)/plate(Clone)/btn_description", "frames 2");
 				Assert.True(SceneManager.GetSceneByName("MonsterDescription").isLoaded);
@@ -241,7 +211,7 @@ namespace Game.Tests
 				Assert.False(ad.IsVisible);
 
 				const string Shop = "TopUI/Canvas/windows/ShopList(Clone)/ShopListView(Clone)/footer/btn_back";
-				w.Run("tap TopUI/Canvas/GameUI/uig_bottom/btn_shop", "tap " + Shop, "frames 2");
+				w.Run("tap " + Hud + "uig_bottom/btn_shop", "tap " + Shop, "frames 2");
 				Assert.True(MelletiaBannerView.IsVisible());
 				Assert.True(ad.IsVisible);
 			}
@@ -252,7 +222,7 @@ namespace Game.Tests
 		{
 			try
 			{
-				using (World w = Fresh("MainGame"))
+				using (World w = Game())
 				{
 					string result = null;
 					foreach (ShowResult r in new[] { ShowResult.Finished, ShowResult.Skipped, ShowResult.Failed })
@@ -271,7 +241,7 @@ namespace Game.Tests
 		[Fact]
 		public void DebugOverlayJumpsToTheRankingTestAndBackClearsSaveAndCacheAndSummons()
 		{
-			using (World w = Fresh("MainGame"))
+			using (World w = Game())
 			{
 				string screen = w.Screen();
 				foreach (string b in new[] { "Title", "MainGame", "Battle", "Gacha", "Ranking", "SaveClr", "Soldier", "Monster4", "MonsterDel" })
@@ -306,8 +276,7 @@ namespace Game.Tests
 				w.Run("tap " + Debug + "Ranking");
 				Assert.Equal("RankingTest", SceneManager.GetActiveScene().name);
 				Assert.Null(Engine.FindPath("GameDebug"));
-				RankingTest test = UnityEngine.Object.FindObjectOfType<RankingTest>();
-				w.Run("tap " + Engine.PathOf(test.back.GetComponentInChildren<UnityEngine.UI.Button>().gameObject), "frames 2");
+				w.Run("tap DebugCanvas/Back/Button", "frames 2");
 				Assert.Equal("MainGame", SceneManager.GetActiveScene().name);
 				Assert.Contains(Debug + "Ranking: [button]", w.Screen());
 				// The banner kept from the first MainGame stays; the new one goes quietly.

@@ -3,17 +3,17 @@
 // run through the start's scene builders and commands.
 using System.Collections.Generic;
 using System.IO;
-using Firebase.Database;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
+using static Game.Tests.World;
 
 namespace Game.Tests
 {
 	public class MonstersTests
 	{
-		const string Slot = "TopUI/Canvas/GameUI/uig_team/slot";
+		const string Slot = Hud + "uig_team/slot";
 		const string Thumb = "/MonsterThumbnail(Clone)/view(Clone)/";
 		const string Acq = "TopUI/Canvas/MonsterAcquisition(Clone)/acquisition(Clone)/null/";
 		const string Comp = "TopUI/Canvas/MonsterComposition(Clone)/composition(Clone)/null/";
@@ -22,10 +22,20 @@ namespace Game.Tests
 		const string Desc = "MonsterDescription/MonsterDescriptionView(Clone)/null/";
 		const string Model = "MonsterDescription/MonsterDescriptionController(Clone)/MonsterDescriptionModel(Clone)/MonsterMain(Clone)";
 
-		static World Fresh(string scene)
+		static World Game()
 		{
-			World w = new World(scene);
+			World w = new World("MainGame");
 			w.Run("wait 1");
+			return w;
+		}
+
+		/// <summary>MainGame with Horse and Bird gained, their popups closed (the list: Horse, Bird, Wolf).</summary>
+		static World WithHorseAndBird()
+		{
+			World w = Game();
+			Gain(3);
+			Gain(2);
+			w.Run("frames 2", "touch 360 640", "wait 1", "touch 360 640", "wait 1");
 			return w;
 		}
 
@@ -34,7 +44,7 @@ namespace Game.Tests
 		{
 			int type = MonsterTbl.Instance.GetData(monsterId).BaseType;
 			MedalMng.ReqForceItem((int)MedalMng.EExeType.EXE_POCKET, (int)MedalMng.EReqType.EREQ_STATUE, type, monsterId);
-			return w.Run("frames 2", "hit MedalMng/MedalParent/Statue" + type + "(Clone) pocket", "frames 6", "screen");
+			return w.Run("frames 2", "hit " + Medals + "Statue" + type + "(Clone) pocket", "frames 6", "screen");
 		}
 
 		/// <summary>A monster gained as the summon, the shop and the ranking reward do it.</summary>
@@ -50,8 +60,6 @@ namespace Game.Tests
 
 		static string Sprite(string path) { return Engine.FindPath(path).GetComponent<Image>().sprite.name; }
 
-		static bool Shown(string path) { GameObject go = Engine.FindPath(path); return go != null && go.activeInHierarchy; }
-
 		/// <summary>The names on the list's plates, top to bottom.</summary>
 		static string Plates()
 		{
@@ -61,27 +69,12 @@ namespace Game.Tests
 			return string.Join(",", names);
 		}
 
-		/// <summary>The first start from the title (name, sign-in, registration on the server) into MainGame.</summary>
-		static World FromTitle()
-		{
-			Server.Start();
-			World w = Fresh("Title");
-			w.Run("tap Canvas/TitleMain/title(Clone)/null/btn_start", "type Canvas/TitleMain/NameWindow(Clone)/null/inputField Mia",
-				"tap Canvas/TitleMain/NameWindow(Clone)/null/btn0", "wait 5");
-			Engine.Errors.Clear();	// the title's own are J1's
-			return w;
-		}
-
-		static object Cloud(string path)
-		{
-			return FirebaseDatabase.DefaultInstance.GetReference("users/" + ServiceMng.FirebaseID() + "/" + path).GetValueAsync().Result.Value;
-		}
-
 		[Fact]
 		public void GainedMonstersQueueAcquisitionAndLevelUpPopups()
 		{
-			using (World w = FromTitle())
+			using (World w = FromTitle("Mia"))
 			{
+				Engine.Errors.Clear();	// the title's own are J1's
 				Assert.Equal("mt1", Sprite(Slot + 0 + Thumb + "monster"));
 
 				string screen = PocketStatue(w, 3);
@@ -98,8 +91,8 @@ namespace Game.Tests
 				PocketStatue(w, 3);
 				Gain(2);
 				w.Run("frames 6");
-				Assert.True(Shown(Acq + "name"));
-				Assert.False(Shown(Comp + "name"));
+				Assert.True(w.Active(Acq + "name"));
+				Assert.False(w.Active(Comp + "name"));
 
 				screen = w.Run("touch 360 640", "wait 1", "screen");
 				Assert.DoesNotContain(Acq, screen);
@@ -127,7 +120,7 @@ namespace Game.Tests
 		[Fact]
 		public void MonsterAtMaxLevelGivesCoinsWhenItsPopupCloses()
 		{
-			using (World w = Fresh("MainGame"))
+			using (World w = Game())
 			{
 				SetLevel(1, 20, 500);
 				int coins = MedalMng.GetMedalNum();
@@ -140,7 +133,7 @@ namespace Game.Tests
 				Assert.Equal(coins, MedalMng.GetMedalNum());
 
 				w.Run("touch 360 640", "wait 1");
-				Assert.False(Shown(Comp + "name"));
+				Assert.False(w.Active(Comp + "name"));
 				Assert.Equal(coins + 100, MedalMng.GetMedalNum());
 				Assert.Equal(20, MonsterStatus.GetMonsterInfo(new CryptInt(1)).Level.val);
 			}
@@ -149,11 +142,8 @@ namespace Game.Tests
 		[Fact]
 		public void MonsterListFromTheHudFiltersSortsAndPutsAMonsterIntoTheSlot()
 		{
-			using (World w = Fresh("MainGame"))
+			using (World w = WithHorseAndBird())
 			{
-				Gain(3);
-				Gain(2);
-				w.Run("frames 2", "touch 360 640", "wait 1", "touch 360 640", "wait 1");
 				Assert.Equal(TouchManager.Focus.GAME, TouchManager.GetFocus());
 
 				string screen = w.Run("tap " + Slot + 1 + Thumb + "frame", "screen");
@@ -187,7 +177,7 @@ namespace Game.Tests
 
 				// Bird (slot 2) goes into slot 1; Horse takes Bird's place.
 				w.Run("tap " + List + "tab/tgl_3", "tap " + Plate + "btn_decide", "wait 1");
-				Assert.False(Shown(List + "title"));
+				Assert.False(w.Active(List + "title"));
 				Assert.Equal(TouchManager.Focus.GAME, TouchManager.GetFocus());
 				Assert.Equal(2, MonsterStatus.GetSlotMonster(1).MonsterID.val);
 				Assert.Equal(3, MonsterStatus.GetSlotMonster(2).MonsterID.val);
@@ -195,10 +185,10 @@ namespace Game.Tests
 				Assert.Equal("mt3", Sprite(Slot + 2 + Thumb + "monster"));
 
 				w.Run("tap " + Slot + 3 + Thumb + "frame", "back", "wait 1");
-				Assert.False(Shown(List + "title"));
+				Assert.False(w.Active(List + "title"));
 				Assert.Null(Engine.FindPath("UIMessageWindow/CommonMessageWindow(Clone)"));
 				w.Run("tap " + Slot + 3 + Thumb + "frame", "tap " + List + "btn_close", "wait 1");
-				Assert.False(Shown(List + "title"));
+				Assert.False(w.Active(List + "title"));
 				Assert.Equal(TouchManager.Focus.GAME, TouchManager.GetFocus());
 				Assert.True(Engine.Errors.Count == 0, string.Join("\n", Engine.Errors));
 			}
@@ -207,11 +197,8 @@ namespace Game.Tests
 		[Fact]
 		public void ListSortsKeepTheOrderOfEqualMonsters()
 		{
-			using (World w = Fresh("MainGame"))
+			using (World w = WithHorseAndBird())
 			{
-				Gain(3);
-				Gain(2);
-				w.Run("frames 2", "touch 360 640", "wait 1", "touch 360 640", "wait 1");
 
 				// Bird and Wolf are equal in rarity and level: opening the list again or sorting by
 				// level keeps them where the rarity order put them.
@@ -227,7 +214,7 @@ namespace Game.Tests
 		[Fact]
 		public void DetailFromAPlateShowsTheMonsterTurnsItsModelOpensSkillHelpAndCloses()
 		{
-			using (World w = Fresh("MainGame"))
+			using (World w = Game())
 			{
 				string screen = w.Run("tap " + Slot + 0 + Thumb + "frame", "tap " + Plate + "btn_description", "frames 30", "screen");
 				Assert.True(SceneManager.GetSceneByName("MonsterDescription").isLoaded);
@@ -270,9 +257,9 @@ namespace Game.Tests
 				// The back key closes the detail as well, and then the list.
 				w.Run("tap " + Plate + "btn_description", "frames 2", "back", "frames 2");
 				Assert.False(SceneManager.GetSceneByName("MonsterDescription").isLoaded);
-				Assert.True(Shown(List + "title"));
+				Assert.True(w.Active(List + "title"));
 				w.Run("back", "wait 1");
-				Assert.False(Shown(List + "title"));
+				Assert.False(w.Active(List + "title"));
 				Assert.True(Engine.Errors.Count == 0, string.Join("\n", Engine.Errors));
 			}
 		}

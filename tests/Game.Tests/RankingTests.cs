@@ -4,56 +4,31 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Net.Http;
 using System.Reflection;
 using LitJson;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.World;
 
 namespace Game.Tests
 {
 	public class RankingTests
 	{
-		const string Btn = "TopUI/Canvas/GameUI/uig_middle/btn_ranking";
+		const string Btn = Hud + "uig_middle/btn_ranking";
 		const string UI = "TopUI/Canvas/RankingUI(Clone)/";
 		const string Intro = UI + "uig_ranking_group/";
 		const string Standings = UI + "uig_ranking_window/";
 		const string Result = UI + "uig_ranking_ result/";
-		const string Medals = "MedalMng/MedalParent/";
-
-		static readonly HttpClient s_Http = new HttpClient();
-
-		static World Fresh(string data = null)
-		{
-			Server.Start();
-			return new World("Title", data);
-		}
-
-		/// <summary>From the title into MainGame: the first start (name, registration), or a later one.</summary>
-		static string Start(World w, string name = null)
-		{
-			w.Run("wait 2", "tap Canvas/TitleMain/title(Clone)/null/btn_start");
-			if (name != null) w.Run("type Canvas/TitleMain/NameWindow(Clone)/null/inputField " + name, "tap Canvas/TitleMain/NameWindow(Clone)/null/btn0");
-			return w.Run("wait 4", "screen");
-		}
 
 		static int CurrentEvent() { return (int)JsonMapper.ToObject(Server.Admin())["EventID"]; }
 
 		/// <summary>The user's points as the server holds them (GetRankingInfoList, unmasked with the key).</summary>
 		static int ServerPoint(int userId)
 		{
-			int key = (int)Post("Game/GetEncryptKey.php")["Key"] ^ 543210;
-			foreach (JsonData u in Post("Game/GetRankingInfoList.php", "UserID", userId.ToString())["RankingInfoList"])
+			int key = (int)Server.Game("Game/GetEncryptKey.php")["Key"] ^ 543210;
+			foreach (JsonData u in Server.Game("Game/GetRankingInfoList.php", "UserID", userId.ToString())["RankingInfoList"])
 				if ((int)u["userID"] == userId) return (int)u["point"] ^ key;
 			return -1;
-		}
-
-		static JsonData Post(string path, params string[] fields)
-		{
-			Dictionary<string, string> form = new Dictionary<string, string>();
-			for (int i = 0; i + 1 < fields.Length; i += 2) form[fields[i]] = fields[i + 1];
-			HttpResponseMessage r = s_Http.PostAsync("http://127.0.0.1:81/appli/buddycoin/" + path, new FormUrlEncodedContent(form)).Result;
-			return JsonMapper.ToObject(r.Content.ReadAsStringAsync().Result);
 		}
 
 		static void SetEndTime(DateTime end)
@@ -67,10 +42,10 @@ namespace Game.Tests
 		public void StartEntersTheOpenEventFirstTapShowsTheIntroThenTheStandings()
 		{
 			string data;
-			using (World w = Fresh())
+			using (World w = FromTitle("Rin"))
 			{
 				data = w.Data;
-				string screen = Start(w, "Rin");
+				string screen = w.Screen();
 				Assert.Equal(CurrentEvent(), RankingManager.entryEventID);
 				Assert.Contains(Btn + ": [button]", screen);
 				Assert.DoesNotContain(Btn + "/ef:", screen);
@@ -110,10 +85,10 @@ namespace Game.Tests
 				Assert.Empty(Engine.Errors);
 			}
 			// The entry was saved: the next start reads it with the game data, before any server answer.
-			using (World w = Fresh(data))
+			using (World w = new World("Title", data))
 			{
-				w.Run("wait 2", "tap Canvas/TitleMain/title(Clone)/null/btn_start");
-				for (int i = 0; i < 300 && UnityEngine.Object.FindObjectOfType<RankingMain>() == null; i++) Engine.Step();
+				w.Run("wait 2", "tap " + TitleStart);
+				Until(() => UnityEngine.Object.FindObjectOfType<RankingMain>() != null, 5f);
 				Assert.Equal(CurrentEvent(), RankingManager.entryEventID);
 				Assert.Contains(Standings + "Text_my_ranking:", w.Run("wait 2", "tap " + Btn, "wait 0.5", "screen"));
 			}
@@ -122,15 +97,18 @@ namespace Game.Tests
 		[Fact]
 		public void DamageToTheBossAddsPointsTimesTheBonusRateSentEveryFiveSeconds()
 		{
-			using (World w = Fresh())
+			// Monster 10 in the team earns 1.5 times the points (the bonus is read at entry); the damage
+			// is 1.5 times too, and the boss's HP bar falls by the same rate as its HP.
+			World w;
+			Server.Start();
+			try
 			{
-				// Monster 10 in the team earns 1.5 times the points (the bonus is read at entry).
-				try
-				{
-					Server.Admin("bonus", "10:150");
-					Start(w, "Pointer");
-				}
-				finally { Server.Admin("bonus", ""); }
+				Server.Admin("bonus", "10:150");
+				w = FromTitle("Pointer");
+			}
+			finally { Server.Admin("bonus", ""); }
+			using (w)
+			{
 				MonsterStatus.AddMonsterList(new CryptInt(10), new CryptInt(1), true);
 				Assert.Equal(1.5f, RankingManager.bonusRate);
 				w.Run("wait 4");
@@ -139,12 +117,14 @@ namespace Game.Tests
 
 				for (int i = 0; i < 3; i++) w.Run("hit " + Medals + "Medal(Clone) pocket");
 				int hp = EnemyMng.GetEnemyDat().GetHP().val;
-				for (int i = 0; i < 600 && EnemyMng.GetEnemyDat().GetHP().val == hp; i++) Engine.Step();
+				Until(() => EnemyMng.GetEnemyDat().GetHP().val != hp, 10f);
 				int dmg = (int)MonsterTbl.Instance.GetBaseStateData(1, 1).WeakAtkBase;
 				Assert.Equal(dmg * 3 / 2, hp - EnemyMng.GetEnemyDat().GetHP().val);
 				Assert.Equal(dmg * 3 / 2, RankingManager.point);
 				w.Run("wait 5");
 				Assert.Equal(dmg * 3 / 2, ServerPoint(RankingManager.userID));
+				Assert.Equal("170", w.Shown(Hud + "uig_enemy/txt_hp"));	// the wolf's 200 less 1.5 x its weak hit of 20
+				Assert.Equal("[image gauge 0.85]", w.Shown(Hud + "uig_enemy/gauge_hp"));
 			}
 		}
 
@@ -152,9 +132,8 @@ namespace Game.Tests
 		[Fact]
 		public void AfterTheEventEndsTheMarkLightsTheResultShowsTheTierAndClaimingPaysAndLeaves()
 		{
-			using (World w = Fresh())
+			using (World w = FromTitle("Winner"))
 			{
-				Start(w, "Winner");
 				int id = RankingManager.userID;
 				try
 				{
@@ -182,7 +161,7 @@ namespace Game.Tests
 					Assert.Equal(before + 1, levels());
 					Assert.DoesNotContain(Btn, screen);
 					Assert.Equal(-1, RankingManager.entryEventID);
-					Assert.True((bool)Post("Game/CheckEventReward.php", "UserID", id.ToString())["Reward"]);
+					Assert.True((bool)Server.Game("Game/CheckEventReward.php", "UserID", id.ToString())["Reward"]);
 				}
 				finally { Server.Admin("new", "1", "minutesLeft", "1380"); }
 				Assert.Empty(Engine.Errors);
@@ -195,9 +174,8 @@ namespace Game.Tests
 		[Fact]
 		public void EndTimePassingWithTheIntroOpenStopsTheCountdownAndTheResultCountsEachMonster()
 		{
-			using (World w = Fresh())
+			using (World w = FromTitle("Clock"))
 			{
-				Start(w, "Clock");
 				w.Run("tap " + Btn, "wait 0.5");
 				SetEndTime(DateTime.Now.AddSeconds(-1));
 				Assert.Contains(Intro + "Text_time: \"0h 0m 0s left\"", w.Run("frames 2", "screen"));
@@ -225,9 +203,8 @@ namespace Game.Tests
 		public void RankingTestScreenCreatesDeletesEntersFinishesSendsDummiesAndGoesBack()
 		{
 			const string D = "DebugCanvas/";
-			using (World w = Fresh())
+			using (World w = FromTitle("Debugger"))
 			{
-				Start(w, "Debugger");
 				string screen = w.Run("tap GameDebug/Buttons/Ranking", "screen");
 				Assert.Equal("RankingTest", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
 				Assert.Contains(D + "UserInfo: \"UserID : " + RankingManager.userID + "\\nName : Debugger\\nランキング開催中\\nランキング参加中\\nPoint : 0\"", screen);
@@ -252,9 +229,9 @@ namespace Game.Tests
 				Assert.Equal(-1, RankingManager.entryEventID);
 				Assert.Contains("ランキング未開催", screen);
 
-				int users = Post("Game/GetUserInfoList.php")["UserInfoList"].Count;
+				int users = Server.Game("Game/GetUserInfoList.php")["UserInfoList"].Count;
 				w.Run("tap " + D + "CreateDummyUser/Button", "wait 0.5");
-				Assert.True(users + 20 <= Post("Game/GetUserInfoList.php")["UserInfoList"].Count);
+				Assert.True(users + 20 <= Server.Game("Game/GetUserInfoList.php")["UserInfoList"].Count);
 
 				w.Run("tap " + D + "Back/Button", "frames 2");
 				Assert.Equal("MainGame", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);

@@ -5,29 +5,27 @@ using System.IO;
 using System.Linq;
 using Prime31;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
+using static Game.Tests.World;
 
 namespace Game.Tests
 {
 	public class ShopTests
 	{
-		const string ShopBtn = "TopUI/Canvas/GameUI/uig_bottom/btn_shop";
+		const string ShopBtn = Hud + "uig_bottom/btn_shop";
 		const string Shop = "TopUI/Canvas/windows/ShopList(Clone)";
 		const string View = Shop + "/ShopListView(Clone)/";
 		const string CoinTab = View + "tab/tglGroup/btn_special";
 		const string SpecialTab = View + "tab/tglGroup/btn_coin";
-		const string Monster1 = View + "scroll/Viewport/Content/ShopListMonsterPlate(Clone)/ShopListMonsterPlateView(Clone)/";
-		const string FirstPack = View + "scroll/Viewport/Content/ShopListPlate(Clone)/ShopListPlateView(Clone)/btn_buy";
-		const string Msg = "UIMessageWindow/CommonMessageWindow(Clone)/MessageWindow00(Clone)/MessageWindow00_ui(Clone)/null/";
-		const string TitlePath = "Canvas/TitleMain/";
+
+		/// <summary>Row n (from 1) of the list: an item or coin pack, or a daily monster.</summary>
+		static string Row(int n) { return View + "scroll/Viewport/Content/ShopListPlate(Clone)[" + n + "]/ShopListPlateView(Clone)/"; }
+		static string Monster(int n) { return View + "scroll/Viewport/Content/ShopListMonsterPlate(Clone)[" + n + "]/ShopListMonsterPlateView(Clone)/"; }
 
 		/// <summary>MainGame with its store answers in; optionally today's three daily monsters fixed.</summary>
 		static World Game(string data = null, int[] daily = null)
 		{
-			World w = new World(null, data);
-			RerunStaticInitializers(); // SCRATCH: back to new World("MainGame", data)
-			Engine.LoadSceneNow("MainGame");
+			World w = new World("MainGame", data);
 			if (daily != null)
 			{
 				ShopManager.DayTime = DateTime.Now;
@@ -39,30 +37,8 @@ namespace Game.Tests
 			return w;
 		}
 
-		static void RerunStaticInitializers() // SCRATCH: World.ResetStatics' TypeInitializer.Invoke doesn't run them again on .NET 10
-		{
-			foreach (Type t in typeof(MedalMng).Assembly.GetTypes())
-			{
-				if (t.ContainsGenericParameters || t.TypeInitializer == null || (t.Namespace != null && t.Namespace.StartsWith("UnityEngine"))) continue;
-				System.Reflection.Emit.DynamicMethod m = new System.Reflection.Emit.DynamicMethod("cctor", null, Type.EmptyTypes, t.Module, true);
-				System.Reflection.Emit.ILGenerator il = m.GetILGenerator();
-				il.Emit(System.Reflection.Emit.OpCodes.Call, t.TypeInitializer);
-				il.Emit(System.Reflection.Emit.OpCodes.Ret);
-				((Action)m.CreateDelegate(typeof(Action)))();
-			}
-		}
-
-		static ShopListPlateView Plate(string name)
-		{
-			return UnityEngine.Object.FindObjectsOfType<ShopListPlateView>().First(v => v.itemNameText.text == name);
-		}
-
-		/// <summary>The player's tap on a row's buy button (rows share one name, so found by their label).</summary>
-		static void Buy(World w, string name)
-		{
-			Assert.True(Plate(name).buyBtn.Press(), name + " not buyable");
-			w.Run("frames 10");
-		}
+		/// <summary>The player's tap on row n's buy button, the store's answer in.</summary>
+		static void Buy(World w, int n) { w.Run("tap " + Row(n) + "btn_buy", "frames 4"); }
 
 		static int Count(string text, string part) { return text.Split('\n').Count(l => l.Contains(part)); }
 
@@ -77,17 +53,23 @@ namespace Game.Tests
 				Assert.Contains(View + "time/Text_01: \"Next change in", special);
 				Assert.Equal(3, Count(special, "ShopListMonsterPlateView(Clone)/name:"));
 				Assert.Contains("name: \"Wolf\"", special);
-				foreach (string item in new[] { "Maelstrom\"", "Coins x2\"", "Coins x3\"" }) Assert.Contains("name: \"" + item, special);
-				Assert.Equal("200", Plate("Coins x2").priceText.text);
-				Assert.Equal("500", Plate("Coins x3").priceText.text);
-				Assert.Equal("500", Plate("Maelstrom").priceText.text);
+				string[][] items = { new[] { "Maelstrom", "500" }, new[] { "Coins x2", "200" }, new[] { "Coins x3", "500" } };
+				for (int i = 0; i < items.Length; i++)
+				{
+					Assert.Contains(Row(i + 1) + "name: \"" + items[i][0] + "\"", special);
+					Assert.Contains(Row(i + 1) + "btn_buy/Text_00: \"" + items[i][1] + "\"", special);
+				}
 
 				string coins = w.Run("tap " + CoinTab, "screen");
 				Assert.Equal(0, Count(coins, "ShopListMonsterPlateView"));
 				Assert.DoesNotContain(View + "time/", coins);
 				string[][] packs = { new[] { "500", "¥120" }, new[] { "2,000", "¥480" }, new[] { "5,000", "¥1,200" }, new[] { "15,000", "¥3,600" }, new[] { "30,000", "¥6,000" } };
 				Assert.Equal(5, Count(coins, "ShopListPlateView(Clone)/name:"));
-				foreach (string[] p in packs) Assert.Equal(p[1], Plate(p[0] + " Coins").priceText.text);
+				for (int i = 0; i < packs.Length; i++)
+				{
+					Assert.Contains(Row(i + 1) + "name: \"" + packs[i][0] + " Coins\"", coins);
+					Assert.Contains(Row(i + 1) + "btn_buy/Text_00: \"" + packs[i][1] + "\"", coins);
+				}
 
 				w.Run("back");
 				Assert.Null(Engine.FindPath(Shop));
@@ -104,12 +86,12 @@ namespace Game.Tests
 			using (World w = Game())
 			{
 				int coins = MedalMng.GetTotalMedalNum();
-				w.Run("tap " + ShopBtn, "tap " + CoinTab, "tap " + FirstPack);
-				Assert.Contains(Msg + "Text_00: \"The purchase was cancelled.\"", w.Screen());
+				w.Run("tap " + ShopBtn, "tap " + CoinTab, "tap " + Row(1) + "btn_buy");
+				Assert.Equal("The purchase was cancelled.", w.Shown(Msg + "Text_00"));
 				w.Run("tap " + Msg + "btn0");
 				Assert.Equal(coins, MedalMng.GetTotalMedalNum());
 				Assert.Equal(0, MedalMng.CryptMedalBuyNum.val);
-				Assert.Equal(coins.ToString(), Engine.FindPath(View + "header/coin/Text_00").GetComponent<Text>().text);
+				Assert.Equal(coins.ToString(), w.Shown(View + "header/coin/Text_00"));
 				Assert.Null(Engine.FindPath(Msg));
 			}
 		}
@@ -117,27 +99,21 @@ namespace Game.Tests
 		[Fact]
 		public void PaidCoinPackGoesToTheBoughtPoolIntoTheCloudRecordAndTheSave()
 		{
-			try { Server.Admin(); } // SCRATCH: Server.Start starts a second server when one runs on 81
-			catch (Exception) { Server.Start(); }
 			string data;
 			int free, bought;
 			try
 			{
-				using (World w = new World(null))
+				using (World w = FromTitle("Shopper"))
 				{
-					RerunStaticInitializers(); // SCRATCH: back to new World("Title")
-					Engine.LoadSceneNow("Title");
-					w.Run("wait 1", "tap " + TitlePath + "title(Clone)/null/btn_start", "type " + TitlePath + "NameWindow(Clone)/null/inputField Shopper",
-						"tap " + TitlePath + "NameWindow(Clone)/null/btn0", "wait 3");
 					data = w.Data;
 					free = MedalMng.CryptMedalNum.val;
 					bought = MedalMng.CryptMedalBuyNum.val;
 					GoogleIAB.TestPays = true;
-					w.Run("tap " + ShopBtn, "tap " + CoinTab, "tap " + FirstPack, "frames 4");
+					w.Run("tap " + ShopBtn, "tap " + CoinTab, "tap " + Row(1) + "btn_buy", "frames 4");
 					Assert.Equal(bought + 500, MedalMng.CryptMedalBuyNum.val);
 					Assert.Equal(free, MedalMng.CryptMedalNum.val);
 					Assert.Null(Engine.FindPath(Msg));
-					Assert.Equal((free + bought + 500).ToString(), Engine.FindPath(View + "header/coin/Text_00").GetComponent<Text>().text);
+					Assert.Equal((free + bought + 500).ToString(), w.Shown(View + "header/coin/Text_00"));
 					LitJson.JsonData iap = LitJson.JsonMapper.ToObject(File.ReadAllText(Path.Combine(data, "cloud", "database.json")))["users"][ServiceMng.FirebaseID()]["iap"];
 					Assert.Equal(1, iap.Count);
 					Assert.Equal("buddycoin.coin1", (string)iap[0]["productid"]);
@@ -161,17 +137,17 @@ namespace Game.Tests
 					GoogleIAB.TestPays = true;
 					GoogleIAB.TestFailNextConsume = true;
 					w.Run("tap " + ShopBtn, "tap " + CoinTab);
-					Buy(w, "2,000 Coins");
-					Assert.Contains(Msg + "Text_00: \"The purchase failed. (error 0)\"", w.Screen());
+					Buy(w, 2);	// 2,000 coins
+					Assert.Equal("The purchase failed. (error 0)", w.Shown(Msg + "Text_00"));
 					Assert.Equal(0, MedalMng.CryptMedalBuyNum.val);
 					w.Run("tap " + Msg + "btn0");
 
-					Buy(w, "2,000 Coins");
-					Assert.Contains(Msg + "Text_00: \"You bought 2,000 Coins.\"", w.Screen());
+					Buy(w, 2);
+					Assert.Equal("You bought 2,000 Coins.", w.Shown(Msg + "Text_00"));
 					Assert.Equal(2000, MedalMng.CryptMedalBuyNum.val);
 					w.Run("tap " + Msg + "btn0");
 
-					Buy(w, "500 Coins");
+					Buy(w, 1);	// 500 coins
 					Assert.Equal(2500, MedalMng.CryptMedalBuyNum.val);
 					Assert.Null(Engine.FindPath(Msg));
 				}
@@ -188,19 +164,19 @@ namespace Game.Tests
 				MedalMng.AddBuyMedal(1000);
 				int coins = MedalMng.GetTotalMedalNum();
 				w.Run("tap " + ShopBtn);
-				Buy(w, "Coins x2");
+				Buy(w, 2);	// Coins x2
 				Assert.Equal(coins - 200, MedalMng.GetTotalMedalNum());
 				Assert.Equal(2, GimmickMng.GetCoinTwice());
-				Assert.Contains(Plate("Coins x2").priceText.text, new[] { "4:00", "3:59" });
-				Assert.False(Plate("Coins x2").buyBtn.interactable);
-				Assert.True(Plate("Coins x3").buyBtn.interactable);
+				Assert.Contains(w.Shown(Row(2) + "btn_buy/Text_00"), new[] { "4:00", "3:59" });
+				Assert.Equal("[button, disabled]", w.Shown(Row(2) + "btn_buy"));
+				Assert.Equal("[button]", w.Shown(Row(3) + "btn_buy"));
 
-				Buy(w, "Maelstrom");
+				Buy(w, 1);	// Maelstrom
 				Assert.Equal(coins - 700, MedalMng.GetTotalMedalNum());
 				Assert.True(GimmickMng.IsMaelStromHave());
-				Assert.NotNull(Engine.FindPath("TopUI/Canvas/GameUI/uig_bottom/btn_maelstrom"));
+				Assert.NotNull(Engine.FindPath(Hud + "uig_bottom/btn_maelstrom"));
 				Assert.True(MedalMng.GetTotalMedalNum() >= 500);
-				Assert.False(Plate("Maelstrom").buyBtn.interactable);
+				Assert.Equal("[button, disabled]", w.Shown(Row(1) + "btn_buy"));
 			}
 		}
 
@@ -212,17 +188,17 @@ namespace Game.Tests
 				MedalMng.AddBuyMedal(5000);
 				int coins = MedalMng.GetTotalMedalNum();
 				Assert.False(MonsterStatus.IsGetMonster(new CryptInt(4)));
-				w.Run("tap " + ShopBtn, "tap " + Monster1 + "btn_buy");
+				w.Run("tap " + ShopBtn, "tap " + Monster(1) + "btn_buy");
 				Assert.Equal(coins - 2000, MedalMng.GetTotalMedalNum());
 				Assert.True(MonsterStatus.IsGetMonster(new CryptInt(4)));
 				string popup = w.Screen();
 				Assert.Contains("MonsterAcquisition", popup);
-				Assert.Contains(Monster1 + "btn_buy/Text_00: \"SOLD OUT\"", popup);
-				Assert.Contains(Monster1 + "btn_buy: [button, disabled]", popup);
+				Assert.Contains(Monster(1) + "btn_buy/Text_00: \"SOLD OUT\"", popup);
+				Assert.Contains(Monster(1) + "btn_buy: [button, disabled]", popup);
 
 				ShopManager.Monster1 = DateTime.Now.AddDays(-1);
 				w.Run("frames 1");
-				Assert.Equal("2000", Engine.FindPath(Monster1 + "btn_buy/Text_00").GetComponent<Text>().text);
+				Assert.Equal("2000", w.Shown(Monster(1) + "btn_buy/Text_00"));
 			}
 		}
 
@@ -230,22 +206,24 @@ namespace Game.Tests
 		[Fact]
 		public void PaymentTestScreenListsProductsBuysRestoresAndShowsTheLog()
 		{
-			const string Log = "Canvas/log/Text", Menu = "Canvas/menu/", Item = "Canvas/list/Content/PaymentDebugBtn(Clone)/btn";
-			using (World w = new World(null))
+			const string Log = "Canvas/log/Text", Menu = "Canvas/menu/", Item = "Canvas/list/Content/PaymentDebugBtn(Clone)[";
+			using (World w = new World())
 			{
-				RerunStaticInitializers(); // SCRATCH
-				w.Run("scene PaymentDebug", "tap " + Menu + "btn_product");
-				Assert.Equal(4, Count(w.Screen(), Item + ": [button]"));
-				Assert.Contains("product : com.dalvador.paymenttest.item4", Engine.FindPath(Log).GetComponent<Text>().text);
+				string screen = w.Run("scene PaymentDebug", "tap " + Menu + "btn_product", "screen");
+				for (int i = 1; i <= 4; i++) Assert.Contains(Item + i + "]/btn/Text: \"Test Item " + i + "\"", screen);
+				Assert.DoesNotContain(Item + "5]", screen);
+				Assert.Contains("product : com.dalvador.paymenttest.item4", w.Shown(Log));
 
-				w.Run("tap " + Item, "frames 4");
-				Assert.Contains("purchaseFailedEvent", Engine.FindPath(Log).GetComponent<Text>().text);
+				w.Run("tap " + Item + "2]/btn", "frames 4");
+				Assert.Contains("purchaseFailedEvent", w.Shown(Log));
+				Assert.Contains("nothing was paid for com.dalvador.paymenttest.item2", w.Shown(Log));
 				w.Run("tap " + Menu + "btn_restore");
-				Assert.Contains("Restore start...", Engine.FindPath(Log).GetComponent<Text>().text);
+				Assert.Contains("Restore start...", w.Shown(Log));
 
 				// The debug list (17 entries of one id) still gives a button per entry of the screen's 4-entry list.
-				w.Run("tap " + Menu + "btn_debugmode");
-				Assert.Equal(4, Count(w.Screen(), Item + ": [button]"));
+				screen = w.Run("tap " + Menu + "btn_debugmode", "screen");
+				Assert.Contains(Item + "4]/btn: [button]", screen);
+				Assert.DoesNotContain(Item + "5]", screen);
 				Assert.DoesNotContain(Engine.Errors, e => e.StackTrace != null && e.StackTrace.Contains("PaymentDebugUI"));
 			}
 		}
@@ -261,7 +239,7 @@ namespace Game.Tests
 				ShopManager.Monster1 = lastMonth;
 				w.Run("tap " + ShopBtn);
 				Assert.Equal(DateTime.Now.Date, ShopManager.DayTime.Date);
-				Assert.NotEqual("SOLD OUT", Engine.FindPath(Monster1 + "btn_buy/Text_00").GetComponent<Text>().text);
+				Assert.NotEqual("SOLD OUT", w.Shown(Monster(1) + "btn_buy/Text_00"));
 			}
 		}
 
@@ -274,14 +252,14 @@ namespace Game.Tests
 			{
 				data = w.Data;
 				w.Run("tap " + ShopBtn);
-				names = UnityEngine.Object.FindObjectsOfType<ShopListMonsterPlateView>().Select(v => v.nameText.text).ToArray();
-				Assert.Equal(3, names.Length);
+				names = new[] { 1, 2, 3 }.Select(i => w.Shown(Monster(i) + "name")).ToArray();
+				Assert.All(names, Assert.NotNull);
 				LocalFileMng.Save();
 			}
 			using (World w = Game(data))
 			{
 				w.Run("tap " + ShopBtn);
-				Assert.Equal(names, UnityEngine.Object.FindObjectsOfType<ShopListMonsterPlateView>().Select(v => v.nameText.text).ToArray());
+				Assert.Equal(names, new[] { 1, 2, 3 }.Select(i => w.Shown(Monster(i) + "name")).ToArray());
 			}
 		}
 
@@ -291,12 +269,12 @@ namespace Game.Tests
 			using (World w = Game(daily: new[] { 4, 5, 6 }))
 			{
 				w.Run("tap " + ShopBtn);
-				Assert.Contains(Monster1 + "btn_buy: [button, disabled]", w.Screen());
+				Assert.Equal("[button, disabled]", w.Shown(Monster(1) + "btn_buy"));
 				MedalMng.AddBuyMedal(5000);
 				int coins = MedalMng.GetTotalMedalNum();
-				w.Run("frames 1", "tap " + Monster1 + "btn_buy");
+				w.Run("frames 1", "tap " + Monster(1) + "btn_buy");
 				Assert.Equal(coins - 2000, MedalMng.GetTotalMedalNum());
-				Assert.Equal("SOLD OUT", Engine.FindPath(Monster1 + "btn_buy/Text_00").GetComponent<Text>().text);
+				Assert.Equal("SOLD OUT", w.Shown(Monster(1) + "btn_buy/Text_00"));
 			}
 		}
 	}

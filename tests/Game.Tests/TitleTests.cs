@@ -2,53 +2,24 @@
 // with the game server stand-in.
 using System.Collections.Generic;
 using System.IO;
-using System.Net.Http;
-using Firebase.Database;
 using LitJson;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.World;
 
 namespace Game.Tests
 {
 	public class TitleTests
 	{
-		const string Start = "Canvas/TitleMain/title(Clone)/null/btn_start";
-		const string NameField = "Canvas/TitleMain/NameWindow(Clone)/null/inputField";
-		const string NameOk = "Canvas/TitleMain/NameWindow(Clone)/null/btn0";
-		const string Msg = "UIMessageWindow/CommonMessageWindow(Clone)/MessageWindow00(Clone)/MessageWindow00_ui(Clone)/null/";
-		const string Hud = "TopUI/Canvas/GameUI/";
 		const string Options = "TopUI/Canvas/windows/OptionWindowController(Clone)/";
 		const string Help = Options + "Help(Clone)/HelpWindow(Clone)/null/";
-
-		static readonly HttpClient s_Http = new HttpClient();
-
-		/// <summary>The first start from the title: name, sign-in, registration, cloud read, MainGame.</summary>
-		static string FirstStart(World w, string name = "Alice")
-		{
-			return w.Run("wait 2", "tap " + Start, "type " + NameField + " " + name, "tap " + NameOk, "wait 5", "screen");
-		}
-
-		/// <summary>The HUD's value at a path below GameUI, as the screen prints it.</summary>
-		static string Shown(string screen, string path)
-		{
-			foreach (string line in screen.Split('\n'))
-				if (line.StartsWith(Hud + path + ": ")) return line.Substring(Hud.Length + path.Length + 2).Trim().Trim('"');
-			return null;
-		}
 
 		/// <summary>The user's name on the game server.</summary>
 		static string ServerName(int userId)
 		{
-			string json = s_Http.PostAsync("http://127.0.0.1:81/appli/buddycoin/Game/GetUserInfoList.php",
-				new FormUrlEncodedContent(new Dictionary<string, string>())).Result.Content.ReadAsStringAsync().Result;
-			foreach (JsonData u in JsonMapper.ToObject(json)["UserInfoList"])
+			foreach (JsonData u in Server.Game("Game/GetUserInfoList.php")["UserInfoList"])
 				if ((int)u["userID"] == userId) return (string)u["userName"];
 			return null;
-		}
-
-		static object Cloud(string path)
-		{
-			return FirebaseDatabase.DefaultInstance.GetReference("users/" + ServiceMng.FirebaseID() + "/" + path).GetValueAsync().Result.Value;
 		}
 
 		[Fact]
@@ -57,21 +28,21 @@ namespace Game.Tests
 			Server.Start();
 			using (World w = new World("Title"))
 			{
-				w.Run("wait 2", "tap " + Start);
+				w.Run("wait 2", "tap " + TitleStart);
 				foreach (KeyValuePair<string, TextTag> bad in new Dictionary<string, TextTag>
 				{
 					{ "", TextTag.NameError_None }, { "12345", TextTag.NameError_Num }, { "myshit", TextTag.NameError_Other },
 				})
 				{
-					string screen = w.Run("type " + NameField + " " + bad.Key, "tap " + NameOk, "screen");
+					string screen = w.Run("type " + NameWindow + "inputField " + bad.Key, "tap " + NameWindow + "btn0", "screen");
 					Assert.Contains(Msg + "Text_00: \"" + TextManager.GetText(bad.Value) + "\"", screen);
 					w.Run("tap " + Msg + "btn0");
 				}
 				Assert.Equal(-1, ServiceMng.UserID());
 
-				string hud = w.Run("type " + NameField + " Alice", "tap " + NameOk, "wait 5", "screen");
-				Assert.NotNull(Shown(hud, "uig_top/txt_coin"));
-				Assert.Equal("1", Shown(hud, "uig_top/txt_lv"));
+				string hud = w.Run("type " + NameWindow + "inputField Alice", "tap " + NameWindow + "btn0", "wait 5", "screen");
+				Assert.NotNull(w.Shown(Hud + "uig_top/txt_coin"));
+				Assert.Equal("1", w.Shown(Hud + "uig_top/txt_lv"));
 				Assert.DoesNotContain("NameWindow", hud);
 				Assert.NotEqual(string.Empty, ServiceMng.FirebaseID());
 				Assert.Equal("Alice", ServerName(ServiceMng.UserID()));
@@ -83,23 +54,21 @@ namespace Game.Tests
 		[Fact]
 		public void ReturningStartSkipsNameDialogAndRegistration()
 		{
-			Server.Start();
 			string data;
 			int userId;
-			using (World w = new World("Title"))
+			using (World w = FromTitle("Alice"))
 			{
-				FirstStart(w);
 				data = w.Data;
 				userId = ServiceMng.UserID();
 			}
 			using (World w = new World("Title", data))
 			{
-				string log = w.Run("wait 2", "tap " + Start, "frames 2", "find NameWindow", "wait 3", "screen");
+				string log = w.Run("wait 2", "tap " + TitleStart, "frames 2", "find NameWindow", "wait 3", "screen");
 				Assert.Contains("none", log);
 				Assert.DoesNotContain("login success", log);
 				Assert.Equal(userId, ServiceMng.UserID());
 				Assert.Equal("Alice", BCProfile.Name);
-				Assert.NotNull(Shown(log, "uig_top/txt_coin"));
+				Assert.NotNull(w.Shown(Hud + "uig_top/txt_coin"));
 			}
 		}
 
@@ -110,7 +79,7 @@ namespace Game.Tests
 			{
 				Engine.Language = SystemLanguage.Japanese;
 				Engine.LoadSceneNow("Title");
-				string screen = w.Run("wait 2", "tap " + Start, "screen");
+				string screen = w.Run("wait 2", "tap " + TitleStart, "screen");
 				Assert.Contains("NameWindow(Clone)/null/Text_00: \"名前を入力してください\"", screen);
 			}
 		}
@@ -128,11 +97,9 @@ namespace Game.Tests
 		[Fact]
 		public void CloudRestoreBringsBackCoinsLevelStageEnemyLevelAndMonstersWithoutALocalSave()
 		{
-			Server.Start();
 			string data;
-			using (World w = new World("Title"))
+			using (World w = FromTitle("Alice"))
 			{
-				FirstStart(w);
 				// what the game sends on level-up, stage change, monster gain and coin change
 				Fdb.PlayerLevel(7);
 				Fdb.UpdateEnemyLv(2);
@@ -142,11 +109,10 @@ namespace Game.Tests
 				data = w.Data;
 			}
 			Directory.Delete(Path.Combine(data, "persistent"), true);
-			using (World w = new World("Title", data))
+			using (World w = FromTitle("Alice", data))
 			{
-				string hud = FirstStart(w);
-				Assert.Equal("1239", Shown(hud, "uig_top/txt_coin"));
-				Assert.Equal("7", Shown(hud, "uig_top/txt_lv"));
+				Assert.Equal("1239", w.Shown(Hud + "uig_top/txt_coin"));
+				Assert.Equal("7", w.Shown(Hud + "uig_top/txt_lv"));
 				Assert.Equal(3, Stage.StageLV.val);
 				Assert.Equal(2, Stage.EnemyLv.val);
 				Assert.Contains(MonsterStatus.GetMonsterList(), m => m.MonsterID.val == 4 && m.Level.val == 3);
@@ -156,11 +122,9 @@ namespace Game.Tests
 		[Fact]
 		public void OptionsWindowShowsHelpPagesRenamesEverywhereAndClosesByButtonAndBackKey()
 		{
-			Server.Start();
 			string data;
-			using (World w = new World("Title"))
+			using (World w = FromTitle("Alice"))
 			{
-				FirstStart(w);
 				int id = ServiceMng.UserID();
 				data = w.Data;
 				w.Run("tap " + Hud + "uig_bottom/btn_option", "tap " + Options + "OptionWindow(Clone)/null/btn_help");
@@ -194,10 +158,8 @@ namespace Game.Tests
 		[Fact]
 		public void InGameBackKeyAsksNoResumesAutosaveYesSavesAndQuits()
 		{
-			Server.Start();
-			using (World w = new World("Title"))
+			using (World w = FromTitle("Alice"))
 			{
-				FirstStart(w);
 				string save = Path.Combine(w.Data, "persistent", "tds.dat");
 				Assert.Contains(Msg + "Text_00: \"Quit the game?\"", w.Run("back", "screen"));
 				File.Delete(save);
@@ -227,19 +189,17 @@ namespace Game.Tests
 		[Fact]
 		public void AutosaveEveryFiveSecondsKeepsCoinsLevelExpAndBoardAcrossARestart()
 		{
-			Server.Start();
 			string data, coins;
 			int level, exp, medals;
-			using (World w = new World("Title"))
+			using (World w = FromTitle("Alice"))
 			{
-				FirstStart(w);
 				data = w.Data;
 				Status.AddExp(new CryptInt(45));
 				w.Run("touch 360 900", "wait 1");
 				string save = Path.Combine(data, "persistent", "tds.dat");
 				FramesToSave(save);
 				Assert.InRange(FramesToSave(save), 298, 304);
-				coins = Shown(w.Screen(), "uig_top/txt_coin");
+				coins = w.Shown(Hud + "uig_top/txt_coin");
 				level = Status.Level;
 				exp = Status.LevelExp;
 				medals = Board().Length;
@@ -247,9 +207,9 @@ namespace Game.Tests
 			Assert.Equal(2, level);
 			using (World w = new World("Title", data))
 			{
-				string screen = w.Run("wait 2", "tap " + Start, "wait 3", "screen");
-				Assert.Equal(coins, Shown(screen, "uig_top/txt_coin"));
-				Assert.Equal(level.ToString(), Shown(screen, "uig_top/txt_lv"));
+				w.Run("wait 2", "tap " + TitleStart, "wait 3");
+				Assert.Equal(coins, w.Shown(Hud + "uig_top/txt_coin"));
+				Assert.Equal(level.ToString(), w.Shown(Hud + "uig_top/txt_lv"));
 				Assert.Equal(exp, Status.LevelExp);
 				Assert.Equal(medals, Board().Length);
 			}
@@ -258,10 +218,8 @@ namespace Game.Tests
 		[Fact]
 		public void NameLevelStageEnemyLevelCoinsAndMonstersReachTheCloud()
 		{
-			Server.Start();
-			using (World w = new World("Title"))
+			using (World w = FromTitle("Alice"))
 			{
-				FirstStart(w);
 				Assert.Equal("Alice", Cloud("name"));
 				Assert.Equal(1L, Cloud("monster/monster1/level"));
 				w.Run("touch 360 900");
@@ -272,7 +230,7 @@ namespace Game.Tests
 
 				Stage.StageLV = new CryptInt(5);
 				EnemyMng.Damage(new CryptInt(100000), 0f);
-				for (int i = 0; i < 60 * 60 && Stage.StageLV.val != 1; i++) Engine.Step();
+				Until(() => Stage.StageLV.val == 1, 60f);
 				Assert.Equal(1L, Cloud("stage"));
 				Assert.Equal(2L, Cloud("enemylv"));
 			}
@@ -281,12 +239,10 @@ namespace Game.Tests
 		[Fact]
 		public void ASaveRequestedDuringAWriteStartsOverSoTheBoardIsSavedAsRequested()
 		{
-			Server.Start();
 			string data;
 			int medals;
-			using (World w = new World("Title"))
+			using (World w = FromTitle("Alice"))
 			{
-				FirstStart(w);
 				data = w.Data;
 				FramesToSave(Path.Combine(data, "persistent", "tds.dat"));
 				LocalFileMng.ReqGameDataSave();
@@ -298,29 +254,18 @@ namespace Game.Tests
 			}
 			using (World w = new World("Title", data))
 			{
-				w.Run("wait 2", "tap " + Start, "wait 1");
+				w.Run("wait 2", "tap " + TitleStart, "wait 1");
 				Assert.Equal(medals, Board().Length);
 			}
 		}
 
 		[Fact]
-		public void HudButtonsOpenTheShopMonsterListAndSummonAndUseTheMaelstromAndGimmickTimersShow()
+		public void HudButtonsOpenTheShopMonsterListAndSummon()
 		{
-			Server.Start();
-			using (World w = new World("Title"))
+			// (The maelstrom's use and the gimmick timers on the HUD are the board's tests.)
+			using (World w = new World("MainGame"))
 			{
-				FirstStart(w);
-				Assert.False(Engine.FindPath(Hud + "uig_bottom/btn_maelstrom").activeInHierarchy);
-				GimmickMng.MaelStromGet();
-				w.Run("frames 1", "tap " + Hud + "uig_bottom/btn_maelstrom");
-				Assert.True(GimmickMng.IsMaelStromUse());
-
-				GimmickMng.WallStart();
-				string screen = w.Run("wait 1", "screen");
-				Assert.Contains(Hud + "uig_effecacy/wall/EffecacyMedal(Clone)/icon: [image effecacy0]", screen);
-				Assert.Matches("uig_effecacy/wall/EffecacyMedal\\(Clone\\)/time: \"00:[0-9]{2}\"", screen);
-
-				w.Run("tap " + Hud + "uig_bottom/btn_shop");
+				w.Run("wait 1", "tap " + Hud + "uig_bottom/btn_shop");
 				Assert.Equal(TouchManager.Focus.SHOP, TouchManager.GetFocus());
 				Assert.NotEmpty(Engine.FindPath("TopUI/Canvas/windows").GetComponentsInChildren<ShopListController>());
 				w.Run("back", "wait 1");

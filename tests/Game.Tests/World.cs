@@ -45,6 +45,54 @@ namespace Game.Tests
 
 		public string Screen() { return Run("screen"); }
 
+		// Paths several parts' tests use.
+		public const string Hud = "TopUI/Canvas/GameUI/";
+		public const string Msg = "UIMessageWindow/CommonMessageWindow(Clone)/MessageWindow00(Clone)/MessageWindow00_ui(Clone)/null/";
+		public const string Medals = "MedalMng/MedalParent/";
+		public const string TitleStart = "Canvas/TitleMain/title(Clone)/null/btn_start";
+		public const string NameWindow = "Canvas/TitleMain/NameWindow(Clone)/null/";
+
+		/// <summary>From the title into MainGame with the game server stand-in up: a first start
+		/// enters the name (sign-in, registration); a later one (name null, the data of an earlier
+		/// start) only taps start.</summary>
+		public static World FromTitle(string name, string data = null)
+		{
+			Server.Start();
+			World w = new World("Title", data);
+			w.Run("wait 2", "tap " + TitleStart);
+			if (name != null) w.Run("type " + NameWindow + "inputField " + name, "tap " + NameWindow + "btn0");
+			w.Run("wait 5");
+			return w;
+		}
+
+		/// <summary>What the screen shows at a path (a text's value, an image's or button's [...]), null if nothing.</summary>
+		public string Shown(string path)
+		{
+			foreach (string line in Screen().Split('\n'))
+				if (line.StartsWith(path + ": ")) return line.Substring(path.Length + 2).Trim().Trim('"');
+			return null;
+		}
+
+		/// <summary>Whether an object is at the path and active.</summary>
+		public bool Active(string path)
+		{
+			GameObject go = Engine.FindPath(path.TrimEnd('/'));
+			return go != null && go.activeInHierarchy;
+		}
+
+		/// <summary>Runs frames until the condition holds (at most the given game-seconds); whether it holds.</summary>
+		public static bool Until(Func<bool> cond, float seconds)
+		{
+			for (int i = 0; i < seconds * 60 && !cond(); i++) Engine.Step();
+			return cond();
+		}
+
+		/// <summary>The signed-in user's value at a path in the cloud (Firebase stand-in).</summary>
+		public static object Cloud(string path)
+		{
+			return Firebase.Database.FirebaseDatabase.DefaultInstance.GetReference("users/" + ServiceMng.FirebaseID() + "/" + path).GetValueAsync().Result.Value;
+		}
+
 		public void Dispose()
 		{
 			Engine.Reset();
@@ -92,12 +140,21 @@ namespace Game.Tests
 		}
 
 		/// <summary>The server's event setting (fields of /admin/event: start, end, minutesLeft, ended, new, bonus).</summary>
-		public static string Admin(params string[] fields)
+		public static string Admin(params string[] fields) { return Post("admin/event", fields); }
+
+		/// <summary>Posts a form (name, value, ...) to a path of the server; returns its answer.</summary>
+		public static string Post(string path, params string[] fields)
 		{
 			Dictionary<string, string> form = new Dictionary<string, string>();
 			for (int i = 0; i + 1 < fields.Length; i += 2) form[fields[i]] = fields[i + 1];
-			HttpResponseMessage r = s_Client.PostAsync("http://127.0.0.1:81/admin/event", new FormUrlEncodedContent(form)).Result;
+			HttpResponseMessage r = s_Client.PostAsync("http://127.0.0.1:81/" + path, new FormUrlEncodedContent(form)).Result;
 			return r.Content.ReadAsStringAsync().Result;
+		}
+
+		/// <summary>The answer of the game's web API (appli/buddycoin/PATH) to a form.</summary>
+		public static LitJson.JsonData Game(string path, params string[] fields)
+		{
+			return LitJson.JsonMapper.ToObject(Post("appli/buddycoin/" + path, fields));
 		}
 	}
 }
