@@ -147,8 +147,8 @@ namespace Game.Tests
 		{
 			Dictionary<string, string> form = new Dictionary<string, string>();
 			for (int i = 0; i + 1 < fields.Length; i += 2) form[fields[i]] = fields[i + 1];
-			HttpResponseMessage r = s_Client.PostAsync("http://127.0.0.1:81/" + path, new FormUrlEncodedContent(form)).Result;
-			return r.Content.ReadAsStringAsync().Result;
+			HttpResponseMessage r = s_Client.PostAsync("http://127.0.0.1:81/" + path, new FormUrlEncodedContent(form)).GetAwaiter().GetResult();
+			return r.Content.ReadAsStringAsync().GetAwaiter().GetResult();
 		}
 
 		/// <summary>The answer of the game's web API (appli/buddycoin/PATH) to a form.</summary>
