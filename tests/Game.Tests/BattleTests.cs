@@ -115,6 +115,34 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void BulletSkillFliesItsBallToTheBossThenHitsAndTheMonsterLeaves()
+		{
+			// The thunderbird's thunder ball (a bullet attack): the ball leaves the monster, flies
+			// to the boss, and only then does the boss's HP fall; the steps end with the summon.
+			using (World w = Game(8))
+			{
+				SetBossHp(10000);
+				PocketMonsterMedal(w, 2);
+				Assert.True(Until(() => GameObject.Find("BattleEffect(Clone)") != null, 4f));
+				GameObject ball = GameObject.Find("BattleEffect(Clone)");
+				Vector3 from = ball.transform.position;
+				Vector3 to = PlayerMonsterMng.BattleStatus.GetHitTransform().position;
+				Assert.Equal("Thunder Ball", w.Shown(Hud + "uig_skill/Text"));
+				Assert.Equal(10000, Boss.GetHP().val);
+				w.Run("frames 15");
+				Assert.Equal(10000, Boss.GetHP().val);
+				Assert.InRange(Vector3.Distance(ball.transform.position, to), 0.3f * Vector3.Distance(from, to), 0.7f * Vector3.Distance(from, to));
+
+				List<KeyValuePair<float, int>> hits = Hits(4);
+				Assert.Single(hits);
+				AssertSkillDamage(8, 1f, hits[0].Value);
+				Assert.True(ball == null);
+				Assert.Null(PlayerMonsterMng.ActiveMonster);
+				Assert.Empty(Engine.Errors);
+			}
+		}
+
+		[Fact]
 		public void ComboAndContinuumSkillsHitThreeTimes()
 		{
 			// Bird: claw combo (a hit, then two more by its combo timer); horse: charge (3 attacks in a row).

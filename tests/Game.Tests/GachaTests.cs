@@ -133,6 +133,32 @@ namespace Game.Tests
 			}
 		}
 
+		[Fact]
+		public void DrawsOnlyMonstersInsideTheirWindowByTheirWeight()
+		{
+			// The shipped table with the horse's window ended, the gold dragon's not begun and the
+			// silver wolf's weight 0: those three never come, the rest by TyusenDis.
+			using (new World())
+			{
+				long now = System.DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+				MonsterTbl.Instance.GetData(3).TyusenEnd = now - 60;
+				MonsterTbl.Instance.GetData(9).TyusenStart = now + 3600;
+				MonsterTbl.Instance.GetData(7).TyusenDis = 0;
+				Random.InitState(7);
+				GachaManager gacha = new GachaManager();
+				gacha.ExecGacha(20000);
+				Dictionary<int, int> drawn = gacha.GetResult().GroupBy(m => m.ID).ToDictionary(g => g.Key, g => g.Count());
+				Assert.Equal(20000, gacha.GetResult().Count);
+				Assert.Equal(new[] { 1, 2, 4, 5, 6, 8, 10 }, drawn.Keys.OrderBy(id => id));
+				int total = new[] { 1, 2, 4, 5, 6, 8, 10 }.Sum(id => MonsterTbl.Instance.GetData(id).TyusenDis);
+				foreach (KeyValuePair<int, int> d in drawn)
+				{
+					float expected = 20000f * MonsterTbl.Instance.GetData(d.Key).TyusenDis / total;
+					Assert.InRange(d.Value, expected * 0.8f, expected * 1.2f);
+				}
+			}
+		}
+
 		//------------------------------------------------------------ J23
 		[Fact]
 		public void PaidSummonUnpaidShowsTheMessageAndDrawsNothing()

@@ -187,7 +187,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void AutosaveEveryFiveSecondsKeepsCoinsLevelExpAndBoardAcrossARestart()
+		public void AutosaveEveryFiveSecondsKeepsCoinsLevelExpBoardAndEventPointAcrossARestart()
 		{
 			string data, coins;
 			int level, exp, medals;
@@ -195,6 +195,7 @@ namespace Game.Tests
 			{
 				data = w.Data;
 				Status.AddExp(new CryptInt(45));
+				RankingManager.AddPoint(1234);	// the event point, saved as its cval and key
 				w.Run("touch 360 900", "wait 1");
 				string save = Path.Combine(data, "persistent", "tds.dat");
 				FramesToSave(save);
@@ -212,6 +213,34 @@ namespace Game.Tests
 				Assert.Equal(level.ToString(), w.Shown(Hud + "uig_top/txt_lv"));
 				Assert.Equal(exp, Status.LevelExp);
 				Assert.Equal(medals, Board().Length);
+				Assert.Equal(1234, RankingManager.point);
+			}
+		}
+
+		[Fact]
+		public void AChangedPlainGameSaveIsRefusedAndTheGameStartsNew()
+		{
+			// One byte of the board's plain save changed (the last medal's angle, which reads back
+			// fine): its hash no longer matches, so none of the save is used.
+			string data;
+			using (World w = FromTitle("Alice"))
+			{
+				data = w.Data;
+				Status.AddExp(new CryptInt(45));
+				FramesToSave(Path.Combine(data, "persistent", "tds.dat"));
+			}
+			foreach (string file in Directory.GetFiles(Path.Combine(data, "persistent"), "tds.dat*"))
+			{
+				byte[] bytes = File.ReadAllBytes(file);
+				bytes[bytes.Length - 1] ^= 0x01;
+				File.WriteAllBytes(file, bytes);
+			}
+			using (World w = new World("Title", data))
+			{
+				w.Run("wait 2", "tap " + TitleStart, "wait 3");
+				Assert.False(LocalFileMng.IsFileExists());
+				Assert.Equal("1", w.Shown(Hud + "uig_top/txt_lv"));
+				Assert.Equal("Alice", BCProfile.Name);
 			}
 		}
 
