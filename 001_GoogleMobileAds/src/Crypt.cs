@@ -14,9 +14,7 @@ using System.Text;
 /// </summary>
 public class Crypt
 {
-	// エラーコード (errorcode に返す値)
-	public const int ERR_NONE = 0;
-	public const int ERR_ARGUMENT = 1;	// ストリームが null / 読み書きできない
+	// エラーコード (errorcode に返す値、成功は 0)
 	public const int ERR_LENGTH = 2;	// 長さ不正 (IV+HMAC に満たない、ブロック境界でない)
 	public const int ERR_VERIFY = 3;	// HMAC 不一致 (改ざん・破損・別の鍵)
 	public const int ERR_PADDING = 4;	// 復号失敗 (パディング不正)
@@ -33,126 +31,87 @@ public class Crypt
 	private static readonly byte[] s_MacKey = deriveKey("mac");
 
 	//------------------------------------------------------------------------
-	// ファイル
+	// ファイル (先頭から全体を処理)
 	//------------------------------------------------------------------------
-	/// <summary>
-	/// Encrypts the whole of ifs (rewound to the start) into ofs. False with errorcode set on
-	/// failure; errorcode is 0 on success.
-	/// </summary>
 	public static bool FileEncrypt(FileStream ifs, FileStream ofs, ref int errorcode)
 	{
-		if (!rewind(ifs, ref errorcode)) return false;
+		ifs.Position = 0;
 		return Encrypt(ifs, ofs, ref errorcode);
 	}
 
-	/// <summary>
-	/// Decrypts the whole of ifs (rewound to the start) into ofs. False with errorcode set on
-	/// failure (ERR_LENGTH, ERR_VERIFY, ...); nothing is written then.
-	/// </summary>
 	public static bool FileDecrypt(FileStream ifs, FileStream ofs, ref int errorcode)
 	{
-		if (!rewind(ifs, ref errorcode)) return false;
+		ifs.Position = 0;
 		return Decrypt(ifs, ofs, ref errorcode);
 	}
 
 	//------------------------------------------------------------------------
 	// ストリーム
 	//------------------------------------------------------------------------
-	/// <summary>
-	/// Encrypts the rest of input into output.
-	/// </summary>
 	public static bool Encrypt(Stream input, Stream output, ref int errorcode)
 	{
-		errorcode = ERR_NONE;
-		if (input == null || output == null || !input.CanRead || !output.CanWrite)
-		{
-			errorcode = ERR_ARGUMENT;
-			return false;
-		}
-
+		errorcode = 0;
 		try
 		{
 			byte[] plain = readAll(input);
-
 			byte[] iv = new byte[IV_SIZE];
 			using (RandomNumberGenerator rng = RandomNumberGenerator.Create())
 			{
 				rng.GetBytes(iv);
 			}
-
 			byte[] body;
-			using (Aes aes = createAes())
+			using (Aes aes = Aes.Create())
 			using (ICryptoTransform enc = aes.CreateEncryptor(s_EncKey, iv))
 			{
 				body = enc.TransformFinalBlock(plain, 0, plain.Length);
 			}
-
-			byte[] mac = calcMac(iv, body, body.Length);
-
-			output.Write(iv, 0, iv.Length);
+			output.Write(iv, 0, IV_SIZE);
 			output.Write(body, 0, body.Length);
-			output.Write(mac, 0, mac.Length);
+			output.Write(calcMac(iv, body), 0, MAC_SIZE);
 			output.Flush();
+			return true;
 		}
 		catch (IOException)
 		{
 			errorcode = ERR_IO;
 			return false;
 		}
-		catch (NotSupportedException)
-		{
-			errorcode = ERR_IO;
-			return false;
-		}
-
-		return true;
 	}
 
-	/// <summary>
-	/// Decrypts the rest of input into output. Nothing is written unless the whole input checks.
-	/// </summary>
 	public static bool Decrypt(Stream input, Stream output, ref int errorcode)
 	{
-		errorcode = ERR_NONE;
-		if (input == null || output == null || !input.CanRead || !output.CanWrite)
-		{
-			errorcode = ERR_ARGUMENT;
-			return false;
-		}
-
+		errorcode = 0;
 		try
 		{
 			byte[] data = readAll(input);
-
 			int bodyLen = data.Length - IV_SIZE - MAC_SIZE;
 			if (bodyLen < BLOCK_SIZE || (bodyLen % BLOCK_SIZE) != 0)
 			{
 				errorcode = ERR_LENGTH;
 				return false;
 			}
-
 			byte[] iv = new byte[IV_SIZE];
-			Buffer.BlockCopy(data, 0, iv, 0, IV_SIZE);
 			byte[] body = new byte[bodyLen];
+			byte[] mac = new byte[MAC_SIZE];
+			Buffer.BlockCopy(data, 0, iv, 0, IV_SIZE);
 			Buffer.BlockCopy(data, IV_SIZE, body, 0, bodyLen);
+			Buffer.BlockCopy(data, IV_SIZE + bodyLen, mac, 0, MAC_SIZE);
 
 			// 改ざんチェック (復号より先)
-			byte[] mac = calcMac(iv, body, bodyLen);
-			if (!sameBytes(mac, 0, data, IV_SIZE + bodyLen, MAC_SIZE))
+			if (!CryptographicOperations.FixedTimeEquals(calcMac(iv, body), mac))
 			{
 				errorcode = ERR_VERIFY;
 				return false;
 			}
-
 			byte[] plain;
-			using (Aes aes = createAes())
+			using (Aes aes = Aes.Create())
 			using (ICryptoTransform dec = aes.CreateDecryptor(s_EncKey, iv))
 			{
 				plain = dec.TransformFinalBlock(body, 0, bodyLen);
 			}
-
 			output.Write(plain, 0, plain.Length);
 			output.Flush();
+			return true;
 		}
 		catch (CryptographicException)
 		{
@@ -164,28 +123,11 @@ public class Crypt
 			errorcode = ERR_IO;
 			return false;
 		}
-		catch (NotSupportedException)
-		{
-			errorcode = ERR_IO;
-			return false;
-		}
-
-		return true;
 	}
 
 	//------------------------------------------------------------------------
 	// 内部処理
 	//------------------------------------------------------------------------
-	private static Aes createAes()
-	{
-		Aes aes = Aes.Create();
-		aes.KeySize = 256;
-		aes.BlockSize = BLOCK_SIZE * 8;
-		aes.Mode = CipherMode.CBC;
-		aes.Padding = PaddingMode.PKCS7;
-		return aes;
-	}
-
 	// 用途別の 32 バイト鍵 : SHA-256(用途 + ":" + PASSPHRASE)
 	private static byte[] deriveKey(string purpose)
 	{
@@ -195,24 +137,14 @@ public class Crypt
 		}
 	}
 
-	private static byte[] calcMac(byte[] iv, byte[] body, int bodyLen)
+	private static byte[] calcMac(byte[] iv, byte[] body)
 	{
 		using (HMACSHA256 hmac = new HMACSHA256(s_MacKey))
 		{
 			hmac.TransformBlock(iv, 0, iv.Length, null, 0);
-			hmac.TransformFinalBlock(body, 0, bodyLen);
+			hmac.TransformFinalBlock(body, 0, body.Length);
 			return hmac.Hash;
 		}
-	}
-
-	private static bool sameBytes(byte[] a, int aOfs, byte[] b, int bOfs, int len)
-	{
-		int diff = 0;
-		for (int i = 0; i < len; ++i)
-		{
-			diff |= a[aOfs + i] ^ b[bOfs + i];
-		}
-		return diff == 0;
 	}
 
 	private static byte[] readAll(Stream st)
@@ -222,17 +154,5 @@ public class Crypt
 			st.CopyTo(mem);
 			return mem.ToArray();
 		}
-	}
-
-	private static bool rewind(FileStream st, ref int errorcode)
-	{
-		errorcode = ERR_NONE;
-		if (st == null || !st.CanSeek)
-		{
-			errorcode = ERR_ARGUMENT;
-			return false;
-		}
-		st.Position = 0;
-		return true;
 	}
 }
