@@ -31,24 +31,11 @@ public class Hash
 	}
 
 	/// <summary>
-	/// True when GetSHA of the rest of the stream with the same stretch equals sha (case is
-	/// ignored). A null stream or sha, or a read error, gives false.
+	/// True when GetSHA of the rest of the stream with the same stretch equals sha.
 	/// </summary>
 	public static bool VerifySHA(FileStream st, string sha, int stretch)
 	{
-		if (st == null || sha == null) return false;
-
-		string now;
-		try
-		{
-			now = GetSHA(st, stretch);
-		}
-		catch (IOException)
-		{
-			return false;
-		}
-
-		return string.Equals(now, sha.Trim(), StringComparison.OrdinalIgnoreCase);
+		return GetSHA(st, stretch) == sha;
 	}
 
 	private static string toHex(byte[] data)

@@ -3,8 +3,7 @@ using System.Globalization;
 using LitJson;
 
 /// <summary>
-/// Thin wrapper over LitJson. Numbers and strings from the server may come either as JSON numbers
-/// or as quoted strings, so ToInt and ToString accept both.
+/// Thin wrapper over LitJson. ToInt and ToString take a value as a JSON number or a string.
 /// </summary>
 public class JsonWrapper
 {
@@ -27,26 +26,14 @@ public class JsonWrapper
 	}
 
 	/// <summary>
-	/// The int of a number (int, long, or double, truncated), a numeric string, or a bool (1/0).
-	/// Throws on null, objects, arrays and strings that are not numbers.
+	/// The int of a number (int, long, or double, truncated) or of a numeric string.
 	/// </summary>
 	public static int ToInt(JsonData data)
 	{
-		if (data == null) throw new ArgumentNullException("data");
-
 		if (data.IsInt) return (int)data;
 		if (data.IsLong) return (int)(long)data;
 		if (data.IsDouble) return (int)(double)data;
-		if (data.IsBoolean) return ((bool)data) ? 1 : 0;
-		if (data.IsString)
-		{
-			string s = ((string)data).Trim();
-			int i;
-			if (int.TryParse(s, NumberStyles.Integer, CultureInfo.InvariantCulture, out i)) return i;
-			// "12.0" のような小数表記
-			return (int)double.Parse(s, NumberStyles.Float, CultureInfo.InvariantCulture);
-		}
-		throw new InvalidCastException("JsonData is not a number: " + data.GetJsonType());
+		return int.Parse((string)data, CultureInfo.InvariantCulture);
 	}
 
 	/// <summary>
@@ -61,7 +48,6 @@ public class JsonWrapper
 		if (data.IsInt) return ((int)data).ToString(CultureInfo.InvariantCulture);
 		if (data.IsLong) return ((long)data).ToString(CultureInfo.InvariantCulture);
 		if (data.IsDouble) return ((double)data).ToString("R", CultureInfo.InvariantCulture);
-		if (data.IsBoolean) return ((bool)data) ? "true" : "false";
 		return data.ToJson();
 	}
 
