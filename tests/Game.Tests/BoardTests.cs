@@ -129,6 +129,11 @@ namespace Game.Tests
 				GimmickMng.CoinTwiceUp(3);
 				w.Run("hit " + Medals + "Medal(Clone) pocket");
 				Assert.Equal("504", w.Shown(Hud + "uig_top/txt_coin"));
+				// the boost runs out after its time: a pocket pays one again
+				GimmickMng.SetCoinTwiceTime(0.5f);
+				w.Run("wait 1", "hit " + Medals + "Medal(Clone) pocket");
+				Assert.False(GimmickMng.IsCoinTwice());
+				Assert.Equal("505", w.Shown(Hud + "uig_top/txt_coin"));
 			}
 		}
 
