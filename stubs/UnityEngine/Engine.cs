@@ -38,7 +38,8 @@ namespace UnityEngine
 		public static readonly List<Exception> Errors = new List<Exception>();
 		public static bool QuitRequested { get; internal set; }
 		public static int FrameCount { get; private set; }
-		public static SystemLanguage Language = SystemLanguage.English;
+		/// <summary>The device's language: the machine's, unless the start or a test sets it.</summary>
+		public static SystemLanguage Language = System.Globalization.CultureInfo.CurrentUICulture.TwoLetterISOLanguageName == "ja" ? SystemLanguage.Japanese : SystemLanguage.English;
 
 		public static string DataFolder
 		{
