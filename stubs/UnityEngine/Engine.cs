@@ -194,19 +194,15 @@ namespace UnityEngine
 			foreach (Action load in Take(s_PendingLoads)) load();
 
 			List<MonoBehaviour> live = s_Behaviours.FindAll(Runs);
-			foreach (MonoBehaviour mb in live)
-			{
-				if (mb.m_Started || !Runs(mb)) continue;
-				mb.m_Started = true;
-				object r = Send(mb, "Start", null);
-				if (r is IEnumerator) mb.StartCoroutine((IEnumerator)r);
-			}
+			StartPending(live);
 			Phase(live, "FixedUpdate");
 			foreach (KeyValuePair<GameObject, Action> c in Take(s_Collisions)) if (c.Key) c.Value();
 			Phase(live, "Update");
 			foreach (MonoBehaviour mb in s_Behaviours.ToArray()) StepCoroutines(mb);
 			foreach (MonoBehaviour mb in s_Behaviours.ToArray()) StepInvokes(mb);
+			StartPending(s_Behaviours.ToArray());
 			Phase(live, "LateUpdate");
+			StartPending(s_Behaviours.ToArray());
 
 			for (int i = s_TimedDestroy.Count - 1; i >= 0; i--)
 				if (s_TimedDestroy[i].Key <= Time.time) { s_DestroyQueue.Add(s_TimedDestroy[i].Value); s_TimedDestroy.RemoveAt(i); }
@@ -214,6 +210,18 @@ namespace UnityEngine
 				foreach (Object o in Take(s_DestroyQueue)) if (!o.m_Destroyed) DestroyNow(o);
 			Input.EndFrame();
 			FrameCount++;
+		}
+
+		// Start runs before the first Update; for objects made during a frame, before that frame ends.
+		static void StartPending(IEnumerable<MonoBehaviour> behaviours)
+		{
+			foreach (MonoBehaviour mb in behaviours)
+			{
+				if (mb.m_Started || !Runs(mb)) continue;
+				mb.m_Started = true;
+				object r = Send(mb, "Start", null);
+				if (r is IEnumerator) mb.StartCoroutine((IEnumerator)r);
+			}
 		}
 
 		static List<T> Take<T>(List<T> list) { List<T> r = new List<T>(list); list.Clear(); return r; }

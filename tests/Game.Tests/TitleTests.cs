@@ -218,6 +218,42 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AQuitInTheFrameTheFeverShowerMadeAMedalRestoresTheBeatenBossAndTheBoard()
+		{
+			string data, coins, level;
+			int stage, enemy, medals;
+			using (World w = FromTitle("Alice"))
+			{
+				data = w.Data;
+				w.Run("tap GameDebug/Buttons/Monster1", "tap GameDebug/Buttons/Monster1");
+				Assert.True(Until(() => Stage.State == 6, 60f));	// the fever's shower
+				// Quit right after a frame in which the shower made a medal.
+				int n = Board().Length, was = n;
+				for (int i = 0; i < 600 && !(n > was && Board()[n - 1].name == "Medal(Clone)"); i++) { was = n; Engine.Step(); n = Board().Length; }
+				Assert.True(n > was);
+				coins = w.Shown(Hud + "uig_top/txt_coin");
+				level = w.Shown(Hud + "uig_top/txt_lv");
+				stage = Stage.StageLV.val;
+				enemy = Stage.EnemyCount.val;
+				medals = n;
+				Application.Quit();
+			}
+			using (World w = new World("Title", data))
+			{
+				string log = w.Run("wait 2", "tap " + TitleStart, "wait 3");
+				Assert.Contains("データ復帰", log);
+				Assert.DoesNotContain("データ読み込みエラー", log);
+				Assert.Contains("game_restart", log);
+				Assert.Equal(coins, w.Shown(Hud + "uig_top/txt_coin"));
+				Assert.Equal(level, w.Shown(Hud + "uig_top/txt_lv"));
+				Assert.Equal(stage, Stage.StageLV.val);
+				Assert.Equal(enemy, Stage.EnemyCount.val);
+				Assert.InRange(Board().Length, medals, medals + 50);	// and the kept shower drops the rest of its 50
+				Assert.Single(MonsterStatus.GetMonsterList(), m => m.MonsterID.val == 1);
+			}
+		}
+
+		[Fact]
 		public void AChangedPlainGameSaveIsRefusedAndTheGameStartsNew()
 		{
 			// One byte of the board's plain save changed (the last medal's angle, which reads back
