@@ -33,6 +33,7 @@ namespace Host
 					Engine.Touch(new Vector2(float.Parse(w[1], CultureInfo.InvariantCulture), float.Parse(w[2], CultureInfo.InvariantCulture)));
 					Engine.Frames(InputFrames);
 					break;
+				case "drag": Drag(Arg(w, line).Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries)); break;
 				case "hit": Hit(w[1], w[2]); break;
 				case "screen": Screen(); break;
 				case "find": FindObjects(Arg(w, line)); break;
@@ -69,6 +70,22 @@ namespace Host
 			InputField f = go == null ? null : go.GetComponent<InputField>();
 			if (f == null) { if (go != null) m_Out.WriteLine("no input field at " + path); return; }
 			f.Type(text);
+			Engine.Frames(InputFrames);
+		}
+
+		/// <summary>A press at X1,Y1; the held pointer moves to X2,Y2 over the frames, then lets go.</summary>
+		void Drag(string[] a)
+		{
+			float[] p = new float[4];
+			for (int i = 0; i < 4; i++) p[i] = float.Parse(a[i], CultureInfo.InvariantCulture);
+			int frames = a.Length > 4 ? int.Parse(a[4]) : InputFrames;
+			Engine.Touch(new Vector2(p[0], p[1]));
+			for (int i = 0; i <= frames; i++)
+			{
+				float t = (float)i / frames;
+				Input.Hold(new Vector2(p[0] + (p[2] - p[0]) * t, p[1] + (p[3] - p[1]) * t), frames + 1 - i);
+				Engine.Step();
+			}
 			Engine.Frames(InputFrames);
 		}
 

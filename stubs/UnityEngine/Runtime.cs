@@ -54,7 +54,7 @@ namespace UnityEngine
 			s_Down = s_Held = true;
 			s_Release = 1;
 		}
-		/// <summary>A drag: the held pointer moves (the start's drag; a press first).</summary>
+		/// <summary>The held pointer at p, let go after the given frames (the start's drag; a press first).</summary>
 		public static void Hold(Vector2 p, int frames) { s_Pos = new Vector3(p.x, p.y, 0); s_Held = true; s_Release = frames; }
 		internal static void PressKey(KeyCode k) { s_Keys.Add(k); }
 		internal static void EndFrame()

@@ -232,13 +232,10 @@ namespace Game.Tests
 				// (The wolf stands at X -90, Y 200, as MonsterDescriptionController places its type.)
 				Transform model = Engine.FindPath(Model).transform;
 				Assert.Equal(200f, model.eulerAngles.y, 1);
-				Engine.Touch(new Vector2(300, 600));
-				Engine.Frames(2);
-				Input.Hold(new Vector2(350, 600), 5);
+				w.Run("drag 300 600 400 600");
+				Assert.Equal(140f, model.eulerAngles.y, 1);
 				Engine.Frames(10);
-				Assert.Equal(170f, model.eulerAngles.y, 1);
-				Engine.Frames(10);
-				Assert.Equal(170f, model.eulerAngles.y, 1);
+				Assert.Equal(140f, model.eulerAngles.y, 1);
 
 				screen = w.Run("tap " + Desc + "btn_skill", "screen");
 				Assert.Contains("MonsterDescription/Help(Clone)/HelpWindow(Clone)/null/mask/list/HelpList(Clone)/helpSkillNameText", screen);
