@@ -1,7 +1,7 @@
 // Scene "MonsterDescription" (loaded additively from a plate of the monster list): the detail of a
 // monster. MonsterDescriptionMain builds the detail (MonsterDescriptionController) under its canvas;
 // the detail builds its view, the model stage with its own camera, the blank model (MonsterMain) and
-// the skill help window.
+// the skill help window. Started on its own, the scene has a main camera and sound of its own.
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
@@ -12,6 +12,14 @@ namespace Host
 	{
 		public static void Build()
 		{
+			// Started on its own (the debug jump): the main camera that MonsterDescriptionMain hides,
+			// and the sound its buttons play.
+			if (Camera.main == null)
+			{
+				Make.Root("Main Camera").Add<Camera>().tag = "MainCamera";
+				Make.Root("SoundManager").Add<SoundManager>();
+				Make.Root("SEManager").Add<SEManager>();
+			}
 			GameObject canvas = Make.Canvas("MonsterDescription");
 			MonsterDescriptionMain main = canvas.Add<MonsterDescriptionMain>();
 			main.CanvasRoot = canvas.transform;

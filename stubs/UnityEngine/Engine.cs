@@ -445,13 +445,20 @@ namespace UnityEngine
 		}
 
 		//------------------------------------------------------------ scenes
-		internal static void RequestLoad(string name, LoadSceneMode mode, AsyncOperation op)
+		/// <summary>A scene the build lacks is refused with an error; the loaded scenes stay.</summary>
+		internal static bool RequestLoad(string name, LoadSceneMode mode, AsyncOperation op)
 		{
+			if (!HasScene(name))
+			{
+				Debug.LogError("Scene '" + name + "' couldn't be loaded because it has not been added to the build settings.");
+				return false;
+			}
 			s_PendingLoads.Add(() =>
 			{
 				DoLoad(name, mode);
 				if (op != null) op.Finish();
 			});
+			return true;
 		}
 
 		static void DoLoad(string name, LoadSceneMode mode)
@@ -477,7 +484,6 @@ namespace UnityEngine
 				{
 					Action builder;
 					if (s_SceneBuilders.TryGetValue(name, out builder)) builder();
-					else Debug.Log("Scene '" + name + "' has no builder: loaded empty.");
 				}
 			}
 			finally { CurrentScene = old.name == null ? s_ActiveScene : old; }

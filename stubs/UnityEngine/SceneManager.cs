@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine: UnityEngine.SceneManagement. A scene is what the builder that the
-// start registered under its name creates (Engine.RegisterScene).
+// start registered under its name creates (Engine.RegisterScene); a name with none is not in the build.
 using System;
 using System.Collections.Generic;
 
@@ -50,8 +50,7 @@ namespace UnityEngine.SceneManagement
 		public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
 		{
 			AsyncOperation op = new AsyncOperation();
-			Engine.RequestLoad(sceneName, mode, op);
-			return op;
+			return Engine.RequestLoad(sceneName, mode, op) ? op : null;
 		}
 		public static AsyncOperation UnloadSceneAsync(string sceneName)
 		{

@@ -254,6 +254,12 @@ namespace Game.Tests
 				Assert.DoesNotContain("GameDebug/", w.Screen());
 				GameDebugMng.SetDebugActive(true);
 
+				// A scene the build lacks is refused; the game goes on.
+				Assert.Contains("Scene 'Battle' couldn't be loaded", w.Run("tap " + Debug + "Battle"));
+				Assert.Equal("MainGame", SceneManager.GetActiveScene().name);
+				w.Run("touch 360 900");
+				Assert.Equal("4", w.Shown(Hud + "uig_top/txt_stock"));
+
 				// Two summons asked; the first, once made, is deleted and the second comes.
 				w.Run("tap " + Debug + "Monster1", "tap " + Debug + "Monster1", "tap " + Debug + "Soldier");
 				Assert.True(Until(() => PlayerMonsterMng.ActiveMonster != null, 10f));
@@ -282,6 +288,22 @@ namespace Game.Tests
 				// The banner kept from the first MainGame stays; the new one goes quietly.
 				Assert.True(MelletiaBannerView.IsVisible());
 				Assert.DoesNotContain(Engine.Errors, e => e.StackTrace.Contains("MelletiaBannerView"));
+			}
+		}
+
+		[Fact]
+		public void DebugDetailJumpShowsTheSelectedMonsterOnItsOwnAndItsOkOnlyPlaysTheButtonSound()
+		{
+			using (World w = Game())
+			{
+				const string View = "MonsterDescription/MonsterDescriptionView(Clone)/null/";
+				w.Run("tap " + Debug + "MonsterDescriptionModel", "frames 30");
+				Assert.Equal("MonsterDescription", SceneManager.GetActiveScene().name);
+				Assert.Equal("Wolf", w.Shown(View + "name"));
+				w.Run("tap " + View + "btn_ok");
+				Assert.True(Se("BUTTON_MAIN").isPlaying);
+				Assert.Equal("Wolf", w.Shown(View + "name"));
+				Assert.DoesNotContain(Engine.Errors, e => e.StackTrace.Contains("MonsterDescription"));
 			}
 		}
 	}
