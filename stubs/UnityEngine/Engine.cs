@@ -163,7 +163,7 @@ namespace UnityEngine
 			foreach (GameObject go in s_Objects.ToArray()) if (go.transform.m_Parent == null && !go.m_Destroyed) DestroyNow(go);
 			s_Objects.Clear(); s_Behaviours.Clear(); s_DestroyQueue.Clear(); s_TimedDestroy.Clear();
 			s_PendingLoads.Clear(); s_Collisions.Clear(); s_LoadedScenes.Clear(); s_PendingWeb.Clear();
-			s_SceneBuilders.Clear(); s_Resources.Clear();
+			s_SceneBuilders.Clear(); s_Resources.Clear(); SceneManager.ClearLoaded();
 			Errors.Clear();
 			QuitRequested = false;
 			FrameCount = 0;

@@ -33,6 +33,7 @@ namespace UnityEngine.SceneManagement
 	{
 		public static event UnityEngine.Events.UnityAction<Scene, LoadSceneMode> sceneLoaded;
 		internal static void RaiseLoaded(Scene s, LoadSceneMode m) { if (sceneLoaded != null) sceneLoaded(s, m); }
+		internal static void ClearLoaded() { sceneLoaded = null; }
 
 		public static int sceneCount { get { return Engine.s_LoadedScenes.Count; } }
 		public static Scene GetActiveScene() { return Engine.s_ActiveScene; }

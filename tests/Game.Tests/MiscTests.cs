@@ -303,7 +303,7 @@ namespace Game.Tests
 				w.Run("tap " + View + "btn_ok");
 				Assert.True(Se("BUTTON_MAIN").isPlaying);
 				Assert.Equal("Wolf", w.Shown(View + "name"));
-				Assert.DoesNotContain(Engine.Errors, e => e.StackTrace.Contains("MonsterDescription"));
+				Assert.Empty(Engine.Errors);
 			}
 		}
 	}

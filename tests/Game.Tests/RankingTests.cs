@@ -235,6 +235,12 @@ namespace Game.Tests
 
 				w.Run("tap " + D + "Back/Button", "frames 2");
 				Assert.Equal("MainGame", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+				// The game screen saves again; nothing threw on the way.
+				string save = System.IO.Path.Combine(Application.persistentDataPath, "tds.dat");
+				System.IO.File.Delete(save);
+				w.Run("wait 5.5");
+				Assert.True(System.IO.File.Exists(save));
+				Assert.Empty(Engine.Errors);
 			}
 		}
 	}
