@@ -119,7 +119,7 @@ namespace Game.Tests
 		{
 			// The thunderbird's thunder ball (a bullet attack): the ball leaves the monster, flies
 			// to the boss, and only then does the boss's HP fall; the steps end with the summon.
-			using (World w = Game(8))
+			using (World w = Game(70))
 			{
 				SetBossHp(10000);
 				PocketMonsterMedal(w, 2);
@@ -135,7 +135,7 @@ namespace Game.Tests
 
 				List<KeyValuePair<float, int>> hits = Hits(4);
 				Assert.Single(hits);
-				AssertSkillDamage(8, 1f, hits[0].Value);
+				AssertSkillDamage(70, 1f, hits[0].Value);
 				Assert.True(ball == null);
 				Assert.Null(PlayerMonsterMng.ActiveMonster);
 				Assert.Empty(Engine.Errors);

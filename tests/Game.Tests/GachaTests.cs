@@ -99,8 +99,11 @@ namespace Game.Tests
 		{
 			using (World w = Game(1000))
 			{
-				for (int id = 1; id <= MonsterTbl.Count; id++)
-					if (!MonsterStatus.IsGetMonster(new CryptInt(id))) MonsterStatus.AddMonsterList(new CryptInt(id), new CryptInt(1), false);
+				for (int i = 0; i < MonsterTbl.Count; i++)
+				{
+					CryptInt id = new CryptInt(MonsterTbl.Instance.GetDataFormIndex(i).ID);
+					if (!MonsterStatus.IsGetMonster(id)) MonsterStatus.AddMonsterList(id, new CryptInt(1), false);
+				}
 				w.Run("tap " + SummonBtn, "tap " + Menu + "btn_coin", Summon);
 				Assert.Equal(2, Owned(Drawn().ID).Level.val);
 				Assert.Contains("MonsterComposition(Clone)/composition(Clone)/null/lv/after: \"2\"", w.Screen());
@@ -142,15 +145,15 @@ namespace Game.Tests
 			{
 				long now = System.DateTimeOffset.UtcNow.ToUnixTimeSeconds();
 				MonsterTbl.Instance.GetData(3).TyusenEnd = now - 60;
-				MonsterTbl.Instance.GetData(9).TyusenStart = now + 3600;
+				MonsterTbl.Instance.GetData(100).TyusenStart = now + 3600;
 				MonsterTbl.Instance.GetData(7).TyusenDis = 0;
 				Random.InitState(7);
 				GachaManager gacha = new GachaManager();
 				gacha.ExecGacha(20000);
 				Dictionary<int, int> drawn = gacha.GetResult().GroupBy(m => m.ID).ToDictionary(g => g.Key, g => g.Count());
 				Assert.Equal(20000, gacha.GetResult().Count);
-				Assert.Equal(new[] { 1, 2, 4, 5, 6, 8, 10 }, drawn.Keys.OrderBy(id => id));
-				int total = new[] { 1, 2, 4, 5, 6, 8, 10 }.Sum(id => MonsterTbl.Instance.GetData(id).TyusenDis);
+				Assert.Equal(new[] { 1, 2, 4, 5, 6, 70, 150 }, drawn.Keys.OrderBy(id => id));
+				int total = new[] { 1, 2, 4, 5, 6, 70, 150 }.Sum(id => MonsterTbl.Instance.GetData(id).TyusenDis);
 				foreach (KeyValuePair<int, int> d in drawn)
 				{
 					float expected = 20000f * MonsterTbl.Instance.GetData(d.Key).TyusenDis / total;

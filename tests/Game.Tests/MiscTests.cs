@@ -292,6 +292,21 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void DebugSummonsCallMonsters70100And150OnlyOnceOwned()
+		{
+			using (World w = Game())
+			{
+				string[] taps = { "tap " + Debug + "Monster2", "tap " + Debug + "Monster3", "tap " + Debug + "Monster4" };
+				w.Run(taps);
+				Assert.Empty(PlayerMonsterMng.ReqPool);
+				Assert.Null(PlayerMonsterMng.ActiveMonster);
+				foreach (int id in new[] { 70, 100, 150 }) MonsterStatus.AddMonsterList(new CryptInt(id), new CryptInt(1), false);
+				w.Run(taps);
+				Assert.Equal(new[] { 70, 100, 150 }, PlayerMonsterMng.ReqPool.Select(r => r.reqMonster.val));
+			}
+		}
+
+		[Fact]
 		public void DebugDetailJumpShowsTheSelectedMonsterOnItsOwnAndItsOkOnlyPlaysTheButtonSound()
 		{
 			using (World w = Game())

@@ -103,13 +103,13 @@ namespace Game.Tests
 			Server.Start();
 			try
 			{
-				Server.Admin("bonus", "10:150");
+				Server.Admin("bonus", "150:150");
 				w = FromTitle("Pointer");
 			}
 			finally { Server.Admin("bonus", ""); }
 			using (w)
 			{
-				MonsterStatus.AddMonsterList(new CryptInt(10), new CryptInt(1), true);
+				MonsterStatus.AddMonsterList(new CryptInt(150), new CryptInt(1), true);
 				Assert.Equal(1.5f, RankingManager.bonusRate);
 				w.Run("wait 4");
 				Assert.Equal(0, RankingManager.point);
