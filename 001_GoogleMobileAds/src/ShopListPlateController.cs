@@ -175,8 +175,8 @@ public class ShopListPlateController : MonoBehaviour
         SoundManager.PlaySE(AllSE.REGISTER, false);
     }
     /// <summary>
-    /// Works the same way as OnTwice, but grants a Maelstrom. Analytics is sent the raw shopID
-    /// here.
+    /// Works the same way as OnTwice, but grants a Maelstrom. Analytics records it as item 2, as
+    /// IapMng does.
     /// </summary>
     void OnMealStrom()
     {
@@ -189,8 +189,8 @@ public class ShopListPlateController : MonoBehaviour
         LocalFileMng.Save();
         this.gameObject.transform.parent.parent.parent.parent.parent.gameObject.GetComponent<ShopListController>().UpdateLists();
 
-        //購入記録用
-        Analytics.ItemBuy(m_ShopItem.shopID);
+        //購入記録用（2:メイルシュトローム）
+        Analytics.ItemBuy(2);
 
         SoundManager.PlaySE(AllSE.REGISTER, false);
     }

@@ -38,7 +38,7 @@ namespace Game.Tests
 		}
 
 		/// <summary>The player's tap on row n's buy button, the store's answer in.</summary>
-		static void Buy(World w, int n) { w.Run("tap " + Row(n) + "btn_buy", "frames 4"); }
+		static string Buy(World w, int n) { return w.Run("tap " + Row(n) + "btn_buy", "frames 4"); }
 
 		static int Count(string text, string part) { return text.Split('\n').Count(l => l.Contains(part)); }
 
@@ -171,7 +171,7 @@ namespace Game.Tests
 				Assert.Equal("[button, disabled]", w.Shown(Row(2) + "btn_buy"));
 				Assert.Equal("[button]", w.Shown(Row(3) + "btn_buy"));
 
-				Buy(w, 1);	// Maelstrom
+				Assert.Contains("item_buy (item_id=2)", Buy(w, 1));	// Maelstrom, logged as IapMng does
 				Assert.Equal(coins - 700, MedalMng.GetTotalMedalNum());
 				Assert.True(GimmickMng.IsMaelStromHave());
 				Assert.NotNull(Engine.FindPath(Hud + "uig_bottom/btn_maelstrom"));
