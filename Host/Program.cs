@@ -19,7 +19,6 @@ namespace Host
 				{
 					case "--data": data = args[++i]; break;
 					case "--lang": Engine.Language = args[++i].StartsWith("ja") ? SystemLanguage.Japanese : SystemLanguage.English; break;
-					case "--encrypt-tables": return Tables.Encrypt(args[++i], args[++i]);
 					default: script = args[i]; break;
 				}
 			}
