@@ -45,13 +45,12 @@ public class AndroidOBBSeq : MonoBehaviour {
 
 
     /// <summary>
-    /// Starts in NO_ACT with m_IsEnd true on every platform, so Update returns at once until both
-    /// are changed.
+    /// Starts at OBBCHECK. Only on Android is m_IsEnd false, so elsewhere Update returns at once.
     /// </summary>
     void Awake(){
 		instance = gameObject.GetComponent<AndroidOBBSeq> (); 
-        m_State = (int)EState.NO_ACT;
-        m_IsEnd = true;
+        m_State = (int)EState.OBBCHECK;
+        m_IsEnd = !GooglePlayDownloader.RunningOnAndroid();
 
 		if(Application.platform == RuntimePlatform.IPhonePlayer){
 			m_IsEnd = true;
@@ -183,11 +182,11 @@ public class AndroidOBBSeq : MonoBehaviour {
         {
             alreadyLogged = true;
 
-            if (mainPath != null)
+            if (mainPath == null)
             {
                 GooglePlayDownloader.FetchOBB();
-                StartCoroutine(loadLevel());
             }
+            StartCoroutine(loadLevel());
         }
 
         return 0;

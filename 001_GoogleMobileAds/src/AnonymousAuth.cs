@@ -14,7 +14,7 @@ public class AnonymousAuth : MonoBehaviour
 
 	int state;
 	bool isSignIn;
-	bool isSignInEnd;
+	volatile bool isSignInEnd;
 
 	public FirebaseUser GetSignInUser()
 	{
@@ -42,26 +42,17 @@ public class AnonymousAuth : MonoBehaviour
 		isSignInEnd = false;
 
 		// The continuation may run off the Unity main thread; it only sets fields. isSignInEnd is
-		// set for every outcome, isSignIn only on success.
+		// set for every outcome, last, so a poller that sees it also sees isSignIn and user;
+		// isSignIn only on success.
 		auth.SignInAnonymouslyAsync().ContinueWith(authTask =>
 		{
 
-			isSignInEnd = true;
-			if (authTask.IsCanceled)
-			{
-				return;
-			}
-
-			if (authTask.IsFaulted)
-			{
-				return;
-			}
-
-			if (authTask.IsCompleted)
+			if (!authTask.IsCanceled && !authTask.IsFaulted && authTask.IsCompleted)
 			{
 				user = authTask.Result;
 				isSignIn = true;
 			}
+			isSignInEnd = true;
 
 		});
 	}

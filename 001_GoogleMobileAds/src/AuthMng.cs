@@ -128,15 +128,18 @@ public class AuthMng : MonoBehaviour
 				break;
 
 
-			// Waits until anonymous sign-in succeeds. On a cancelled or failed sign-in, state
-			// stays 1 and IsSignInEnd stays false.
+			// Waits until anonymous sign-in ends. A cancelled or failed sign-in also ends it, with
+			// IsSignIn false.
 			case 1:
 
-				if (anonymous.IsSignInEnd() && anonymous.IsSignIn())
+				if (anonymous.IsSignInEnd())
 				{
 
-					user = anonymous.GetSignInUser();
-					isSignIn = true;
+					isSignIn = anonymous.IsSignIn();
+					if (isSignIn)
+					{
+						user = anonymous.GetSignInUser();
+					}
 					isSignInEnd = true;
 					state = 0;
 				}

@@ -45,10 +45,14 @@ public class Config : MonoBehaviour
         // デフォルト用の登録リスト
 
         Dictionary<string, object> defaults = new Dictionary<string, object>();
+        FirebaseRemoteConfig.SetDefaults(defaults);
 
         // フェッチ終了判定を初期化
 
         isFetchEnd = false;
+
+        // フェッチ要求（終わるとActivateFetchedが有効になる）
+        FirebaseRemoteConfig.FetchAsync();
     }
 
     // Update is called once per frame

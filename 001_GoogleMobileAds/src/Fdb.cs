@@ -35,7 +35,7 @@ public class Fdb : MonoBehaviour
     public static Fdb instance = null;     // インスタンス
     private DatabaseReference reference;
 
-    private bool getValueAsyncFlg;      // 非同期処理終了
+    private volatile bool getValueAsyncFlg; // 非同期処理終了（別スレッドで最後に立つ）
     private bool getValueSuccess;       // 非同期処理成功
 
     // DB接続

@@ -174,7 +174,8 @@ public class Login : MonoBehaviour
         if (web.IsError())
         {
             Debug.LogWarning("login error");
-            state = 0;
+            // 登録をやり直す
+            state = 10;
         }
         else
         {

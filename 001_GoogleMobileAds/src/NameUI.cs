@@ -76,10 +76,10 @@ public class NameUI : MonoBehaviour {
 		anim = nameui.GetComponent<Animator>();
 		anim.Play("in");
 
-		// Each line of the ngword resource becomes one banned word; a trailing newline or '\r' is
-		// kept as part of the entry.
+		// Each line of the ngword resource becomes one banned word, with LF or CRLF line ends; empty
+		// lines (a trailing newline) give no entry.
 		TextAsset text = Resources.Load("ngword") as TextAsset;
-		outList = text.text.Split('\n');
+		outList = text.text.Split(new char[] { '\r', '\n' }, System.StringSplitOptions.RemoveEmptyEntries);
 
 		// The field allows at most 10 characters and starts with the current profile name.
 		input.characterLimit = 10;
@@ -198,8 +198,7 @@ public class NameUI : MonoBehaviour {
 
 		for (int i = 0; i < outList.Length; i++) {
 			// The match ignores kana type and width, so hiragana and katakana forms, and
-			// full-width and half-width forms, of a banned word all match. An empty entry in the
-			// list matches every name.
+			// full-width and half-width forms, of a banned word all match.
 			if (comparer.IndexOf(name, outList[i], CompareOptions.IgnoreKanaType | CompareOptions.IgnoreWidth) >= 0) {
 				Debug.Log("error : " + outList[i]);
 

@@ -44,11 +44,13 @@ public class RankingManager : MonoBehaviour
     bool m_CheckReward;
     public static bool isAccess { get { return m_Instance.m_IsAccess; } }
 
-    public static int userID { get { return m_Instance.m_UserInfo.userID; } }
+    // Before the first MainGame makes the manager (a request's error dialog on the title reads
+    // these), they answer no user, no entry, no event.
+    public static int userID { get { return m_Instance != null ? m_Instance.m_UserInfo.userID : -1; } }
     public static string userName { get { return m_Instance.m_UserInfo.userName; } }
     public static int entryEventID
     {
-        get { return m_Instance.m_UserInfo.entryEventID; }
+        get { return m_Instance != null ? m_Instance.m_UserInfo.entryEventID : -1; }
         set { m_Instance.m_UserInfo.entryEventID = value; }
     }
 
@@ -60,7 +62,7 @@ public class RankingManager : MonoBehaviour
 
     public static List<RankingInfo> rankingInfoList { get { return m_Instance.m_RankingInfoList; } }
 
-    public static bool isEntryEventFinished { get { return m_Instance.m_IsEntryEventFinished; } }
+    public static bool isEntryEventFinished { get { return m_Instance != null && m_Instance.m_IsEntryEventFinished; } }
 
     public static int point { get { return m_Instance.m_RankingPoint.val; } }
 
@@ -115,7 +117,7 @@ public class RankingManager : MonoBehaviour
     public static eNetworkError error { get { return m_Instance.m_Error; } }
 
     public static DateTime eventEndTime { get { return m_Instance.m_EventEndTime; } }
-    public static bool isEventOpen { get { return m_Instance.m_IsEventOpen; } }
+    public static bool isEventOpen { get { return m_Instance != null && m_Instance.m_IsEventOpen; } }
     
 
     public static List<EventRewardCoinMast> rewardCoin { get { return m_Instance.m_RewardCoinList; } }

@@ -292,20 +292,20 @@ public class WebAct : MonoBehaviour
 
 	/// <summary>
 	/// WaitDialogClose does nothing in Update, so the object stays in that state until a dialog
-	/// callback moves it on.
+	/// callback moves it on: the retry dialogs send the request again.
 	/// </summary>
 	private void ConfirmRetry()
 	{
 		m_Mode			= eMode.WaitDialogClose;
 			
-		OpenWarnDialog( TextManager.GetText( TextTag.NetError_Retry ), TextManager.GetText(TextTag.NetError_RetryBtn), null );
+		OpenWarnDialog( TextManager.GetText( TextTag.NetError_Retry ), TextManager.GetText(TextTag.NetError_RetryBtn), Retry );
 	}
 
 	private void ConfirmTimeout()
 	{
 		m_Mode			= eMode.WaitDialogClose;
 			
-		OpenWarnDialog( TextManager.GetText( TextTag.NetError_TimeOut ), TextManager.GetText(TextTag.NetError_RetryBtn), null );
+		OpenWarnDialog( TextManager.GetText( TextTag.NetError_TimeOut ), TextManager.GetText(TextTag.NetError_RetryBtn), Retry );
 	}
 
 
@@ -340,8 +340,6 @@ public class WebAct : MonoBehaviour
 		}else{
 			msg = string.Format(TextManager.GetText(TextTag.NetError_Retry), m_ErrorStatusCode);
 		}
-		// Only the HTTP dialog gets a close callback, and that callback is Retry, so every other
-		// dialog leaves the object waiting.
 		OpenWarnDialog( msg, string.Empty, Retry );
 	}
 	
@@ -354,7 +352,8 @@ public class WebAct : MonoBehaviour
 		int num = RankingManager.userID * 1000 + RankingManager.entryEventID;
 		string debugMsg = num.ToString() + RankingManager.isEventOpen + RankingManager.isEntryEventFinished;
 	
-		OpenWarnDialog( string.Format(TextManager.GetText( TextTag.NetError_Default ), debugMsg), string.Empty, null );
+		// Closing the error dialog ends the request with its error, so the caller's callback runs.
+		OpenWarnDialog( string.Format(TextManager.GetText( TextTag.NetError_Default ), debugMsg), string.Empty, () => { m_Mode = eMode.End; } );
 	}
 
 	private eNetworkError CheckServerError( string response )
@@ -458,10 +457,12 @@ public class WebAct : MonoBehaviour
 
 	private void OpenWarnDialog( string text, string textBtn, Action closeFunc )
 	{
-		// StartAccessOffError sets a non-zero flag, which turns off every dialog. The mode still
-		// changes to WaitDialogClose, so that request never reaches End.
-		if( m_ErrorMsgOffFlg != 0 )
+		// StartAccessOffError sets a non-zero flag, which turns off every dialog; the request then
+		// ends at once with its error.
+		if( m_ErrorMsgOffFlg != 0 ) {
+			m_Mode = eMode.End;
 			return;
+		}
 
 		// The line count is the number of '\n' characters. Both branches open the same dialog, so
 		// the limit of 4 has no visible effect here.

@@ -48,6 +48,34 @@ namespace Game.Tests
 				Assert.Equal("Alice", ServerName(ServiceMng.UserID()));
 				Assert.Equal("Alice", Cloud("name"));
 				Assert.True(File.Exists(Path.Combine(w.Data, "persistent", "cb.dat")));
+				Assert.True(Config.IsFetchEnd());
+			}
+		}
+
+		[Fact]
+		public void AFailedRequestEndsWithItsErrorAfterItsDialogOrAtOnceWithTheDialogsOff()
+		{
+			Server.Start();
+			using (World w = new World("Title"))
+			{
+				// No userid: the server answers error 103. Closing the error dialog ends the request.
+				bool ended = false;
+				WebAct web = WebAct.Create();
+				web.SetURL("User/userregist.php");
+				web.StartAccess(() => ended = true);
+				w.Run("wait 1");
+				Assert.NotNull(w.Shown(Msg + "Text_00"));
+				Assert.False(ended);
+				w.Run("tap " + Msg + "btn0", "frames 2");
+				Assert.True(ended && web.IsError());
+
+				ended = false;
+				web = WebAct.Create();
+				web.SetURL("User/userregist.php");
+				web.StartAccessOffError(() => ended = true);
+				w.Run("wait 1");
+				Assert.True(ended && web.IsError());
+				Assert.Null(w.Shown(Msg + "Text_00"));
 			}
 		}
 
