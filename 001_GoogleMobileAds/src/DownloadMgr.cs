@@ -105,21 +105,23 @@ public class DownloadMgr : MonoBehaviour {
 	// 更新処理呼び出し
 	void Update()
 	{
-		// Nothing runs until a list is added and FileVerMgr reports ready.
+		// Nothing runs until a list is added and FileVerMgr reports ready. Failed slots are retried
+		// even after the last URL has been handed out.
 		if( m_ObjArray == null || m_URLList == null ) return ;
 		if( FileVerMgr.isReady() == false ) return ;
-		if( m_Idx >= m_URLList.Count ) return ;
 
 		for( int i = 0; i < m_ObjArray.Length; ++i ) {
 			bool isFree = false;
 			if( m_ObjArray[i].isError() ) {
 				m_RetryCnt[i]++;
-				// Once a slot goes over the retry limit, the loop stops at it on every frame, and
-				// slots after it stop taking new URLs.
+				// A slot over the retry limit is left failed; the slots after it go on.
 				if( m_RetryCnt[i] > m_RetryNumMax ) {
-					break;
+					continue;
 				}
 				m_ObjArray[i].Retry();
+			} else if( m_Idx >= m_URLList.Count ) {
+				// Every URL is handed out: only failed slots still need this loop.
+				continue;
 			} else if( m_ObjArray[i].isLoaded() ) {
 				isFree = true;
 				// A finished slot is counted once here, because it is given a new URL right away
@@ -187,8 +189,8 @@ public class DownloadMgr : MonoBehaviour {
 
 		// 現在処理中のダウンロードがあるか
 		for( int i = 0; i < m_ObjArray.Length; ++i ) {
-			// This needs every slot to be in End, so a slot that never got a URL keeps this false.
-			if( m_ObjArray[i].isLoaded() == false ) return false;
+			// A slot that never got a URL stays waiting and counts as done.
+			if( m_ObjArray[i].isLoaded() == false && m_ObjArray[i].isWait() == false ) return false;
 		}
 
 		return true;
@@ -196,7 +198,7 @@ public class DownloadMgr : MonoBehaviour {
 
 	float Progress()
 	{
-		if( m_URLList == null ) return 1.0f;
+		if( m_URLList == null || m_URLList.Count == 0 ) return 1.0f;
 		float livingNum = (float)m_URLList.Count;
 		float doneNum = (float)m_LoadedNum;
 		for( int i = 0; i < m_ObjArray.Length; i++ ) {

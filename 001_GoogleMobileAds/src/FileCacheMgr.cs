@@ -51,6 +51,9 @@ public class FileCacheMgr {
 		string leave = "_" + leaveVer.ToString() + Path.GetExtension( url );
 		string[] files = Directory.GetFiles( filePath, filter );
 		for( int i = 0; i < files.Length; ++i ) {
+			// Only this asset's own "<name>_<ver>" files: another asset whose name starts with
+			// this one is skipped.
+			if( Path.GetFileNameWithoutExtension( files[i] ).LastIndexOf( '_' ) != Path.GetFileNameWithoutExtension( url ).Length ) continue ;
 			// A file is kept if "_ver.ext" appears anywhere in its path past the first character,
 			// not only at the end.
 			if( files[i].IndexOf( leave ) > 0 ) continue ;
@@ -68,6 +71,7 @@ public class FileCacheMgr {
 		string filter = Path.GetFileNameWithoutExtension( url ) + "*";
 		string[] files = Directory.GetFiles( filePath, filter );
 		for( int i = 0; i < files.Length; ++i ) {
+			if( Path.GetFileNameWithoutExtension( files[i] ).LastIndexOf( '_' ) != Path.GetFileNameWithoutExtension( url ).Length ) continue ;
 			File.Delete( files[i] );
 		}
 	}

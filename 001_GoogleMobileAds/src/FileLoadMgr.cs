@@ -155,6 +155,8 @@ public class FileLoadMgr : MonoBehaviour {
 	// アンロード処理呼び出し
 	void OnDestroy()
 	{
+		// A duplicate destroyed in Awake leaves the live manager's data and reference alone.
+		if( s_Inst != this ) return ;
 		UnloadAll(true);
 		s_Inst = null;
 	}
@@ -283,8 +285,9 @@ public class FileLoadMgr : MonoBehaviour {
 		if( m_LoadObj == null ) return ;
 
 		for( int i=0; i<m_LoadObj.Count; ++i ) {
-			// The unload flag is passed as force, so with false any slot requested more than once
-			// is left loaded.
+			// Every slot is released whatever its request count; the flag only says whether the
+			// bundle's loaded objects go too.
+			m_LoadCount[i] = 1;
 			Unload(i, unloadAllLoadedObjects);
 		}
 		m_LoadCount = null;

@@ -83,11 +83,6 @@ public class FileLoadObj {
 			m_FromCache = false;
 		}
 		m_State = eState.Load;
-		
-		if( m_Type == FileLoadMgr.eType.Texture && m_Texture != null ) {
-			// Called right after the request is made, before it has finished.
-			m_Www.LoadImageIntoTexture(m_Texture);
-		}
 	}
 
 	// 終了処理
@@ -166,6 +161,10 @@ public class FileLoadObj {
 
 						// アセットバンドル以外確認
 						if( m_Type != FileLoadMgr.eType.Asb ) {
+							// The supplied texture is filled once the download has finished.
+							if( m_Type == FileLoadMgr.eType.Texture && m_Texture != null ) {
+								m_Www.LoadImageIntoTexture(m_Texture);
+							}
 							m_State = eState.End;
 
 						} else if( m_Www.assetBundle == null ) {

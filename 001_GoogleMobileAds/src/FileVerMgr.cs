@@ -169,11 +169,12 @@ public class FileVerMgr : MonoBehaviour {
 				// ASCII encoding drops non-ASCII characters from the response; the saved text is
 				// what the Load state parses.
 				File.WriteAllBytes( GetLocalPath( m_Ver ), Encoding.ASCII.GetBytes( web.text ));
+				// ステータス変更(ロード): only a written file is loaded; a failed write stays here
+				// as a failed request does.
+				m_State = eState.Load;
 			}catch( Exception ){
 				Debug.Log( "SaveAsbVer Exception" );
 			}
-			// ステータス変更(ロード)
-			m_State = eState.Load;
 		}
 		// Disposed on both success and error; the callback is the only place the request is
 		// released.

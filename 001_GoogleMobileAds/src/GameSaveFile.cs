@@ -435,8 +435,8 @@ public class GameSaveFile : LocalFileBase {
 	private void statusRead( System.IO.BinaryReader st ){
 		// 本当に渡されたクラスだけ作る
 		CryptInt crypt = new CryptInt((int)(UnityEngine.Random.value*1000.0f));
-		// The one CryptInt object is reused and assigned to every field, so all these fields end
-		// up sharing one instance.
+		// One CryptInt is reused for every field; it is a value type, so each assignment stores
+		// its own copy of the value just read.
 		crypt.cval = st.ReadInt32(); 
 		Status.CryptLevel = crypt;
 		crypt.cval = st.ReadInt32(); 
@@ -453,7 +453,7 @@ public class GameSaveFile : LocalFileBase {
 		MedalMng.CryptMedalBuyNum = crypt;
 		crypt.cval = st.ReadInt32(); 
 		MedalMng.CryptMedalMax = crypt;
-		// Plain ints here are read straight, without the shared CryptInt.
+		// Plain ints here are read straight, without the reused CryptInt.
 		MedalMng.MedalObjCount = st.ReadInt32(); 
 
 		// セーブデータから時間を求める前準備

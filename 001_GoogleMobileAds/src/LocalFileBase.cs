@@ -110,8 +110,8 @@ public class LocalFileBase
 	}
 
 	/// <summary>
-	/// Decrypts to an "org"-prefixed plain file, loads it into memory, then deletes that plain
-	/// file.
+	/// Decrypts to an "org"-prefixed plain file, checks it against the hash file, loads it into
+	/// memory, then deletes that plain file. Returns null when the hash does not match.
 	/// </summary>
 	protected MemoryStream ReadCryptFile(string filename, string hashfile)
 	{
@@ -133,7 +133,7 @@ public class LocalFileBase
 			if (st == null) return null;
 
 			stCryptMemory = new MemoryStream();
-			if( !MemoryStreamCopy(st, stCryptMemory) )
+			if( !VerifyHash(st, hashfile) || !MemoryStreamCopy(st, stCryptMemory) )
 			{
 				stCryptMemory = null;
 			}

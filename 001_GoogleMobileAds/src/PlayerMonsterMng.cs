@@ -462,13 +462,15 @@ public class PlayerMonsterMng : MonoBehaviour
     /** 召喚モンスター削除 */
     private void _del()
     {
-        // Only dequeues when a monster is active. This assumes the active monster came from
-        // reqPool; a weak summon would still remove a strong request.
+        // Only a strong summon whose request is still queued (its attack not yet made) takes it
+        // out of reqPool; a weak summon leaves the strong requests alone.
         if (activeMonster != null) {
             Destroy(activeMonster.gameObject);
             activeMonster = null;
             monsterstate = 0;
-            reqPool.Dequeue();
+            if (atkType == 1 && reqDeleteFlag == false) {
+                reqPool.Dequeue();
+            }
         }
     }
 }

@@ -136,7 +136,10 @@ public class SEManager : MonoBehaviour {
 	private void OnDestroy()
 	{
 		Unload(true);
-		instance = null;
+		// A second SEManager that destroyed itself in Awake leaves the live one in place.
+		if (instance == this) {
+			instance = null;
+		}
 	}
 
 	private void CommonLoad(){
@@ -220,9 +223,10 @@ public class SEManager : MonoBehaviour {
 			return;
 		}
 		for (int i = 0; i < SE_SOURCE_NUM; i++) {
-			if (m_Src[i].clip != null) {
+			// Every slot with a load is released, whether its clip is attached, still loading or
+			// cleared by Stop.
+			if (m_LoadInfo[i].loadID >= 0) {
 				m_Src[i].clip = null;
-				// Only slots holding a clip are released; slots still loading keep their loadID.
 				SoundLoadMgr.Unload(m_LoadInfo[i].loadID, true);
 				m_LoadInfo[i].loadID = -1;
 			}

@@ -247,12 +247,12 @@ public class SoundManager : MonoBehaviour {
 
 	private void MuteVolume(){
 		
-		// After the 3 second hold, volume climbs 0.01 per frame from 0.3 back to 1, about 70
-		// frames, and this overwrites any volumeBGM set meanwhile.
+		// After the 3 second hold, the duck factor climbs 0.01 per frame from 0.3 back to 1, about
+		// 70 frames. It scales the player's volumeBGM, which it leaves as set.
 		if(mutetime == 0) {
 			if(mutevolume != 1f){
 				mutevolume = Mathf.Min(mutevolume + 0.01f, 1f);
-				_SetBGMVolume(mutevolume);
+				m_SrcBGM.volume = mutevolume * volumeBGM;
 			}else{
 				mutevolume = 1f;
 			}
@@ -267,12 +267,12 @@ public class SoundManager : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Ducks the music to 0.3 for 3 seconds; calling it again restarts both the volume and the
-	/// timer.
+	/// Ducks the music to 0.3 of its volume for 3 seconds; calling it again restarts both the
+	/// volume and the timer.
 	/// </summary>
 	public void _Mutetimeset(){
 		mutevolume = 0.3f;
-		_SetBGMVolume(mutevolume);
+		m_SrcBGM.volume = mutevolume * volumeBGM;
 		mutetime= 3f;
 	}
 }

@@ -68,6 +68,12 @@ namespace Game.Tests
 				SoundManager.SetBGMVolume(0.4f);
 				Assert.Equal(0.4f, Bgm().volume);
 				Assert.Equal(0.4f, SoundManager.GetBGMVolume());
+				// The duck is a share of the player's volume, which it leaves as set.
+				SoundManager.Mutetimeset();
+				Assert.Equal(0.12f, Bgm().volume, 4);
+				w.Run("wait 4.3");
+				Assert.Equal(0.4f, Bgm().volume, 4);
+				Assert.Equal(0.4f, SoundManager.GetBGMVolume());
 			}
 		}
 
@@ -178,6 +184,17 @@ namespace Game.Tests
 				w.Run("scene MainGame");
 				DownloadMgr.AddList_Asb(list);
 				Assert.Equal(0, DownloadMgr.GetAllNum());
+				Assert.Equal(1f, DownloadMgr.GetProgress());
+
+				// Fewer files than download slots, one failing at first (its file comes a little
+				// later): it is retried after the last file was handed out, and the batch ends.
+				string late = Path.Combine(Application.streamingAssetsPath, "android/Sound/LATE.asb");
+				DownloadMgr.AddList_Asb(new[] { "Sound/LATE.asb" });
+				w.Run("frames 2");
+				File.WriteAllText(late, "AudioClip\n");
+				try { Assert.True(Until(DownloadMgr.isEnd, 0.5f)); }
+				finally { File.Delete(late); }
+				Assert.True(File.Exists(Cache("LATE_-1.asb")));
 			}
 		}
 
@@ -269,6 +286,11 @@ namespace Game.Tests
 				Assert.True(first == null);
 				Assert.Single(PlayerMonsterMng.ReqPool);
 				Assert.True(PlayerMonsterMng.ActiveMonster != null);
+				// Deleted after its attack took its request: a summon asked meanwhile stays queued.
+				Assert.True(Until(() => PlayerMonsterMng.ReqPool.Count == 0, 10f));
+				Assert.True(PlayerMonsterMng.ActiveMonster != null);
+				w.Run("tap " + Debug + "Monster1", "tap " + Debug + "MonsterDel");
+				Assert.Single(PlayerMonsterMng.ReqPool);
 
 				LocalFileMng.Save();
 				string[] saves = { "cb.dat", "ctds.dat", "cdlk.dat" };
