@@ -173,7 +173,8 @@ public class BattleCharaTimer
 		}
 
 		if (m_SkillEffectData.CheckLoop(m_LoopCount,m_Type == eStateTimerType.ComboHit)) {
-			SetTimer(m_SkillEffectData,false,false);
+			// The running effect re-arms itself, so the no-overwrite rule for new skills is forced past.
+			SetTimer(m_SkillEffectData,false,true);
 			m_LoopCount++;
 		} else {
 			m_SkillEffectData = null;

@@ -114,6 +114,8 @@ public class BattleSkillCalcAttack : BattleSkillCalcBase
         DmgData.Critical = false;
 
         DmgData.DmgOfTime = isDmgOfTime;
+
+        EnemyMng.Damage(DmgData, Data);
     }
 
     public static void ComboHit(SkillEffectCalcData Data)

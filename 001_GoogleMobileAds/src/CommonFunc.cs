@@ -207,9 +207,9 @@ public class CommonFunc
 	/// <returns>Screen座標</returns>
     public static float Tk2DPosToScreenPosX( float PosX )
 	{
-		// The mapping is scaled by Screen.height on both axes, so with height 1080 a value of 0
-		// maps to 540 whatever the width.
-		return ( PosX + 1f ) * Screen.height * 0.5f;
+		// Inverse of ScreenPosXToTk2DPosX: scaled by half the height from the screen centre, so on
+		// a 1920x1080 screen 1 gives 960+540 = 1500.
+		return PosX * Screen.height * 0.5f + Screen.width * 0.5f;
 	}
 
 	/// <summary>

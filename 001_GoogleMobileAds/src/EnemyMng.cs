@@ -181,7 +181,7 @@ public class EnemyMng : MonoBehaviour {
         if (instance != null)
             return instance.EnemyPosition.transform;
 
-        return instance.transform;
+        return null;
     }
 
     public static Transform GetMonsterStartPosition()
@@ -189,7 +189,7 @@ public class EnemyMng : MonoBehaviour {
         if (instance != null)
             return instance.EnemyStartPosition.transform;
 
-        return instance.transform;
+        return null;
     }
 
     ////////////////////////////////////////////////////////////////////////
@@ -252,7 +252,8 @@ public class EnemyMng : MonoBehaviour {
                 // between the two log lines.
                 Stage.enemyMakeset();
                 Debug.Log("EnemyMng2 ------------------------------------" + MonsterID);
-                _enemyMake(MonsterID, Stage.EnemyLv, Stage.GetBaseHP(), true);
+                // A fresh monster: its HP comes from the stage, not from the save.
+                _enemyMake(MonsterID, Stage.EnemyLv, Stage.GetBaseHP(), false);
                 BattleCamera.SetTypeCamera(enemy.Data.BaseType);
                 Debug.Log("EnemyMng3 ------------------------------------" + MonsterID);
                 

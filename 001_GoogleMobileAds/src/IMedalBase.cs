@@ -274,11 +274,12 @@ public class IMedalBase : MonoBehaviour {
 				newpos = pastpos;
 			
 			}else{
-				// The copy runs Awake again, so it gets fresh random SaveType values and its Life
-				// is recomputed from the prefab-copied Life, not reset.
+				// The copy runs Awake again, so its SaveType values and Life are set back to this
+				// piece's afterwards.
 				GameObject oldcoin = (GameObject)Instantiate(this.gameObject,pastpos,pastrot);
 				oldcoin.transform.parent = MedalMng.GetMedalParent();
 				oldcoin.name = this.gameObject.name;
+				KeepState(oldcoin.GetComponent<IMedalBase>());
 				Destroy(this.gameObject);
 				return ;
 			}
@@ -312,6 +313,15 @@ public class IMedalBase : MonoBehaviour {
 			return ;
 		}
 	}
+	// A copy made to recover from a NaN position keeps this piece's medal type and Life.
+	private void KeepState(IMedalBase copy)
+	{
+		copy.SaveType = SaveType;
+		copy.SaveTypeIndex = SaveTypeIndex;
+		copy.SaveTypeSubIndex = SaveTypeSubIndex;
+		copy.Life = Life;
+	}
+
 	public virtual void MedalScale(){}
 	
 	public virtual void SidePocket(){}
@@ -354,6 +364,7 @@ public class IMedalBase : MonoBehaviour {
 				GameObject oldcoin = (GameObject)Instantiate(this.gameObject,pastpos,pastrot);
 				oldcoin.transform.parent = MedalMng.GetMedalParent();
 				oldcoin.name = this.gameObject.name;
+				KeepState(oldcoin.GetComponent<IMedalBase>());
 				Destroy(this.gameObject);
 				return ;
 			}

@@ -489,6 +489,8 @@ public class MedalMng : MonoBehaviour {
 		// Every fourth coin taken within the chain window queues one prize.
 		if( medalGetCnt >= medalGetCntMax ){
 			medalGetCnt = 0;
+			// The next chain gets its full window.
+			medalGetChainSec = 0.0f;
 			reqPrizeItem();
 		}
 	}
@@ -583,9 +585,10 @@ public class MedalMng : MonoBehaviour {
 					createRequestMover( req, medalLineTbl[ medalLineIdx ] );
 					break;
 				case EReqType.EREQ_MONSTER:
-					// The monster index is picked among the current empty slots. With none empty,
-					// a fresh table request is queued and this runs again in the same frame.
-					if( emptyNum == 0 ){ reqAgain = true; }
+					// emptyNum is the first free team slot, so the index is picked among the filled
+					// slots before it (any slot when the team is full). With an empty team no medal is
+					// made: a fresh table request is queued and this runs again in the same frame.
+					if( emptyNum == 0 ){ reqAgain = true; break; }
 					else if( emptyNum >= 1 ){
 						objIndex = Random.Range( 0, emptyNum );
 					} else {

@@ -87,12 +87,10 @@ public class MonsterMain : MonoBehaviour
 	/// </summary>
 	private	IEnumerator CreateMain(int MonsterID ,GameObject prefab, string[] UseAnimList)
 	{
-		// monsterType is overwritten even when the early return below skips creation, so
-		// GetMonsterID can report an ID that was never built.
+		// createFlg is set only after the wait below, so a model already being built (monsterObj)
+		// also stops a second Create; monsterType keeps the ID of the model built.
+		if (createFlg == true || monsterObj != null){ yield break; }		//２度以上生成してたら戻り；
 		monsterType = MonsterID;
-		// createFlg is set only after the wait below, so two Create calls in the same frame both
-		// pass this check.
-		if (createFlg == true){ yield break; }		//２度以上生成してたら戻り；
 
 		int BaseType = MonsterTbl.Instance.GetData(monsterType).BaseType;
 		// BaseType indexes MonsterPrefab directly; the array must have an entry for every base

@@ -180,6 +180,21 @@ namespace Game.Tests
 			}
 		}
 
+		[Fact]
+		public void AMonsterPrizeWithTeamSlotZeroEmptyMakesNoMonsterMedalButTheNextPrize()
+		{
+			using (World w = Game())
+			{
+				// The monster list's swap can leave slot 0 empty: the team's monster now in slot 1.
+				MonsterStatus.SetSlotMonster(1, MonsterStatus.GetSlotMonster(0));
+				MonsterStatus.SetSlotMonster(0, new MonsterStatus.SInfo(0, 0));
+				string pocket = "hit " + Medals + "Medal(Clone) pocket";
+				w.Run(pocket, pocket, pocket, pocket, "frames 2");
+				Assert.DoesNotContain(Board(), t => t.name.StartsWith("MonsterMedal"));
+				Assert.Single(Board(), t => t.name.StartsWith("ExpMedal") || t.name.StartsWith("BonusMedal"));
+			}
+		}
+
 		//------------------------------------------------------------ J12 item medals
 		[Fact]
 		public void GimmickItemMedalsStartTheirGimmickWithItsBannerAndTimerOnTheHud()
