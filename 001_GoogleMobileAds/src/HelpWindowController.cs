@@ -234,6 +234,9 @@ public class HelpWindowController : MonoBehaviour
 
     private void OnToggle(bool value)
     {
+        // Follows the toggle that is on now, so Update sees no change and the page is not
+        // updated twice.
+        m_Toggle = m_TglGroup.ActiveToggles().FirstOrDefault();
         this.UpdateList();
     }
 

@@ -52,8 +52,8 @@ public class MonsterAcquisitionController : MonoBehaviour {
 
     private void Open()
     {
-        // An unknown monster builds no view; the focus stays switched and Update would then touch
-        // a null view.
+        // An unknown monster builds no view; the focus stays switched until a tap closes the popup
+        // without its animation.
         if(m_Monster == null){
             return;
         }
@@ -70,10 +70,10 @@ public class MonsterAcquisitionController : MonoBehaviour {
         MonsterStatus.SetMonsterSkillData(m_Monster);
         List<int> skillList = MonsterStatus.GetMonsterSkillData();
         // Skill slots with value 0 are skipped; filled slots are packed into the first icons in
-        // order.
+        // order, four at most.
         for(int i = 0; i < skillList.Count; i++){
             int idx = skillList[i];
-            if(idx != 0){
+            if(idx != 0 && m_SkillIconCount < 4){
                 m_View.skillIcon[m_SkillIconCount].IconImg.sprite = UIFactory.Instance().GetMonsterSkillIcon(i);
                 m_View.skillIcon[m_SkillIconCount].IconText.text = idx.ToString();
                 m_SkillIconCount++;
@@ -97,6 +97,12 @@ public class MonsterAcquisitionController : MonoBehaviour {
 
     public void Close(System.Action onAnimation = null)
     {
+        if(m_View == null){
+            if(onAnimation != null){
+                onAnimation.Invoke();
+            }
+            return;
+        }
         StartCoroutine(Util.PlayAnimationAndWaitEnd(m_View.animator, m_View.closeAcqAnimText, () => {
             if(onAnimation != null){
                 onAnimation.Invoke();

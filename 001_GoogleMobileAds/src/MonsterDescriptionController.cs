@@ -125,11 +125,13 @@ public class MonsterDescriptionController : MonoBehaviour
         // スキル設定
         MonsterStatus.SetMonsterSkillData(m_Monster);
         List<int> skillList = MonsterStatus.GetMonsterSkillData();
-        // Up to four icons are filled, taken from the entries with a non-zero level.
+        // Up to four icons are filled, taken from the entries with a non-zero level; a second Init
+        // starts again from the first icon.
+        m_SkillIconCount = 0;
         for (int i = 0; i < skillList.Count; i++)
         {
             int lv = skillList[i];
-            if (lv != 0)
+            if (lv != 0 && m_SkillIconCount < 4)
             {
                 m_View.skillIcon[m_SkillIconCount].IconImg.sprite = UIFactory.Instance().GetMonsterSkillIcon(i);
                 m_View.skillIcon[m_SkillIconCount].IconText.text = lv.ToString();

@@ -49,11 +49,11 @@ public class MonsterListController : MonoBehaviour
 
         m_ListRoot = m_View.transform.Find("null/mask/list");
 
-        // The sort buffer is a second list from GetMonsterList and must be at least as long as
-        // m_MonsterList, since UpdateButton writes into it by index.
+        // m_MonsterList is the player's own list, sorted in place. The description list is a list
+        // of its own, refilled by UpdateButton with the monsters the filter shows.
         m_MonsterList = MonsterStatus.GetMonsterList();
         m_MonsterList.Sort(RaritySort);
-        m_SortMonsterList = MonsterStatus.GetMonsterList();
+        m_SortMonsterList = new List<MonsterStatus.SInfo>();
 
         m_TglGroup = m_View.tglGroup.GetComponent<ToggleGroup>();
         // Needs one toggle already on in the group; with none, m_Toggle is null and the next line
@@ -154,19 +154,19 @@ public class MonsterListController : MonoBehaviour
             Util.RemoveAllChildren(m_ListRoot);
         }
 
-        // Only filtered-in entries overwrite m_SortMonsterList at the same index; other slots keep
-        // what they held before.
+        // Only filtered-in entries go into m_SortMonsterList, in the list's order.
+        m_SortMonsterList.Clear();
         for(int i = 0; i < m_MonsterList.Count; i++){
             MonsterStatus.SInfo status = m_MonsterList[i];
 
             if(toggleNo == 0){
                 MonsterPlateController mp = Util.InstantiateChild(m_ListRoot, preflist).GetComponent<MonsterPlateController>();
                 mp.Init(status, m_Selectindex, gameObject.transform);
-                m_SortMonsterList[i] = m_MonsterList[i];
+                m_SortMonsterList.Add(m_MonsterList[i]);
             }else if(status.Data.BaseType == baseType){
                 MonsterPlateController mp = Util.InstantiateChild(m_ListRoot, preflist).GetComponent<MonsterPlateController>();
                 mp.Init(status, m_Selectindex, gameObject.transform);
-                m_SortMonsterList[i] = m_MonsterList[i];
+                m_SortMonsterList.Add(m_MonsterList[i]);
             }
         }
 
@@ -213,8 +213,7 @@ public class MonsterListController : MonoBehaviour
         // Sort choices act only while the panel is open.
         if(m_IsSort == true){
             SoundManager.PlaySE("BUTTON_MAIN");
-            // List.Sort is not stable, so sorting by rarity first does not reliably keep rarity
-            // order among equal levels.
+            // List.Sort is not stable, so LevelSort itself orders equal levels by rarity.
             m_MonsterList.Sort(RaritySort);
             m_MonsterList.Sort(LevelSort);
             UpdateButton();
@@ -266,14 +265,14 @@ public class MonsterListController : MonoBehaviour
         return result;
     }
     /// <summary>
-    /// Descending by level.
+    /// Descending by level, then by rarity.
     /// </summary>
     int LevelSort(MonsterStatus.SInfo a, MonsterStatus.SInfo b)
     {
         int result = 1;
 
         if(a.Level.val == b.Level.val)
-            return 0;
+            return RaritySort(a, b);
         if(a.Level.val > b.Level.val)
             return -1;
         return result;

@@ -49,16 +49,17 @@ public class MonsterTbl
 
         for (int index = 0; index < csvArrayList.Count; index++)
         {
-            // Each row needs at least seven numeric columns, read in this fixed order.
+            // Each row needs at least seven numeric columns, read in this fixed order. The table
+            // writes decimals with '.', whatever the device's region.
             ArrayList rowElement = (ArrayList)csvArrayList[index];
             s_BaseData[index] = new MonsterBaseData();
-            s_BaseData[index].BaseY = float.Parse((string)rowElement[0]);
-            s_BaseData[index].PlayerRadius = float.Parse((string)rowElement[1]);
-            s_BaseData[index].CameraRadius = float.Parse((string)rowElement[2]);
-            s_BaseData[index].ShadowScale = float.Parse((string)rowElement[3]);
-            s_BaseData[index].EnemyBaseY = float.Parse((string)rowElement[4]);
-            s_BaseData[index].EnemyScale = float.Parse((string)rowElement[5]);
-            s_BaseData[index].EnemyShadowScale = float.Parse((string)rowElement[6]);
+            s_BaseData[index].BaseY = float.Parse((string)rowElement[0], System.Globalization.CultureInfo.InvariantCulture);
+            s_BaseData[index].PlayerRadius = float.Parse((string)rowElement[1], System.Globalization.CultureInfo.InvariantCulture);
+            s_BaseData[index].CameraRadius = float.Parse((string)rowElement[2], System.Globalization.CultureInfo.InvariantCulture);
+            s_BaseData[index].ShadowScale = float.Parse((string)rowElement[3], System.Globalization.CultureInfo.InvariantCulture);
+            s_BaseData[index].EnemyBaseY = float.Parse((string)rowElement[4], System.Globalization.CultureInfo.InvariantCulture);
+            s_BaseData[index].EnemyScale = float.Parse((string)rowElement[5], System.Globalization.CultureInfo.InvariantCulture);
+            s_BaseData[index].EnemyShadowScale = float.Parse((string)rowElement[6], System.Globalization.CultureInfo.InvariantCulture);
         }
 
         MonsterData[] MonsterData_ = Util.LoadFromEnctyptedJson<MonsterData[]>("Encrypted/Monster");

@@ -212,6 +212,19 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TheBaseTableReadsTheSameOnADeviceWithCommaDecimals()
+		{
+			System.Globalization.CultureInfo was = System.Globalization.CultureInfo.CurrentCulture;
+			System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+			try
+			{
+				using (World w = new World())
+					Assert.Equal(1.5f, MonsterTbl.Instance.GetBaseData(1).CameraRadius);
+			}
+			finally { System.Globalization.CultureInfo.CurrentCulture = was; }
+		}
+
+		[Fact]
 		public void DetailFromAPlateShowsTheMonsterTurnsItsModelOpensSkillHelpAndCloses()
 		{
 			using (World w = Game())
