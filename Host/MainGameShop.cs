@@ -50,11 +50,11 @@ namespace Host
 				v.infoBtn = p.At("header/btn_info").Button();
 				v.infoExclImg = p.At("header/btn_info/excl").Image("excl");
 
-				// Both tabs start on; Open turns the second off, so the first (btn_coin, which Open
-				// labels "Special") shows the special list, and its value change switches the lists.
+				// Both tabs start on; Open turns the second off, so the first (btn_special) shows the
+				// special list, and its value change switches the lists.
 				GameObject tgl = p.At("tab/tglGroup");
 				v.tglGroup = tgl.Add<ToggleGroup>();
-				foreach (string name in new[] { "btn_coin", "btn_special" })
+				foreach (string name in new[] { "btn_special", "btn_coin" })
 				{
 					Toggle t = tgl.At(name).Toggle(true);
 					tgl.At(name).Image(name);

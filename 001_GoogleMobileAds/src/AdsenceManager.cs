@@ -78,9 +78,11 @@ public class AdsenceManager : MonoBehaviour
 		}
 
 		if(Advertisement.isSupported){
-			// Any value set on gameID beforehand is replaced before Initialize. Every instance's
-			// Awake runs this, not only the first.
-			gameID = "YOUR_UNITY_ADS_GAME_ID";
+			// A gameID set in the inspector is kept; only an empty one gets the placeholder. Every
+			// instance's Awake runs this, not only the first.
+			if (string.IsNullOrEmpty(gameID)) {
+				gameID = "YOUR_UNITY_ADS_GAME_ID";
+			}
 			//ゲームIDで初期化する
 			Advertisement.Initialize(gameID, enableTestMode);
 		}else{

@@ -203,9 +203,11 @@ public class IapMng : MonoBehaviour {
         //商品リスト取得中ではないか
 		if (!PaymentManager.IsProductListEnd ())
             return;
-        //商品リスト取得が出来ていないのではないか
-		if (!PaymentManager.ProductListSuccess ())
+        //商品リスト取得が出来ていないのではないか（レストアせずに次の状態へ）
+		if (!PaymentManager.ProductListSuccess ()) {
+			mState = next;
             return;
+		}
         //同名のレストアはしてはならない
 		if (mState == EStoreState.RESTORE)
             return;

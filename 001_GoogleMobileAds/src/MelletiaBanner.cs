@@ -192,7 +192,7 @@ public class MelletiaBannerView : MonoBehaviour
     void Start()
     {
         // ADMOB用設定
-        m_AdMobPublisherID = MelletiaBannerViewIni.m_IniAdMobPublisherID_ANDROID;
+        m_AdMobPublisherID = Application.platform == RuntimePlatform.IPhonePlayer ? MelletiaBannerViewIni.m_IniAdMobPublisherID_IOS : MelletiaBannerViewIni.m_IniAdMobPublisherID_ANDROID;
 
         // サイズ指定
         m_SizeType_AdMob       = MelletiaBannerViewIni.m_IniSizeType_AdMob;
@@ -217,6 +217,7 @@ public class MelletiaBannerView : MonoBehaviour
     {
         // AdMob用の非表示化
         m_BannerView.Hide();
+        m_BannerView.Destroy();
         
         // PROPE用の非表示化
         m_MelletiaAd.Hide();
@@ -362,7 +363,7 @@ public class MelletiaBannerView : MonoBehaviour
 
 		AdPosition pos = AdPosition.Top;
 
-		// 位置が下なのでこれはいらないはず
+		// 設定の位置から上か下を決める
         // 位置計算
         switch( m_PosType ){
           case ePosType.TopLeft:      pos = AdPosition.Top; break;
@@ -379,7 +380,7 @@ public class MelletiaBannerView : MonoBehaviour
 	    m_AdmobFailed = false;
 
         // バナーの作成
-       	m_BannerView = new BannerView(m_AdMobPublisherID, AdSize.Banner, AdPosition.Bottom);
+       	m_BannerView = new BannerView(m_AdMobPublisherID, AdSize.Banner, pos);
       	// コールバック登録.
         m_BannerView.OnAdLoaded += HandleOnAdLoaded;
         m_BannerView.OnAdFailedToLoad += HandleOnAdFailedToLoad;

@@ -454,8 +454,8 @@ public class PaymentInterface
                     if (json != null)
                     {
                         // The server's numeric "result" is kept in ResultCode before the callback
-                        // maps it. A missing or non-numeric "result" raises a LitJson exception
-                        // and is reported as ERROR.
+                        // maps it. A missing or non-numeric "result" (a key or cast exception, not
+                        // only a LitJson one), or a callback that throws, is reported as ERROR.
                         ResultCode = (int)json["result"];
                         mStartPurchaseJson = startWWW.GetText();
                         mStartResultCode = mStartPurchase(startWWW.GetText());
@@ -465,7 +465,7 @@ public class PaymentInterface
                         mStartResultCode = StartResult.URLERROR;
                     }
                 }
-                catch (JsonException)
+                catch (Exception)
                 {
                     mStartResultCode = StartResult.ERROR;
                 }
@@ -919,9 +919,9 @@ public class PaymentInterface
     {
         if (mDebugLog)
         {
-            // Once the table is full, lines shift up one slot and the newest line always goes in
-            // the last slot, so only the latest 40 are kept.
-            if (mDebugLogIdx >= mDebugLogNum - 1)
+            // Once the table is full (its last slot taken), lines shift up one slot and the newest
+            // line always goes in the last slot, so only the latest 40 are kept.
+            if (mDebugLogIdx >= mDebugLogNum - 1 && mDebugLogTbl[mDebugLogIdx] != null)
             {
                 for (int i = 1; i < mDebugLogNum; i++)
                 {

@@ -71,8 +71,9 @@ public class PaymentWWW
 				if( timeOutExe() ){
 					isEnd	= true;
 					isTimeOut = true;
-					// www is dropped on timeout, so GetText and Error must not be called once
-					// IsTimeOut is true.
+					// www is released and dropped on timeout, so GetText and Error must not be
+					// called once IsTimeOut is true.
+					www.Dispose();
 					www		= null;
 					iEnum	= null;
 					state = eState.None;

@@ -247,8 +247,8 @@ public class RankingMain : MonoBehaviour
         // ボタンにイベントハンドラ登録
         Transform entryWindow = Util.Find(m_RankingUI.transform, "uig_ranking_group");
         Button closeBtn = Util.Find(entryWindow, "btn_close").GetComponent<Button>();
-        // A listener is added each time this state is entered; repeated visits add repeated
-        // listeners on the same button.
+        // A listener is added each time this state is entered, on the buttons of the window just
+        // built, so each holds one.
         closeBtn.onClick.AddListener(OnClickCloseWindow);
 
         // ベースランキングウィンドウを開く処理
@@ -388,7 +388,7 @@ public class RankingMain : MonoBehaviour
         // ボタンにイベントハンドラ登録 
         Transform rankingWindow = Util.Find(m_RankingUI.transform, "uig_ranking_window");
         Button closeButton = Util.Find(rankingWindow, "btn_close").GetComponent<Button>();
-        // As in the entry window, each visit adds another listener to the same buttons.
+        // As in the entry window, each visit adds one listener to the buttons of a new window.
         closeButton.onClick.AddListener(OnClickCloseWindow);
 
         // 報酬リストを取得

@@ -196,6 +196,12 @@ public class RankingUI : MonoBehaviour {
 		RectTransform rankingList = Util.Find(m_RankingWindow.transform, "list").GetComponent<RectTransform>();
 		rankingList.GetComponent<ContentSizeFitter>().verticalFit = ContentSizeFitter.FitMode.Unconstrained;
 		m_ScrollRect = Util.Find(m_RankingWindow.transform, "mask").GetComponent<ScrollRect>();
+		// A window opened again keeps its object; the rows of the last opening go first.
+		if (m_ScrollItemList != null) {
+			foreach (GameObject item in m_ScrollItemList) {
+				Destroy(item);
+			}
+		}
 		m_ScrollItemList = new List<GameObject>();
 
 		//ランキングリストのサイズを決定
@@ -487,10 +493,10 @@ public class RankingUI : MonoBehaviour {
 	/// </summary>
 	private void SetRankingResultText() {
 		RankingInfo rankingInfo = RankingManager.myRankingInfo;
-		// Only logs when the player's info is missing; the next use of rankingInfo still
-		// dereferences it.
+		// Without the player's info the texts are left as the prefab has them.
 		if (rankingInfo == null) {
 			Debug.Log("instance null");
+			return;
 		}
 
 		//メイン画面ランキング情報入力

@@ -46,10 +46,10 @@ public class ShopListController : MonoBehaviour
         // 文言入力
         // 通常
         Transform coinText = tgl.Find("btn_coin/Text_00");
-        coinText.gameObject.GetComponent<Text>().text = TextManager.GetText(TextTag.ShopMenu_Special);
+        coinText.gameObject.GetComponent<Text>().text = TextManager.GetText(TextTag.ShopMenu_Coin);
         // 特別
         Transform specialText = tgl.Find("btn_special/Text_00");
-        specialText.gameObject.GetComponent<Text>().text = TextManager.GetText(TextTag.ShopMenu_Coin);
+        specialText.gameObject.GetComponent<Text>().text = TextManager.GetText(TextTag.ShopMenu_Special);
 
         // 時間
         Transform timeText = m_View.transform.Find("time/Text_00");
@@ -136,6 +136,9 @@ public class ShopListController : MonoBehaviour
         // 特別
         else
         {
+            // リストのクリア
+            m_PlateList.Clear();
+
             m_ShopList = ShopManager.Instance().GetSpecialShopList();
 
             if (m_ShopList != null)

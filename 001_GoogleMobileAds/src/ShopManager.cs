@@ -295,6 +295,9 @@ public class ShopManager : MonoBehaviour
         {
             // 判定用
             bool get_check = false;
+            // Draws of an owned maxed monster so far; past 1000 (when every monster is maxed) a
+            // maxed one is kept rather than drawing forever.
+            int retry = 0;
 
             // ３つ作るのでその分ループする
             for (int i = 0; i < 3; ++i)
@@ -321,15 +324,15 @@ public class ShopManager : MonoBehaviour
                 }
 
                 // 判定するのならモンスターを候補のリストに加える
-                if (!get_check)
+                if (!get_check || retry >= 1000)
                 {
                     monsterList.Add(moster);
                 }
                 else // 判定しないのならもう一度やり直す
                 {
                     // Decrementing i retries this slot, so exactly three entries always end up in
-                    // monsterList. The loop keeps drawing until three non-maxed monsters are
-                    // found.
+                    // monsterList.
+                    ++retry;
                     --i;
                 }
             }

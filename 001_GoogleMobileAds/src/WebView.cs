@@ -193,11 +193,12 @@ public class WebView : UIBehaviour
 
 		param = new Hashtable();
 		// Values stay strings and are not URL-decoded. A repeated key keeps its last value, and
-		// "a=b=c" stores "b".
+		// "a=b=c" stores "b". A segment without '=' (an empty one after a trailing '&') is skipped.
 		string[] tmp = message.Substring(i+1).Split('&');
 		foreach (string s in tmp)
 		{
 			string[] keyvalue = s.Split('=');
+			if (keyvalue.Length < 2) continue;
 			param[keyvalue[0]] = keyvalue[1];
 		}
 	}

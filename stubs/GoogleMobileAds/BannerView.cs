@@ -58,6 +58,8 @@ namespace GoogleMobileAds.Api
 
 		public void Show() { m_Visible = true; }
 		public void Hide() { m_Visible = false; }
+		/// <summary>Releases the banner: it is no longer shown.</summary>
+		public void Destroy() { m_Visible = false; }
 
 		/// <summary>For tests: whether the banner is shown now (Show was called last). Nothing is drawn.</summary>
 		public bool IsVisible { get { return m_Visible; } }

@@ -15,8 +15,8 @@ namespace Game.Tests
 		const string ShopBtn = Hud + "uig_bottom/btn_shop";
 		const string Shop = "TopUI/Canvas/windows/ShopList(Clone)";
 		const string View = Shop + "/ShopListView(Clone)/";
-		const string CoinTab = View + "tab/tglGroup/btn_special";
-		const string SpecialTab = View + "tab/tglGroup/btn_coin";
+		const string CoinTab = View + "tab/tglGroup/btn_coin";
+		const string SpecialTab = View + "tab/tglGroup/btn_special";
 
 		/// <summary>Row n (from 1) of the list: an item or coin pack, or a daily monster.</summary>
 		static string Row(int n) { return View + "scroll/Viewport/Content/ShopListPlate(Clone)[" + n + "]/ShopListPlateView(Clone)/"; }
@@ -240,6 +240,24 @@ namespace Game.Tests
 				w.Run("tap " + ShopBtn);
 				Assert.Equal(DateTime.Now.Date, ShopManager.DayTime.Date);
 				Assert.NotEqual("SOLD OUT", w.Shown(Monster(1) + "btn_buy/Text_00"));
+			}
+		}
+
+		[Fact]
+		public void ANewDaysDrawEndsWhenEveryMonsterIsAtItsMaxLevel()
+		{
+			using (World w = Game())
+			{
+				for (int rarity = 0; rarity < 5; rarity++)
+					foreach (int id in MonsterTbl.Instance.GetRarityList(rarity))
+					{
+						MonsterStatus.GetMonsterList().RemoveAll(m => m.MonsterID.val == id);
+						MonsterStatus.AddMonsterList(new CryptInt(id), new CryptInt(MonsterTbl.Instance.GetData(id).MaxLV), false);
+					}
+				ShopManager.DayTime = DateTime.Now.AddDays(-1);
+				// Run aside, so a draw that never ends fails the test instead of hanging it.
+				Assert.True(System.Threading.Tasks.Task.Run(() => ShopManager.Instance().CreateMonster()).Wait(TimeSpan.FromSeconds(10)));
+				Assert.Equal(DateTime.Now.Date, ShopManager.DayTime.Date);
 			}
 		}
 
