@@ -173,7 +173,7 @@ public class BattleCharaTimer
 		}
 
 		if (m_SkillEffectData.CheckLoop(m_LoopCount,m_Type == eStateTimerType.ComboHit)) {
-			// The running effect re-arms itself, so the no-overwrite rule for new skills is forced past.
+			// The running effect re-arms itself, past the no-overwrite rule for new skills.
 			SetTimer(m_SkillEffectData,false,true);
 			m_LoopCount++;
 		} else {

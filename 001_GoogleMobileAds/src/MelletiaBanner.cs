@@ -192,7 +192,8 @@ public class MelletiaBannerView : MonoBehaviour
     void Start()
     {
         // ADMOB用設定
-        m_AdMobPublisherID = Application.platform == RuntimePlatform.IPhonePlayer ? MelletiaBannerViewIni.m_IniAdMobPublisherID_IOS : MelletiaBannerViewIni.m_IniAdMobPublisherID_ANDROID;
+        m_AdMobPublisherID = Application.platform == RuntimePlatform.IPhonePlayer
+            ? MelletiaBannerViewIni.m_IniAdMobPublisherID_IOS : MelletiaBannerViewIni.m_IniAdMobPublisherID_ANDROID;
 
         // サイズ指定
         m_SizeType_AdMob       = MelletiaBannerViewIni.m_IniSizeType_AdMob;

@@ -1,8 +1,9 @@
 // Stand-in for Firebase Remote Config (Firebase.RemoteConfig.FirebaseRemoteConfig). There is no
-// remote: a fetch completes at once with an empty config (no values come from anywhere), and the
-// defaults are only kept. The first ActivateFetched after a fetch activates it and answers true;
-// without a fetch, or once activated, it answers false, as nothing newly fetched is waiting. A new
-// data folder (a test's fresh install) starts again with nothing fetched.
+// remote: a fetch completes at once with an empty config (no values come from anywhere), and no
+// value is ever read, so the defaults are not kept. The first ActivateFetched after a fetch
+// activates it and answers true; without a fetch, or once activated, it answers false, as nothing
+// newly fetched is waiting. A new data folder (a test's fresh install) starts again with nothing
+// fetched.
 using System.Collections.Generic;
 using System.Threading.Tasks;
 
@@ -12,9 +13,8 @@ namespace Firebase.RemoteConfig
 	{
 		static readonly object s_Lock = new object();
 		static string s_FetchedIn, s_ActivatedIn;
-		static IDictionary<string, object> s_Defaults;
 
-		public static void SetDefaults(IDictionary<string, object> defaults) { s_Defaults = defaults; }
+		public static void SetDefaults(IDictionary<string, object> defaults) { }
 
 		/// <summary>Fetches the config: the empty one, done at once.</summary>
 		public static Task FetchAsync()
