@@ -88,7 +88,7 @@ public class AnimCharacter : MonoBehaviour
 	// プレハブからモデルを作る
 	public void CraeteModelFromPrefab( GameObject prefab )
 	{
-		m_Model = Instantiate( prefab, transform, false ) as GameObject;
+		m_Model = Instantiate( prefab, transform, false );
 
 		m_Animator = m_Model.GetComponentInChildren<Animator>();
 		if( RuntimeAnim != null ){

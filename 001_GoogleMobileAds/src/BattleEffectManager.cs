@@ -100,7 +100,7 @@ public class BattleEffectManager : MonoBehaviour
 			return null;
 		}
 		GameObject prefab = EffectPrefab[(int)type];
-		return Instantiate( prefab, pos, prefab.transform.rotation ) as GameObject;
+		return Instantiate( prefab, pos, prefab.transform.rotation );
 	}
 
 	// 攻撃元：顎（ないモデルは本体）

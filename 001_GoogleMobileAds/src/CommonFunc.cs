@@ -314,9 +314,7 @@ public class CommonFunc
 		// null.
 		if( RendererGameObj.Count <= 0 ) { return null; }
 
-		GameObject[] Array;
-		Array = ( GameObject[] )RendererGameObj.ToArray( typeof( GameObject ) );
-		return Array;
+		return ( GameObject[] )RendererGameObj.ToArray( typeof( GameObject ) );
 	}
 
 	/// <summary>
@@ -349,9 +347,7 @@ public class CommonFunc
 		SearchRenderer( Obj, RendererGameObj );
 		if( RendererGameObj.Count <= 0 ) { return null; }
 
-		GameObject[] Array;
-		Array = ( GameObject[] )RendererGameObj.ToArray( typeof( GameObject ) );
-		return Array;
+		return ( GameObject[] )RendererGameObj.ToArray( typeof( GameObject ) );
 	}
 	
 	/// <summary>

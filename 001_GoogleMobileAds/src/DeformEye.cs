@@ -129,7 +129,7 @@ public class DeformEye : MonoBehaviour
 		if (null == node)
 			return null;
 		
-		GameObject eye = Instantiate(prefab, node.position, node.rotation) as GameObject;
+		GameObject eye = Instantiate(prefab, node.position, node.rotation);
 		
 		if(null == eye)
 			return null;

@@ -34,7 +34,7 @@ public class EffectMng : MonoBehaviour {
 	}
 
 	private void play( Type type, Vector3 pos, Vector3 rot ){
-		GameObject effect = (GameObject)Instantiate( prefEffect[(int)type], pos, Quaternion.Euler( rot ) );
+		GameObject effect = Instantiate( prefEffect[(int)type], pos, Quaternion.Euler( rot ) );
 		effect.transform.parent = transform;
 		effect.AddComponent<TimedObjectDestructor>();
 	}

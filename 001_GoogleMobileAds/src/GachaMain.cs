@@ -118,7 +118,7 @@ public class GachaMain : MonoBehaviour
 					m_PrefCameraLight, 
 					m_MenuCameraPos, 
 					Quaternion.identity
-				) as GameObject;
+				);
 			m_CameraLight.transform.SetParent(transform, false);
 			m_CameraAnimator = m_CameraLight.GetComponentInChildren<Animator>();;
 

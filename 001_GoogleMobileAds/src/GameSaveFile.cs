@@ -344,49 +344,49 @@ public class GameSaveFile : LocalFileBase {
 	// ショップの書き込み
 	private void ShopWrite( System.IO.BinaryWriter st ){
 		// 日付
-		st.Write( ((DateTime)(ShopManager.DayTime)).Year ); 
+		st.Write( ShopManager.DayTime.Year ); 
 		// Each shop timer is stored as five ints; seconds are dropped, so reload rounds down to
 		// the minute.
-		st.Write( ((DateTime)(ShopManager.DayTime)).Month ); 
-		st.Write( ((DateTime)(ShopManager.DayTime)).Day ); 
-		st.Write( ((DateTime)(ShopManager.DayTime)).Hour ); 
-		st.Write( ((DateTime)(ShopManager.DayTime)).Minute ); 
+		st.Write( ShopManager.DayTime.Month ); 
+		st.Write( ShopManager.DayTime.Day ); 
+		st.Write( ShopManager.DayTime.Hour ); 
+		st.Write( ShopManager.DayTime.Minute ); 
 		// 日付
-		st.Write( ((DateTime)(ShopManager.Item1)).Year ); 
-		st.Write( ((DateTime)(ShopManager.Item1)).Month ); 
-		st.Write( ((DateTime)(ShopManager.Item1)).Day ); 
-		st.Write( ((DateTime)(ShopManager.Item1)).Hour ); 
-		st.Write( ((DateTime)(ShopManager.Item1)).Minute ); 
+		st.Write( ShopManager.Item1.Year ); 
+		st.Write( ShopManager.Item1.Month ); 
+		st.Write( ShopManager.Item1.Day ); 
+		st.Write( ShopManager.Item1.Hour ); 
+		st.Write( ShopManager.Item1.Minute ); 
 		// 日付
-		st.Write( ((DateTime)(ShopManager.Item2)).Year ); 
-		st.Write( ((DateTime)(ShopManager.Item2)).Month ); 
-		st.Write( ((DateTime)(ShopManager.Item2)).Day ); 
-		st.Write( ((DateTime)(ShopManager.Item2)).Hour ); 
-		st.Write( ((DateTime)(ShopManager.Item2)).Minute ); 
+		st.Write( ShopManager.Item2.Year ); 
+		st.Write( ShopManager.Item2.Month ); 
+		st.Write( ShopManager.Item2.Day ); 
+		st.Write( ShopManager.Item2.Hour ); 
+		st.Write( ShopManager.Item2.Minute ); 
 		// 日付
-		st.Write( ((DateTime)(ShopManager.Item3)).Year ); 
-		st.Write( ((DateTime)(ShopManager.Item3)).Month ); 
-		st.Write( ((DateTime)(ShopManager.Item3)).Day ); 
-		st.Write( ((DateTime)(ShopManager.Item3)).Hour ); 
-		st.Write( ((DateTime)(ShopManager.Item3)).Minute ); 
+		st.Write( ShopManager.Item3.Year ); 
+		st.Write( ShopManager.Item3.Month ); 
+		st.Write( ShopManager.Item3.Day ); 
+		st.Write( ShopManager.Item3.Hour ); 
+		st.Write( ShopManager.Item3.Minute ); 
 		// 日付
-		st.Write( ((DateTime)(ShopManager.Monster1)).Year );
-		st.Write( ((DateTime)(ShopManager.Monster1)).Month ); 
-		st.Write( ((DateTime)(ShopManager.Monster1)).Day ); 
-		st.Write( ((DateTime)(ShopManager.Monster1)).Hour ); 
-		st.Write( ((DateTime)(ShopManager.Monster1)).Minute ); 
+		st.Write( ShopManager.Monster1.Year );
+		st.Write( ShopManager.Monster1.Month ); 
+		st.Write( ShopManager.Monster1.Day ); 
+		st.Write( ShopManager.Monster1.Hour ); 
+		st.Write( ShopManager.Monster1.Minute ); 
 		// 日付
-		st.Write( ((DateTime)(ShopManager.Monster2)).Year );
-		st.Write( ((DateTime)(ShopManager.Monster2)).Month ); 
-		st.Write( ((DateTime)(ShopManager.Monster2)).Day ); 
-		st.Write( ((DateTime)(ShopManager.Monster2)).Hour ); 
-		st.Write( ((DateTime)(ShopManager.Monster2)).Minute ); 
+		st.Write( ShopManager.Monster2.Year );
+		st.Write( ShopManager.Monster2.Month ); 
+		st.Write( ShopManager.Monster2.Day ); 
+		st.Write( ShopManager.Monster2.Hour ); 
+		st.Write( ShopManager.Monster2.Minute ); 
 		// 日付
-		st.Write( ((DateTime)(ShopManager.Monster3)).Year );
-		st.Write( ((DateTime)(ShopManager.Monster3)).Month ); 
-		st.Write( ((DateTime)(ShopManager.Monster3)).Day ); 
-		st.Write( ((DateTime)(ShopManager.Monster3)).Hour ); 
-		st.Write( ((DateTime)(ShopManager.Monster3)).Minute ); 
+		st.Write( ShopManager.Monster3.Year );
+		st.Write( ShopManager.Monster3.Month ); 
+		st.Write( ShopManager.Monster3.Day ); 
+		st.Write( ShopManager.Monster3.Hour ); 
+		st.Write( ShopManager.Monster3.Minute ); 
 		// データ
 		st.Write( ShopManager.MonsterData1 );
 		st.Write( ShopManager.MonsterData2 );

@@ -281,7 +281,7 @@ public class GimmickMng : MonoBehaviour
         }
         else{
             if( reqSweepQueue.Count > 0 ){
-                GameObject sobj = (GameObject)Instantiate( sweep );
+                GameObject sobj = Instantiate( sweep );
                 sobj.transform.parent = transform;
                GameSweepObj = sobj.GetComponent<Sweep>();
                 // Dequeued only after the sweep object exists, so the queue count equals the
@@ -298,7 +298,7 @@ public class GimmickMng : MonoBehaviour
     private void feverSweep(){
         // Not queued: a second fever sweep while one runs replaces the reference, and the older
         // one is never destroyed by exeSweep.
-        GameObject sobj = (GameObject)Instantiate( sweep );
+        GameObject sobj = Instantiate( sweep );
         sobj.transform.parent = transform;
         SweepObj = sobj.GetComponent<Sweep>();
     }

@@ -67,7 +67,7 @@ public class IMedalBase : MonoBehaviour {
 		if(ModelPrefab != null) {
 			int childnum = this.transform.childCount;
 			if(childnum == 0){
-				GameObject temp = (GameObject)Instantiate(ModelPrefab);
+				GameObject temp = Instantiate(ModelPrefab);
 				temp.transform.parent = this.transform;
 				temp.transform.localPosition = new Vector3(0,0,0);
 				temp.transform.localScale = new Vector3(1,1,1);
@@ -225,7 +225,7 @@ public class IMedalBase : MonoBehaviour {
 			MeshCollider mc = this.GetComponent<MeshCollider>();
 			mc.enabled = true;
 			
-			CapsuleCollider cc = this.GetComponent<CapsuleCollider>() as CapsuleCollider;
+			CapsuleCollider cc = this.GetComponent<CapsuleCollider>();
 			Destroy(cc);
 			
 			rigidbody.isKinematic = false;
@@ -276,7 +276,7 @@ public class IMedalBase : MonoBehaviour {
 			}else{
 				// The copy runs Awake again, so its SaveType values and Life are set back to this
 				// piece's afterwards.
-				GameObject oldcoin = (GameObject)Instantiate(this.gameObject,pastpos,pastrot);
+				GameObject oldcoin = Instantiate(this.gameObject,pastpos,pastrot);
 				oldcoin.transform.parent = MedalMng.GetMedalParent();
 				oldcoin.name = this.gameObject.name;
 				KeepState(oldcoin.GetComponent<IMedalBase>());
@@ -361,7 +361,7 @@ public class IMedalBase : MonoBehaviour {
 				newpos = pastpos;
 			
 			}else{
-				GameObject oldcoin = (GameObject)Instantiate(this.gameObject,pastpos,pastrot);
+				GameObject oldcoin = Instantiate(this.gameObject,pastpos,pastrot);
 				oldcoin.transform.parent = MedalMng.GetMedalParent();
 				oldcoin.name = this.gameObject.name;
 				KeepState(oldcoin.GetComponent<IMedalBase>());

@@ -163,7 +163,7 @@ public class MedalShooter : MonoBehaviour
             {
                 ray.direction.Normalize();
                 ray.origin = ray.origin - ray.direction * 6.0f;
-                GameObject medalobj = (GameObject)Instantiate(medal_prefab, ray.origin, Quaternion.identity);
+                GameObject medalobj = Instantiate(medal_prefab, ray.origin, Quaternion.identity);
                 medalobj.transform.parent = MedalMng.GetMedalParent();
                 medalobj.GetComponent<Medal>().Throw(ray.direction);
 

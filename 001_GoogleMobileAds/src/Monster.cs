@@ -89,7 +89,7 @@ public class Monster : AnimCharacter
         string path = string.Empty;
 
         // ミキシング用AnimatorController
-        AnimCtlName = "Motion/" + m_MotionName[(int)data.BaseType];
+        AnimCtlName = "Motion/" + m_MotionName[data.BaseType];
 
         int animctlID = FileLoadMgr.LoadReq(AssetBundleMgr.CreateURL(AnimCtlName + ".asb"), FileLoadMgr.eType.Asb);
         // Polls every frame until the bundle arrives; a load that never completes keeps this

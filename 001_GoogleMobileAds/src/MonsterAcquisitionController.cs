@@ -41,8 +41,7 @@ public class MonsterAcquisitionController : MonoBehaviour {
     /// </summary>
     public void Init(int monsterID, System.Action close = null)
     {
-        MonsterData monster = MonsterTbl.Instance.GetData(monsterID);
-        m_Monster = monster;
+        m_Monster = MonsterTbl.Instance.GetData(monsterID);
         closeAction = close;
         oldTouchFocus = TouchManager.GetFocus();
         TouchManager.ChangeFocus(TouchManager.Focus.MONSTERGETBOX);

@@ -42,8 +42,7 @@ public class MonsterCompositionController : MonoBehaviour
 	{
 		oldTouchFocus = TouchManager.GetFocus ();
         TouchManager.ChangeFocus(TouchManager.Focus.MONSTERGETBOX);
-		MonsterData monster = MonsterTbl.Instance.GetData(monsterID);
-		m_Monster = monster;
+		m_Monster = MonsterTbl.Instance.GetData(monsterID);
 		closeAction = close;
 		Open (levelmax);
 	}

@@ -62,8 +62,7 @@ public class MonsterTbl
             s_BaseData[index].EnemyShadowScale = float.Parse((string)rowElement[6], System.Globalization.CultureInfo.InvariantCulture);
         }
 
-        MonsterData[] MonsterData_ = Util.LoadFromEnctyptedJson<MonsterData[]>("Encrypted/Monster");
-        this.SetMonsterData(MonsterData_);
+        this.SetMonsterData(Util.LoadFromEnctyptedJson<MonsterData[]>("Encrypted/Monster"));
 
         MonsterUpgrowthCurveTbl UCurveTbl = MonsterUpgrowthCurveTbl.Instance;
     }

@@ -51,7 +51,7 @@ public class NameUI : MonoBehaviour {
 		tFocus = TouchManager.GetFocus();
 		TouchManager.ChangeFocus(TouchManager.Focus.NAMEUI);
 
-		nameui = (GameObject)Instantiate( nameprefab );
+		nameui = Instantiate( nameprefab );
 		nameui.transform.SetParent( transform.parent, false );
 		input = nameui.transform.Find("null/inputField").GetComponent<InputField>();
 		titleText =	nameui.transform.Find("null/title/Text_00").GetComponent<Text>();

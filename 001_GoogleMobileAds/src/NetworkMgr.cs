@@ -133,7 +133,7 @@ public class NetworkMgr : MonoBehaviour {
 		if( s_pInst!= null){
 			return s_pInst.m_UserID;
 		}
-		return (int)NetworkDefine.INVALID_USER_ID;
+		return NetworkDefine.INVALID_USER_ID;
 	}
 	
 	//ノンスキー
@@ -209,7 +209,7 @@ public class NetworkMgr : MonoBehaviour {
 			m_WebActList = new List<WebAct>();
 
 
-			m_UserID = (int)NetworkDefine.INVALID_USER_ID;
+			m_UserID = NetworkDefine.INVALID_USER_ID;
 			m_Nonce  = 0;
 		} else {
 			// Only the duplicate's GameObject is destroyed, so OnDestroy leaves s_pInst alone

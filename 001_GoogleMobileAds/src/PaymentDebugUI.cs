@@ -114,7 +114,7 @@ public class PaymentDebugUI : MonoBehaviour
 
 	public void JumpDebugMode()
 	{
-		GameObject DebugModeObj = (GameObject)Instantiate(DebugModeUIPrefab);
+		GameObject DebugModeObj = Instantiate(DebugModeUIPrefab);
 	}
 
 	void Start()

@@ -228,7 +228,7 @@ public class PlayerMonsterMng : MonoBehaviour
 
         if (reqPool.Count > 0) {
             //プールにデータがあれば要請取り出して生成
-            ReqData req = (ReqData)reqPool.Peek();
+            ReqData req = reqPool.Peek();
             atkReqData = req;
             monsterMake(req.reqMonster, 1);
         } else if (reqWeakPool.Count > 0) {
@@ -279,9 +279,8 @@ public class PlayerMonsterMng : MonoBehaviour
         activeData = MonsterTbl.Instance.GetData(activeMonster.GetMonsterID());
  
         //最大レベルパワー
-        MonsterStatus.SInfo info = 
+        activeStatusInfo = 
             MonsterStatus.GetMonsterInfo(new CryptInt(activeMonster.GetMonsterID()));
-        activeStatusInfo = info;
 
         //攻撃データ生成
         battleStatus = new MonsterBattleStatus();

@@ -463,8 +463,7 @@ public class ShopManager : MonoBehaviour
         
         // モンスター抽選
         int rand = UnityEngine.Random.Range(0, list.Count);
-        MonsterData data2 = list[rand];
-        return data2;
+        return list[rand];
     }
 
     /// <summary>

@@ -206,7 +206,7 @@ public class Shower : MonoBehaviour
         {
             rnd = getChoice();
             pos = getCoinBackPos();
-            GameObject medal = (GameObject)Instantiate(ShowerMedal[rnd], pos, Quaternion.identity);
+            GameObject medal = Instantiate(ShowerMedal[rnd], pos, Quaternion.identity);
             medal.transform.parent = MedalMng.GetMedalParent();
         }
 
@@ -230,7 +230,7 @@ public class Shower : MonoBehaviour
         {
             rnd = getChoice();
             pos = getCoinPos();
-            GameObject medal = (GameObject)Instantiate(ShowerMedal[rnd], pos, Quaternion.identity);
+            GameObject medal = Instantiate(ShowerMedal[rnd], pos, Quaternion.identity);
             medal.transform.parent = MedalMng.GetMedalParent();
 
             // Each jackpot medal gets a sideways push toward the opposite side, 1 to 2.5 units on

@@ -80,8 +80,7 @@ public class SkillTbl
 
     void Load()
     {        
-        SSkillData[] SkillData_ = Util.LoadFromEnctyptedJson<SSkillData[]>("Encrypted/Skill");
-        this.SetSkillData(SkillData_);
+        this.SetSkillData(Util.LoadFromEnctyptedJson<SSkillData[]>("Encrypted/Skill"));
         
         Debug.Log("skill load");
     }

@@ -91,15 +91,15 @@ public class Statue : IMedalBase
         monster.transform.localEulerAngles = new Vector3(-90.0f, 0.0f, 180.0f);
 
         // y座標調整
-        float offsetY = daiOffset[(int)data.Rarity] + monsterYOffset[(int)data.BaseType] * monsterScale[(int)data.BaseType];
+        float offsetY = daiOffset[data.Rarity] + monsterYOffset[data.BaseType] * monsterScale[data.BaseType];
         monster.transform.localPosition = new Vector3(0.0f, offsetY, 0.0f);
 
         // サイズ調整
-        float scale = monsterScale[(int)data.BaseType];
+        float scale = monsterScale[data.BaseType];
         monster.transform.localScale = new Vector3(scale, scale, scale);
 
         //台作成
-        GameObject obj = Instantiate(dai[(int)data.Rarity]);
+        GameObject obj = Instantiate(dai[data.Rarity]);
         obj.transform.parent = transform;
         obj.transform.localPosition = new Vector3(0.0f, 0.0f, 0.0f);
         float scale2 = 1.0f;
@@ -109,12 +109,12 @@ public class Statue : IMedalBase
         statueMonster.Create(index, null);
 
         //当たり判定
-        GameObject col = Instantiate<GameObject>(collist[(int)data.ModelType].collision[(int)data.Rarity]);
+        GameObject col = Instantiate<GameObject>(collist[data.ModelType].collision[data.Rarity]);
         col.transform.parent = transform;
         // Only the mesh is borrowed from the spawned collider object, which is destroyed once
         // copied.
         meshcolli.sharedMesh = col.GetComponent<MeshCollider>().sharedMesh;
-        meshcolli.transform.localScale = collisionScale[(int)data.BaseType][(int)data.ModelType];
+        meshcolli.transform.localScale = collisionScale[data.BaseType][data.ModelType];
         this.collider = meshcolli;
 
         Destroy(col);

@@ -121,7 +121,7 @@ public class StepController {
 	public void SetOneTimeFlag(EStepOTFlag Flg)
 	{
 		// Flg must be below 32, or the shift wraps, because C# masks a uint shift count to 5 bits.
-		oneTimeFlag |= ((uint)1u << (int)Flg);
+		oneTimeFlag |= (1u << (int)Flg);
 	}
 
 	/// <summary>
@@ -129,7 +129,7 @@ public class StepController {
 	/// </summary>
 	public bool ChkOneTimeFlag(EStepOTFlag Flg)
 	{
-		return (oneTimeFlag & ((uint)1u << (int)Flg)) == 0 ? false : true;
+		return (oneTimeFlag & (1u << (int)Flg)) == 0 ? false : true;
 	}
 
 	/// <summary>
@@ -138,7 +138,7 @@ public class StepController {
 	public void ClrOneTimeFlag(EStepOTFlag Flg)
 	{
 		// Ands with the inverted bit, so only that one flag is cleared.
-		oneTimeFlag &= ((uint)1u << (int)Flg) ^ uint.MaxValue;
+		oneTimeFlag &= (1u << (int)Flg) ^ uint.MaxValue;
 	}
 
 	public int GetState() {

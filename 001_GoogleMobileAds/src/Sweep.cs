@@ -42,7 +42,7 @@ public class Sweep : MonoBehaviour {
 		{
 		case 0: camset(); state++;	break;
 		case 1: if(camMov()){
-					GameObject tobj = (GameObject)Instantiate(Tunamiprefab);
+					GameObject tobj = Instantiate(Tunamiprefab);
 					tobj.transform.SetParent(transform,true);
 					// camTime is cleared here so camReverse runs its full 2 seconds later.
 					camTime = 0.0f;

@@ -162,7 +162,7 @@ public class TitleSequence : MonoBehaviour {
 		if (uiobj != null) {
 			return;
 		}
-		uiobj = Instantiate (nameuiprefab) as GameObject;
+		uiobj = Instantiate (nameuiprefab);
 		nameUI = uiobj.GetComponent<NameUI> ();
 		uiobj.transform.SetParent (titleCtl.transform, false);
 

@@ -57,7 +57,7 @@ public class UIFactory : MonoBehaviour
     /// out-of-range value throws IndexOutOfRangeException.
     /// </summary>
     public Sprite GetMonsterRarityIcon(int rarity) {
-        return monsterRarityIconList[(int)rarity];
+        return monsterRarityIconList[rarity];
     }
 
 
@@ -75,7 +75,7 @@ public class UIFactory : MonoBehaviour
     /// The array order must match the type values, and an out-of-range value throws.
     /// </summary>
     public Sprite GetMonsterTypeIcon(int type) {
-        return monsterTypeIconList[(int)type];
+        return monsterTypeIconList[type];
     }
 
 
@@ -94,7 +94,7 @@ public class UIFactory : MonoBehaviour
     /// </summary>
     public Sprite GetMonsterBGIcon (int bg_type)
     {
-        return monsterBGIconList[(int)bg_type];
+        return monsterBGIconList[bg_type];
     }
 
 
@@ -112,7 +112,7 @@ public class UIFactory : MonoBehaviour
     /// The array order must match skill_type, and an out-of-range value throws.
     /// </summary>
     public Sprite GetMonsterSkillIcon(int skill_type) {
-        return monsterSkillIconList[(int)skill_type];
+        return monsterSkillIconList[skill_type];
     }
 
 

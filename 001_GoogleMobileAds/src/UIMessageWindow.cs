@@ -115,7 +115,7 @@ public class UIMessageWindow : MonoBehaviour {
 
 		// メッセージウインドウのインスタンスを生成
 
-		GameObject obj = Instantiate( msgwinprefab ) as GameObject;
+		GameObject obj = Instantiate( msgwinprefab );
 
 		// 座標、回転、スケールの初期化
 		obj.transform.parent = transform;

@@ -60,7 +60,7 @@ public class Wall : MonoBehaviour {
         defpos.y -= 12.0f;
 		wallMdl.transform.position = defpos;
 
-		GameObject wallObj = (GameObject)Instantiate( WallCol );
+		GameObject wallObj = Instantiate( WallCol );
 		Transform w1 = wallObj.transform.Find( "box01_col" );
 		Transform w2 = wallObj.transform.Find( "box02_col" );
 		Vector3 vec1 = w1.localPosition;

@@ -29,7 +29,7 @@ public class WebView : UIBehaviour
 	/// </summary>
 	void Awake()
 	{
-		webViewObject = (WebViewObject)this.gameObject.GetComponent<WebViewObject>();
+		webViewObject = this.gameObject.GetComponent<WebViewObject>();
 
 		// With no callback set, page messages are only logged. Otherwise each message is split
 		// into a name and parameters before the callback is called.
