@@ -76,13 +76,13 @@ public class BattleCharaTimer
 
 		if (m_SkillEffectData != null) {
 			switch (m_SkillEffectData.Type) {
-				case 24: //継続攻撃
+				case (int)eSkillEffect.ComboHit: //継続攻撃
 					m_Timer = 0.2f;
 					break;
-                case 8://直接ダメージ
-				case 9://直接回復
+                case (int)eSkillEffect.DmgOfTime://直接ダメージ
+				case (int)eSkillEffect.Regenerate://直接回復
 					//30Fを1として扱う(Optの単位)
-					m_Timer = m_SkillEffectData.Opt[2] / 100.0f * 30.0f;
+					m_Timer = m_SkillEffectData.Opt[(int)eSkillEffectOpt.DotAndRegenerateInterval] / 100.0f * 30.0f;
 					break;
 				default:
 					if (m_Type == eStateTimerType.ComboHit) {

@@ -13,16 +13,16 @@ public class BattleSkillCalc : BattleSkillCalcBase
     //初期化
 	public static void Init()
 	{
-		s_SkillEffectCalcFunc = new SkillEffectCalcFunc[30];
-		s_SkillEffectCalcFunc[0] = null; //プレースホルダー
+		s_SkillEffectCalcFunc = new SkillEffectCalcFunc[(int)eSkillEffect.Max];
+		s_SkillEffectCalcFunc[(int)eSkillEffect.None] = null; //プレースホルダー
 
-        s_SkillEffectCalcFunc[1] = new SkillEffectCalcFunc(BattleSkillCalcAttack.Attack);
-        s_SkillEffectCalcFunc[3] = new SkillEffectCalcFunc(BattleSkillCalcAttack.DirectDmg);
-		s_SkillEffectCalcFunc [24] = new SkillEffectCalcFunc(BattleSkillCalcAttack.ComboHit);
-		s_SkillEffectCalcFunc [25] = new SkillEffectCalcFunc(BattleSkillCalcAttack.ContinuumAttack);
-		s_SkillEffectCalcFunc [26] = null;
-		s_SkillEffectCalcFunc [27] = null;
-		s_SkillEffectCalcFunc [28] = new SkillEffectCalcFunc(CreateHitEffect);
+        s_SkillEffectCalcFunc[(int)eSkillEffect.Attack] = new SkillEffectCalcFunc(BattleSkillCalcAttack.Attack);
+        s_SkillEffectCalcFunc[(int)eSkillEffect.DirectDMG] = new SkillEffectCalcFunc(BattleSkillCalcAttack.DirectDmg);
+		s_SkillEffectCalcFunc [(int)eSkillEffect.ComboHit] = new SkillEffectCalcFunc(BattleSkillCalcAttack.ComboHit);
+		s_SkillEffectCalcFunc [(int)eSkillEffect.ContinuumAttack] = new SkillEffectCalcFunc(BattleSkillCalcAttack.ContinuumAttack);
+		s_SkillEffectCalcFunc [(int)eSkillEffect.ExpUP] = null;
+		s_SkillEffectCalcFunc [(int)eSkillEffect.GoldUP] = null;
+		s_SkillEffectCalcFunc [(int)eSkillEffect.CreateHitEffect] = new SkillEffectCalcFunc(CreateHitEffect);
 	}
 
 	//ステップコントローラを登録
@@ -73,18 +73,18 @@ public class BattleSkillCalc : BattleSkillCalcBase
 
 		switch (Data.Type)
 		{
-            case 8:
+            case (int)eSkillEffect.DmgOfTime:
 				BattleSkillCalcAttack.DirectDmg (Data,true,false);
                 break;
-			case 9:
+			case (int)eSkillEffect.Regenerate:
 				break;
-			case 24:
-				Rate = 1.0f+((1.0f+(float)Timer.loopCount)*((float)Data.Opt[3]/10000.0f));
+			case (int)eSkillEffect.ComboHit:
+				Rate = 1.0f+((1.0f+(float)Timer.loopCount)*((float)Data.Opt[(int)eSkillEffectOpt.ComboDmgUPRate]/10000.0f));
 				BattleSkillCalcAttack.Attack(Data, Rate, false);
 				break;
 			default:
 				if (Timer.type == eStateTimerType.ComboHit) {
-					Rate = 1.0f+((1.0f+(float)Timer.loopCount)*((float)Data.Opt[3]/10000.0f));
+					Rate = 1.0f+((1.0f+(float)Timer.loopCount)*((float)Data.Opt[(int)eSkillEffectOpt.ComboDmgUPRate]/10000.0f));
 					BattleSkillCalcAttack.Attack(Data, Rate, false);
 				}
 				break;
@@ -93,7 +93,7 @@ public class BattleSkillCalc : BattleSkillCalcBase
     //スキル演算処理（1つだけ）
     public static void SkillEffectCalc(SkillEffectCalcData Data)
     {
-		if (Data.Type < 0 || 30 <= Data.Type) {
+		if (Data.Type < 0 || (int)eSkillEffect.Max <= Data.Type) {
 			return;
 		}
 

@@ -28,14 +28,14 @@ public class BattleSkillCalcAttack : BattleSkillCalcBase
         if (!shtim.IsEnable()) { return Dmg; }
 
         // 攻撃の属性チェック
-        if (shtim.skillEffectData.Opt[2] == 1)
+        if (shtim.skillEffectData.Opt[(int)eSkillEffectOpt.ShieldType] == 1)
         {
             if (!AttackData.CheckFlag(eSkillFlag.Missile))
             {
                 return Dmg;
             }
         }
-        else if (shtim.skillEffectData.Opt[2] == 0)
+        else if (shtim.skillEffectData.Opt[(int)eSkillEffectOpt.ShieldType] == 0)
         {
             if (AttackData.CheckFlag(eSkillFlag.Missile))
             {
@@ -48,7 +48,7 @@ public class BattleSkillCalcAttack : BattleSkillCalcBase
         bool IsPene = AttackData.CheckFlag(eSkillFlag.Penetration);
         if (!IsPene)
         {
-            Dmg -= (int)(shtim.skillEffectData.Opt[0] / 10000.0f * Dmg);
+            Dmg -= (int)(shtim.skillEffectData.Opt[(int)eSkillEffectOpt.ShieldAlleviationRate] / 10000.0f * Dmg);
             // Clamps to zero, because Opt[0] above 10000 would make the damage negative.
             Dmg = (int)CommonFunc.ReturnBig(Dmg, 0.0f);
         }
@@ -56,7 +56,7 @@ public class BattleSkillCalcAttack : BattleSkillCalcBase
         // Every hit that passes the flag check counts. The shield is cleared once the count
         // reaches Opt[1].
         shtim.loopCount++;
-        if (shtim.skillEffectData.Opt[1] <= shtim.loopCount)
+        if (shtim.skillEffectData.Opt[(int)eSkillEffectOpt.ShieldNum] <= shtim.loopCount)
         {
             enemyStep.BattleStatus.SetStateTimer(eStateTimerType.Shield, null);
         }
@@ -147,12 +147,12 @@ public class BattleSkillCalcAttack : BattleSkillCalcBase
 
         // Each chained hit adds Opt[3] ten-thousandths. With Opt[3]=1000, hit index 2 gives a rate
         // of 1.2.
-        float DmgRate = 1.0f + ContinuumID * Data.Opt[3] / 10000.0f;
+        float DmgRate = 1.0f + ContinuumID * Data.Opt[(int)eSkillEffectOpt.ComboDmgUPRate] / 10000.0f;
 
         Attack(Data, DmgRate, true);
 
         // Keeps chaining while the next index stays below the hit count in Opt[2].
-        if (ContinuumID + 1 < Data.Opt[2])
+        if (ContinuumID + 1 < Data.Opt[(int)eSkillEffectOpt.ComboNum])
         {
             stepctl.IsContinuum = true;
         }

@@ -6,7 +6,7 @@ public class BonusMedal : IMedalBase {
 	
 	// Use this for initialization
 	void Start () {
-        SaveType.val = 0;
+        SaveType.val = (int)MedalMng.EReqType.EREQ_BONUS;
         // Bonus medals follow the three exp medals in MedalMng.MedalBonus, so Lv 1 is index 3.
         SaveTypeIndex.val = Lv + 2;
         // Random sub-index from 0 to 9999.

@@ -5,7 +5,7 @@ public class DevineMedal : IMedalBase {
 	// Use this for initialization
 	void Start () {
         // Same save type as GiftMedal; index 3 tells this medal apart from the gift medal's 2.
-        SaveType.val      = 2;
+        SaveType.val      = (int)MedalMng.EReqType.EREQ_ITEM;
         SaveTypeIndex.val = 3;
         SaveTypeSubIndex.val = (int)( Random.value * 10000.0f );
     }

@@ -151,7 +151,7 @@ public class Enemy : MonoBehaviour
         // a dead boss (state 5 or higher, as in DeadAction) do nothing more.
         if (Damage(dmg) == false) {
             if (weak) {
-                monsterStep.ChangeState(12,effdata);
+                monsterStep.ChangeState((int)EMonsterStepState.WeakDmg,effdata);
             }
             else {
                 monsterStep.ChangeState((int)EMonsterStepState.Dmg,effdata);
@@ -246,7 +246,7 @@ public class Enemy : MonoBehaviour
         }
 
         BattleCamera.SetTypeCamera(monsterData.BaseType);
-        Util.ChangeLayer(gameObject, 8, true);
+        Util.ChangeLayer(gameObject, (int)UtilMng.ELayerNo.Battle, true);
 
         isSetting = true;
         // Snaps to the final position in case death comes during the entrance movement.
@@ -366,7 +366,7 @@ public class Enemy : MonoBehaviour
                 if (monster.isCreate)
                 {
                     battleStatus.AfterSettingMonster(monster.GetMonster(), monster.GetMonster());
-                    Util.ChangeLayer(gameObject, 8, true);
+                    Util.ChangeLayer(gameObject, (int)UtilMng.ELayerNo.Battle, true);
 
                     if (isSaveLoaded)
                     {
@@ -536,8 +536,8 @@ public class Enemy : MonoBehaviour
         switch (monsterData.BaseType)
         {
             //基地なし型
-            case 0:
-            case 3:
+            case (int)eMonsterBaseType.WV:
+            case (int)eMonsterBaseType.BD:
                 float base_y = 100.0f;
                 if (agotrn.position.y <= base_y && deadtime >= 0.5f)
                 {
@@ -549,10 +549,10 @@ public class Enemy : MonoBehaviour
                 }
                 break;
             //基地あり型
-            case 1:
-            case 2:
-            case 4:
-            case 5:
+            case (int)eMonsterBaseType.WO:
+            case (int)eMonsterBaseType.HR:
+            case (int)eMonsterBaseType.BF:
+            case (int)eMonsterBaseType.DR:
                 if (monster.IsMotionEnd())
                 {
                     state = 10;

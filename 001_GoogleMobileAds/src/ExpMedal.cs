@@ -8,7 +8,7 @@ public class ExpMedal : IMedalBase {
 
 	// Use this for initialization
 	void Start () {
-        SaveType.val = 1;
+        SaveType.val = (int)MedalMng.EReqType.EREQ_EXP;
         // Exp medals are the first three of MedalMng.MedalBonus, so Lv 1 is index 0.
         SaveTypeIndex.val = Lv - 1;
         SaveTypeSubIndex.val = (int)( Random.value * 10000.0f );

@@ -4,7 +4,7 @@ public class GiftMedal : IMedalBase {
 	
 	// Use this for initialization
 	void Start () {
-        SaveType.val = 2;
+        SaveType.val = (int)MedalMng.EReqType.EREQ_ITEM;
         SaveTypeIndex.val = 2;
         SaveTypeSubIndex.val = (int)( Random.value * 10000.0f );
     }

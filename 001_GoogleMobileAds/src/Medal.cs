@@ -16,7 +16,7 @@ public class Medal : IMedalBase {
     
 	// Use this for initialization
 	void Start () {
-        SaveType.val = 5;
+        SaveType.val = (int)MedalMng.EReqType.EREQ_NORMAL;
         SaveTypeIndex.val = (int)( Random.value * 10000.0f );
         SaveTypeSubIndex.val = (int)( Random.value * 10000.0f );
     }

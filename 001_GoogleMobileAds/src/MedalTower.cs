@@ -32,7 +32,7 @@ public class MedalTower : IMedalBase
     void Start()
     {
         // Save tag 6 with the tower type as index; the random sub-index ranges over 0 to 9999.
-        SaveType.val = 6;
+        SaveType.val = (int)MedalMng.EReqType.EREQ_TOWER;
         SaveTypeIndex.val = (int)m_TowerType;
         SaveTypeSubIndex.val = (int)(UnityEngine.Random.value * 10000);
 

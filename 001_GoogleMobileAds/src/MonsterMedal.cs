@@ -10,7 +10,7 @@ public class MonsterMedal : IMedalBase
 
     void Start()
     {
-        SaveType.val = 3;
+        SaveType.val = (int)MedalMng.EReqType.EREQ_MONSTER;
         // No runs from 1 to 4, so the saved index is 0 to 3, matching the party slot used.
         SaveTypeIndex.val = No - 1;//index値
         SaveTypeSubIndex.val = (int)(UnityEngine.Random.value * 10000);

@@ -8,7 +8,7 @@ public class Orb : IMedalBase
 
     void Start()
     {
-        SaveType.val = 7;
+        SaveType.val = (int)MedalMng.EReqType.EREQ_ORB;
         // Both saved indexes are random in 0 to 9999; the orb has no type to store.
         SaveTypeIndex.val = (int)(UnityEngine.Random.value * 10000);
         SaveTypeSubIndex.val = (int)(UnityEngine.Random.value * 10000);

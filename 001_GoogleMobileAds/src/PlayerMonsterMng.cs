@@ -315,7 +315,7 @@ public class PlayerMonsterMng : MonoBehaviour
                         activeMonster.GetMonster(),
                         EnemyMng.GetEnemyDat().GetMonsterMain().GetMonster());
 
-                    Util.ChangeLayer(activeMonster.gameObject, 8, true);
+                    Util.ChangeLayer(activeMonster.gameObject, (int)UtilMng.ELayerNo.Battle, true);
 
                     //座標指定
                     var monsterbaseData = MonsterTbl.Instance.GetBaseData(activeMonster.GetMonsterID());

@@ -8,7 +8,7 @@ public class PusherMedal : IMedalBase
     void Start()
     {
         // Shares save tag 2 with RapidMedal; index 0 here and 1 there tell the two apart.
-        SaveType.val = 2;
+        SaveType.val = (int)MedalMng.EReqType.EREQ_ITEM;
         SaveTypeIndex.val = 0;
         SaveTypeSubIndex.val = (int)(UnityEngine.Random.value * 10000);
     }

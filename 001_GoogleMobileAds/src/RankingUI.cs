@@ -430,7 +430,7 @@ public class RankingUI : MonoBehaviour {
 				}
 				iconImage.transform.SetParent(icon, false);
 				// Index 1 of m_RewardIconBuf is the monster reward icon.
-				iconImage.sprite = m_RewardIconBuf[1];
+				iconImage.sprite = m_RewardIconBuf[(int)RewardItemType.Monster];
 			}
 
 			SetRewardRank(rewardMast, rewardItem);
@@ -484,7 +484,7 @@ public class RankingUI : MonoBehaviour {
 				image = Instantiate(image.gameObject).transform;
 				image.transform.SetParent(rewardIcon, false);
 			}
-			image.GetComponent<Image>().sprite = m_RewardIconBuf[1];
+			image.GetComponent<Image>().sprite = m_RewardIconBuf[(int)RewardItemType.Monster];
 		}
 	}
 

@@ -8,7 +8,7 @@ public class RapidMedal : IMedalBase
 {
     void Start()
     {
-        SaveType.val = 2;
+        SaveType.val = (int)MedalMng.EReqType.EREQ_ITEM;
         SaveTypeIndex.val = 1;
         SaveTypeSubIndex.val = (int)(UnityEngine.Random.value * 10000);
     }

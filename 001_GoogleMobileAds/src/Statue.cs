@@ -123,7 +123,7 @@ public class Statue : IMedalBase
     void Start()
     {
         // セーブ用のデータ生成
-        SaveType.val = 4;
+        SaveType.val = (int)MedalMng.EReqType.EREQ_STATUE;
         SaveTypeIndex.val = (int)(UnityEngine.Random.value * 10000);
         SaveTypeSubIndex.val = monsterIndex;
 

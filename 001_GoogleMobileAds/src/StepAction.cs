@@ -51,8 +51,8 @@ public class StepAction {
 		// Only combo effect types 24 and 25 may idle without ending the step. Every other type
 		// marks the step as ended at once.
 		switch(ctl.Skill.SkillEffectType1){
-		case 24:	//追加：コンボ開始
-		case 25:	//追加：コンボ中
+		case (int)eSkillEffect.ComboHit:	//追加：コンボ開始
+		case (int)eSkillEffect.ContinuumAttack:	//追加：コンボ中
 			// A null combo timer means no combo is running, so the step is ended even for a combo
 			// effect type.
 			if(ctl.BattleStatus.GetStateTimer(eStateTimerType.ComboHit).skillEffectData == null){
@@ -218,7 +218,7 @@ public class StepAction {
 				0.0f,
 				30.0f,
 				(eBattleEffect)ctl.Skill.EffectID - 1);
-			Util.ChangeLayer( objEff, 8, true);
+			Util.ChangeLayer( objEff, (int)UtilMng.ELayerNo.Battle, true);
 			return true;
 		case 5:
 			return ctl.Wait( 7.0f / Application.targetFrameRate);
@@ -279,7 +279,7 @@ public class StepAction {
 					(eBattleEffect)ctl.Skill.EffectID - 1,
 					ctl.BattleStatus.GetHitTransform().position,
 					true);
-				Util.ChangeLayer( objEff, 8, true);
+				Util.ChangeLayer( objEff, (int)UtilMng.ELayerNo.Battle, true);
 
 				// The sub effect may be absent, so only it is null-checked before the layer
 				// change.
@@ -289,7 +289,7 @@ public class StepAction {
 					ctl.BattleStatus.GetHitTransform().position,
 					true);
 				if( objEffSub != null){
-					Util.ChangeLayer( objEffSub, 8, true);
+					Util.ChangeLayer( objEffSub, (int)UtilMng.ELayerNo.Battle, true);
 				}
 			}
 			return true;
@@ -346,7 +346,7 @@ public class StepAction {
 				20.0f,
 				(eBattleEffect)ctl.Skill.EffectID - 1);
 			obj.transform.localScale = new Vector3( 3.0f, 3.0f, 3.0f);	//パックエフェクトのスケール補正
-			Util.ChangeLayer( obj, 8, true);
+			Util.ChangeLayer( obj, (int)UtilMng.ELayerNo.Battle, true);
 			return true;
 		case 5:
 			return ctl.Wait( 7.0f / Application.targetFrameRate);
@@ -430,7 +430,7 @@ public class StepAction {
 				20.0f,
 				(eBattleEffect)ctl.Skill.EffectID - 1);
 			obj.transform.localScale = new Vector3( 3.0f, 3.0f, 3.0f);	//パックエフェクトのスケール補正
-			Util.ChangeLayer( obj, 8, true);
+			Util.ChangeLayer( obj, (int)UtilMng.ELayerNo.Battle, true);
 			return true;
 		case 5:
 			// 60 frames at 60 fps is a 1.0 s wait.
@@ -523,11 +523,11 @@ public class StepAction {
 		GameObject objEff = BattleEffectManager.Instance().CreateEffect( obj.position, ofst, (eBattleEffect)skillData.HitEffectID - 1);
 		GameObject objEffSub = BattleEffectManager.Instance().CreateEffect( obj.position, ofst, (eBattleEffect)skillData.SubHitEffectID - 1);
 		if( objEff != null){
-			Util.ChangeLayer( objEff, 8, true);
+			Util.ChangeLayer( objEff, (int)UtilMng.ELayerNo.Battle, true);
 			objEff.transform.localScale = new Vector3( 3.0f, 3.0f, 3.0f);
 		}
 		if( objEffSub != null){
-			Util.ChangeLayer( objEffSub, 8, true);
+			Util.ChangeLayer( objEffSub, (int)UtilMng.ELayerNo.Battle, true);
 			objEffSub.transform.localScale = new Vector3( 3.0f, 3.0f, 3.0f);
 		}
 	}

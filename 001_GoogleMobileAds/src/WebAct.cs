@@ -404,7 +404,7 @@ public class WebAct : MonoBehaviour
 	private void OnAccessEnd( eNetworkError errorCode, string response )
 	{
 		// Only codes below 10000 go through the dialog switch; all others set End directly.
-		if ((int)errorCode < 10000)
+		if ((int)errorCode < (int)eNetworkError.ConcreteTop)
 		{
 			Debug.Log("web act error : " + errorCode);
 

@@ -10,7 +10,7 @@ public class ZeusMedal : IMedalBase {
 
 //	Start()
     private void Start(){
-        SaveType.val = 2;
+        SaveType.val = (int)MedalMng.EReqType.EREQ_ITEM;
         SaveTypeIndex.val = 4;
         // The sub index is random in the range 0 to 9999, so two medals of this kind rarely share
         // one.
