@@ -64,7 +64,7 @@ public class AndroidOBBSeq : MonoBehaviour {
     
     string expPath;
     private string logtxt;
-    private bool alreadyLogged = false;
+    private bool fetchStarted = false;
     private bool downloadStarted = false;
     private WWW www;
     
@@ -178,9 +178,9 @@ public class AndroidOBBSeq : MonoBehaviour {
         string patchPath = GooglePlayDownloader.GetPatchOBBPath(expPath);
         
         // FetchOBB and the polling coroutine start at most once per component.
-        if (!alreadyLogged)
+        if (!fetchStarted)
         {
-            alreadyLogged = true;
+            fetchStarted = true;
 
             if (mainPath == null)
             {

@@ -209,7 +209,7 @@ public static class AssetBundleMgr {
 
 	public static string GetFileName_Avatar(AssetBundleMgr.eGender gender, AssetBundleMgr.ePart part, int id)
 	{
-		string[] array = new string[]
+		string[] arrayPart = new string[]
 		{
 			"_up",
 			"_dw",
@@ -218,7 +218,7 @@ public static class AssetBundleMgr {
 			"_ht",
 			"_hl"
 		};
-		string[] array2 = new string[]
+		string[] arrayGender = new string[]
 		{
 			"_m",
 			"_f",
@@ -230,7 +230,7 @@ public static class AssetBundleMgr {
 		{
 			gender = AssetBundleMgr.eGender.None;
 		}
-		return "pl" + array[(int)part] + array2[(int)gender] + id.ToString("D4") + ".asb";
+		return "pl" + arrayPart[(int)part] + arrayGender[(int)gender] + id.ToString("D4") + ".asb";
 	}
 
 	public static string GetFileName_Map( int mapId, AssetBundleMgr.eMapType type, AssetBundleMgr.eMapAssetType objType )

@@ -43,11 +43,11 @@ public class CommonFunc
 		// sibling's subtree is returned.
 		foreach(Transform n in Obj.transform)
 		{
-			GameObject Obj2 = SearchChild(n.gameObject, SearchObjName);
+			GameObject FoundObj = SearchChild(n.gameObject, SearchObjName);
 
-			if (Obj2 != null)
+			if (FoundObj != null)
 			{
-				return Obj2;
+				return FoundObj;
 			}
 		}
 		return null;
@@ -71,11 +71,11 @@ public class CommonFunc
 
 		foreach (Transform n in Obj.transform)
 		{
-			GameObject Obj2 = SearchChildNameStrict(n.gameObject, SearchObjName);
+			GameObject FoundObj = SearchChildNameStrict(n.gameObject, SearchObjName);
 
-			if (Obj2 != null)
+			if (FoundObj != null)
 			{
-				return Obj2;
+				return FoundObj;
 			}
 		}
 		return null;
@@ -290,8 +290,8 @@ public class CommonFunc
 
 		foreach( Transform n in Obj.transform )
 		{
-			GameObject Obj2 = SearchModel( n.gameObject );
-			if( Obj2 != null ) { return Obj2; }
+			GameObject FoundObj = SearchModel( n.gameObject );
+			if( FoundObj != null ) { return FoundObj; }
 		}
 		return null;
 	}

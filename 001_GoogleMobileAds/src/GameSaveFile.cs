@@ -258,28 +258,28 @@ public class GameSaveFile : LocalFileBase {
 		// シャワーの呼び出し回数
 		st.Write( ShowerMng.ShowerID );
 		// シャワーの状況バックアップ
-		List<GameObject> stlslo = ShowerMng.GetShowerList;
+		List<GameObject> showerList = ShowerMng.GetShowerList;
 		// 数となる
-		st.Write( stlslo.Count );
+		st.Write( showerList.Count );
 		// Each shower writes five ints and a bool; sequenceRead recreates showers in this order.
-		for( int i=0 ; i<stlslo.Count; ++i ){
-			Shower alo = stlslo[i].GetComponent<Shower>();
-			st.Write( alo.ID );
-			st.Write( alo.TyusenType );
-			st.Write( alo.SameNum );
-			st.Write( alo.ShowerNum );
-			st.Write( alo.MakeNum );
-			st.Write( alo.JackpotFlg );
+		for( int i=0 ; i<showerList.Count; ++i ){
+			Shower shower = showerList[i].GetComponent<Shower>();
+			st.Write( shower.ID );
+			st.Write( shower.TyusenType );
+			st.Write( shower.SameNum );
+			st.Write( shower.ShowerNum );
+			st.Write( shower.MakeNum );
+			st.Write( shower.JackpotFlg );
 		}
 	}
 
 
 	// メダルの書き込み
 	private void medalWrite( System.IO.BinaryWriter st ){
-		Transform alo = MedalMng.GetMedalParent();
+		Transform medalParent = MedalMng.GetMedalParent();
 		// Includes inactive children only if GetComponentsInChildren defaults allow; the count
 		// written must equal the records that follow.
-		IMedalBase[] bs = alo.GetComponentsInChildren<IMedalBase>();
+		IMedalBase[] bs = medalParent.GetComponentsInChildren<IMedalBase>();
 		// 数バックアップ
 		st.Write( bs.Length );
 

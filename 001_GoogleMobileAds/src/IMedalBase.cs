@@ -442,9 +442,9 @@ public class IMedalBase : MonoBehaviour {
 		
         // The first random value drives the upward force (200 to 300) and the second the backward
         // force (400 to 550).
-        float _x = 200f + Random.value * 100;
-		float _y = 400f + Random.value * 150;
-        rigidbody.AddForce(new Vector3(0,_x,-_y));
+        float upForce = 200f + Random.value * 100;
+		float backForce = 400f + Random.value * 150;
+        rigidbody.AddForce(new Vector3(0,upForce,-backForce));
 	}
 	
 	public  void MaelStromExe()

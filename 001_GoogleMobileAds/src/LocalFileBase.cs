@@ -428,10 +428,10 @@ public class LocalFileBase
 			//fs.Positionを先頭に移動しておかないと、途中から保存される場合がある
 			ifs.Position = 0;
 
-			int ret1;
-			while ((ret1 = ifs.Read(buf, 0, 4096)) > 0)
+			int readCount;
+			while ((readCount = ifs.Read(buf, 0, 4096)) > 0)
 			{
-				mem.Write(buf, 0, ret1);
+				mem.Write(buf, 0, readCount);
 			}
 		}
 		catch (System.Exception)

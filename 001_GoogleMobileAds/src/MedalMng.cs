@@ -448,17 +448,17 @@ public class MedalMng : MonoBehaviour {
 	int backgroundRecverCoin()
 	{
 		int add = 0;
-		// Minutes per coin while the app was closed; this local shadows the seconds field.
-		int recoverSec = 8;
+		// Minutes per coin while the app was closed.
+		int recoverMin = 8;
 		switch( MonsterStatus.CoinRecoverLevel() )
 		{
-			case 1:	recoverSec = 7;	break;
-			case 2:	recoverSec = 7;	break;
-			case 3:	recoverSec = 6;	break;
-			case 4:	recoverSec = 6;	break;
-			case 5:	recoverSec = 5;	break;
-			case 6:	recoverSec = 4;	break;
-			case 7:	recoverSec = 3;	break;
+			case 1:	recoverMin = 7;	break;
+			case 2:	recoverMin = 7;	break;
+			case 3:	recoverMin = 6;	break;
+			case 4:	recoverMin = 6;	break;
+			case 5:	recoverMin = 5;	break;
+			case 6:	recoverMin = 4;	break;
+			case 7:	recoverMin = 3;	break;
 		}
 		System.DateTime now = System.DateTime.Now;
 		// Each date field is differenced separately, so a smaller current field gives a negative
@@ -466,13 +466,13 @@ public class MedalMng : MonoBehaviour {
 		// minutes elapsed gives 60/8=7 plus 30/8=3, so 10. Doubling below makes it 20. A year is
 		// counted as 365 days.
 		int diff = now.Year - backRecYear;
-		add += diff * 365 * 24 * 60 / recoverSec;
+		add += diff * 365 * 24 * 60 / recoverMin;
 		diff = now.DayOfYear - backRecDayOfYear;
-		add += diff * 24 * 60 / recoverSec;
+		add += diff * 24 * 60 / recoverMin;
 		diff = now.Hour - backRecHour;
-		add += diff * 60 / recoverSec;
+		add += diff * 60 / recoverMin;
 		diff = now.Minute - backRecMinute;
-		add += diff / recoverSec;
+		add += diff / recoverMin;
 		// 救済措置
 		add *= 2;
 

@@ -71,10 +71,10 @@ public class MonsterAcquisitionController : MonoBehaviour {
         // Skill slots with value 0 are skipped; filled slots are packed into the first icons in
         // order, four at most.
         for(int i = 0; i < skillList.Count; i++){
-            int idx = skillList[i];
-            if(idx != 0 && m_SkillIconCount < 4){
+            int lv = skillList[i];
+            if(lv != 0 && m_SkillIconCount < 4){
                 m_View.skillIcon[m_SkillIconCount].IconImg.sprite = UIFactory.Instance().GetMonsterSkillIcon(i);
-                m_View.skillIcon[m_SkillIconCount].IconText.text = idx.ToString();
+                m_View.skillIcon[m_SkillIconCount].IconText.text = lv.ToString();
                 m_SkillIconCount++;
             }
             // At index 6, icons left unused out of four are hidden, so the list is expected to

@@ -211,18 +211,18 @@ public class MonsterSaveFile : LocalFileBase
 		}
 
 
-		var reqArray2 = new PlayerMonsterMng.ReqData[PlayerMonsterMng.ReqWeakPool.Count];
+		var weakReqArray = new PlayerMonsterMng.ReqData[PlayerMonsterMng.ReqWeakPool.Count];
 
-		PlayerMonsterMng.ReqWeakPool.CopyTo(reqArray2, 0);
+		PlayerMonsterMng.ReqWeakPool.CopyTo(weakReqArray, 0);
 
 		st.Write(PlayerMonsterMng.ReqWeakPool.Count);
-		if (reqArray2.Length > 0)
+		if (weakReqArray.Length > 0)
 		{
-			for (int i = 0; i < reqArray2.Length; i++)
+			for (int i = 0; i < weakReqArray.Length; i++)
 			{
 
-				st.Write(reqArray2[i].reqMonster.cval);
-				st.Write(reqArray2[i].reqSlot);
+				st.Write(weakReqArray[i].reqMonster.cval);
+				st.Write(weakReqArray[i].reqSlot);
 			}
 		}
 

@@ -84,11 +84,11 @@ public class RankingUI : MonoBehaviour {
 			System.TimeSpan remainingTime = RankingManager.eventEndTime - System.DateTime.Now;
 			// The day count is folded into the hour figure, so the text shows total hours rather
 			// than days. Example: 1 day 3 hours left shows as 27 hours.
-			int hour = System.Math.Max(remainingTime.Days, 0);
+			int day = System.Math.Max(remainingTime.Days, 0);
 
 			// Each part is clamped at zero so the display stops at 0:0:0 once the end time has
 			// passed instead of showing negative values.
-			int remainingHour = hour * 24 + System.Math.Max(remainingTime.Hours, 0);
+			int remainingHour = day * 24 + System.Math.Max(remainingTime.Hours, 0);
 			int remainingMinute = System.Math.Max(remainingTime.Minutes, 0);
 			int remainingSecond = System.Math.Max(remainingTime.Seconds, 0);
 

@@ -98,12 +98,12 @@ public class ServiceMng : MonoBehaviour
     void Start()
     {
         // ユーザ認証Prefabを生成
-        var instance = Instantiate(authprefab);
-        instance.transform.parent = this.gameObject.transform;
+        var authObject = Instantiate(authprefab);
+        authObject.transform.parent = this.gameObject.transform;
 
         // ゲーム用データベースPrefabを生成
-        var instance2 = Instantiate(dbprefab);
-        instance2.transform.parent = this.gameObject.transform;
+        var dbObject = Instantiate(dbprefab);
+        dbObject.transform.parent = this.gameObject.transform;
     }
 
     // Update is called once per frame

@@ -46,18 +46,17 @@ public class ShopListMonsterPlateController : MonoBehaviour
 
 
         MonsterStatus.SInfo info = MonsterStatus.GetMonsterInfo(new CryptInt(monster.ID));
-        MonsterData m1 = MonsterTbl.Instance.GetData(monster.ID);
-        MonsterStatus.SetMonsterSkillData(m1);
-        List<int> icon1 = MonsterStatus.GetMonsterSkillData();
+        MonsterStatus.SetMonsterSkillData(MonsterTbl.Instance.GetData(monster.ID));
+        List<int> skillList = MonsterStatus.GetMonsterSkillData();
 
         // スキルアイコン4個以上出ない。そのためスキル表示数が4以下だった場合４個目のスキルアイコン以降を削除する
-        for (int j = 0; j < icon1.Count; j++)
+        for (int j = 0; j < skillList.Count; j++)
         {
             // スキルを持っている場合アイコン表示
-            if (icon1[j] != 0)
+            if (skillList[j] != 0)
             {
                 m_View.skillIcon[m_SkillIconCount].IconImg.sprite = UIFactory.Instance().GetMonsterSkillIcon(j);
-                m_View.skillIcon[m_SkillIconCount++].IconText.text = icon1[j].ToString();
+                m_View.skillIcon[m_SkillIconCount++].IconText.text = skillList[j].ToString();
             }
 
             // スキル取得数が4以下だったらスキルアイコンを４以下にする

@@ -74,7 +74,7 @@ public struct SSkillData {
 	public int		IconNo;
 
 	/// <summary>
-	/// Example: Air is bit 3, so Flag 8 makes CheckFlag(Air) true.
+	/// Example: Interrupt is bit 3, so Flag 8 makes CheckFlag(Interrupt) true.
 	/// </summary>
 	public	bool	CheckFlag(eSkillFlag flg)
 	{

@@ -37,10 +37,10 @@ public class UIButton : UISetupBehaviour
 
 			// パスに応じたオブジェクトのボタンイベントを登録
 
-			string i = p.value;
+			string value = p.value;
 			// Setup adds listeners without removing any, so calling it twice makes each click fire
 			// twice.
-			button.onClick.AddListener(() => OnClick(i));
+			button.onClick.AddListener(() => OnClick(value));
 		}
 	}
 

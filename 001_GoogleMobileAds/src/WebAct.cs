@@ -349,8 +349,8 @@ public class WebAct : MonoBehaviour
 
 		// The error dialog formats these ranking values into its message, for example userID 12
 		// and entryEventID 3 give "12003" followed by the two flags.
-		int num = RankingManager.userID * 1000 + RankingManager.entryEventID;
-		string debugMsg = num.ToString() + RankingManager.isEventOpen + RankingManager.isEntryEventFinished;
+		int userEventCode = RankingManager.userID * 1000 + RankingManager.entryEventID;
+		string debugMsg = userEventCode.ToString() + RankingManager.isEventOpen + RankingManager.isEntryEventFinished;
 	
 		// Closing the error dialog ends the request with its error, so the caller's callback runs.
 		OpenWarnDialog( string.Format(TextManager.GetText( TextTag.NetError_Default ), debugMsg), string.Empty, () => { m_Mode = eMode.End; } );
