@@ -44,15 +44,12 @@ public class AnimUV : MonoBehaviour {
 		// Initialize materialID array
 		materialID = new int[materialName.Length];
 		
-		var i = 0;
-		var j = 0;
-		
-		for (i = 0; i < materialName.Length; ++i) {
+		for (var i = 0; i < materialName.Length; ++i) {
 			// -1 marks a name with no matching material, and Update skips it.
 			materialID[i] = -1;
 		}
-		for (i = 0; i < materialName.Length; ++i) {
-			for (j = 0; j < GetComponent<Renderer>().materials.Length; ++j) {
+		for (var i = 0; i < materialName.Length; ++i) {
+			for (var j = 0; j < GetComponent<Renderer>().materials.Length; ++j) {
 				// Split() with no arguments splits on whitespace, so only the first word of the
 				// runtime material name is matched; an "(Instance)" suffix is dropped.
 				var str = GetComponent<Renderer>().materials[j].name.Split();
@@ -71,8 +68,7 @@ public class AnimUV : MonoBehaviour {
 			return;
 		}
 		
-		var i = 0;
-		for (i = 0; i < materialID.Length; ++i) {
+		for (var i = 0; i < materialID.Length; ++i) {
 			if (materialID[i] >= 0) {
 				// Offset comes from total elapsed time, not accumulated deltas, so speed 0.5 gives
 				// offset 5 after 10 seconds.
